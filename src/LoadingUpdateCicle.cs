@@ -1,0 +1,11 @@
+public class LoadingUpdateCicle : X_SingletonMonoBehaviour<LoadingUpdateCicle>
+{
+	private void Start()
+	{
+	}
+
+	public void OC(bool b = false)
+	{
+		base.gameObject.SetActive(b);
+	}
+}
