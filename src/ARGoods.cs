@@ -1,17 +1,13 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.XR.ARFoundation;
-using Prinomex;
 using HighlightingSystem;
 using UnityEngine.SpatialTracking;
 using LitJson;
 using Newtonsoft.Json;
 using UnityEngine.EventSystems;
-using Debug = Prinomex.Debug;
 using UnityEngine.Events;
-using ToolBank;
 using UnityEngine.Rendering.PostProcessing;
-using CaptureAndSaveLib;
 using UnityEngine.XR.ARSubsystems;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Android;
 using UnityEngine.UI;
 using UnityEngine.XR.ARFoundation;
-using X_GameCore.X_Mgr;
 
 /// <summary>
 /// Which transform the user's gesture currently drives on the selected object.
@@ -545,8 +544,8 @@ public class ARMgr : X_SingletonMonoBehaviour<ARMgr>
         g.transform.localScale = Vector3.one;
         g.transform.localPosition = centerPos;
         g.transform.localRotation = rotation;
-        g.UpdateModelMat();
-        g.SetLayer("ResourceAnimation");
+        RectTool.UpdateModelMat(g);
+        CGTools.SetLayer(g, "ResourceAnimation");
         //添加ARGoods组件
         if (!g.GetComponent<ARGoods>())
             g.AddComponent<ARGoods>().Init(currCreateObjId, currGoods);

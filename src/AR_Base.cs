@@ -1,6 +1,4 @@
-using DestMath;
 using DG.Tweening;
-using Prinomex;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.XR.ARFoundation;

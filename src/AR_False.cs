@@ -1,7 +1,6 @@
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Core.Easing;
-using Prinomex;
 using System;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;

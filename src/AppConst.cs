@@ -216,3 +216,14 @@ public class AppConst
 
     #endregion
 }
+
+/// <summary>
+/// Which server endpoint AppConst.URL and C_URL use.
+/// </summary>
+public enum NetType
+{
+    lan,
+    wan,
+    ipv6,
+    test,
+}

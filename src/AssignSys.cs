@@ -34,6 +34,12 @@ public partial class AssignSys : X_Singleton<AssignSys>
         Wait
     }
     /// <summary>
+    /// Common base of the entry classes, so one dictionary holds entries of every arity.
+    /// </summary>
+    public abstract class _AC
+    {
+    }
+    /// <summary>
     /// One entry class per handler arity. The first AddAss for an id fixes which class that id
     /// holds.
     /// </summary>

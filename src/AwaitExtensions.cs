@@ -1,6 +1,8 @@
+using System.Collections;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using UnityEngine;
 
 #pragma warning restore 1998
 
@@ -27,5 +29,42 @@ public static class AwaitExtensions
     public static async void WrapErrors(this Task task)
     {
         await task;
+    }
+
+    /// <summary>
+    /// Lets a yield instruction, a coroutine body or an AsyncOperation be awaited: it runs as a
+    /// coroutine on OtherMgr, and the await resumes once the coroutine has finished.
+    /// </summary>
+    public static TaskAwaiter GetAwaiter(this WaitForSeconds instruction)
+    {
+        return RunCoroutine(Yield(instruction)).GetAwaiter();
+    }
+
+    public static TaskAwaiter GetAwaiter(this IEnumerator routine)
+    {
+        return RunCoroutine(routine).GetAwaiter();
+    }
+
+    public static TaskAwaiter GetAwaiter(this AsyncOperation operation)
+    {
+        return RunCoroutine(Yield(operation)).GetAwaiter();
+    }
+
+    private static IEnumerator Yield(object instruction)
+    {
+        yield return instruction;
+    }
+
+    private static Task RunCoroutine(IEnumerator routine)
+    {
+        var tcs = new TaskCompletionSource<bool>();
+        OtherMgr.Instance.StartCoroutine(Finish(routine, tcs));
+        return tcs.Task;
+    }
+
+    private static IEnumerator Finish(IEnumerator routine, TaskCompletionSource<bool> tcs)
+    {
+        yield return routine;
+        tcs.TrySetResult(true);
     }
 }

@@ -33,7 +33,7 @@ public class CGTools
     /// <param name="min"></param>
     /// <param name="max"></param>
     /// <returns></returns>
-    public static float ClampAngle(float angle, float min, float max)
+    public static float ClampAngle(float angle, float min = 0, float max = 360)
     {
         // Only one 360° step is applied before clamping. For example, 370 with range -90..90 gives
         // 10.

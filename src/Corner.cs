@@ -200,3 +200,24 @@ public class Corner : IToDictionary
     }
 
 }
+
+/// <summary>
+/// A corner in a HouseModel snapshot; the names match soldano.J_Corner's.
+/// </summary>
+public class CornerModel
+{
+    public long id;
+    public int x;
+    public int y;
+
+    public CornerModel()
+    {
+    }
+
+    public CornerModel(Corner c)
+    {
+        id = c.id;
+        x = c.x;
+        y = c.y;
+    }
+}

@@ -50,7 +50,7 @@ public class CursorManager : X_SingletonMonoBehaviour<CursorManager>
     /// <param name="nativeSize"></param>
     public void InitDragGoodsTexture(Texture2D tex, bool nativeSize = true)
     {
-        if(DrawerMgr.viewMode == ViewMode.Mode2D)
+        if(DrawerMgr.viewMode == ViewMode._2D)
         {
             // Parks the image far off-screen so it does not flash at a stale position before the
             // first drag update.
@@ -72,7 +72,7 @@ public class CursorManager : X_SingletonMonoBehaviour<CursorManager>
     }
     public void GoodsTextureOnDrag(Vector3 mousePosition)
     {
-        if (DrawerMgr.viewMode == ViewMode.Mode2D)
+        if (DrawerMgr.viewMode == ViewMode._2D)
         {
             dragGoodsTexture.rectTransform.anchoredPosition3D = DrawerMgr.Instance.GetCursorPosInDrawRect();
             return;

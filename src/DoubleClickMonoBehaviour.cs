@@ -61,6 +61,15 @@ public class ClickEvent : UnityEngine.Events.UnityEvent<PointerEventData>
 {
 }
 
+/// <summary>
+/// Click handler that tells a single click from a double click.
+/// </summary>
+public interface IDoubleClick : IPointerClickHandler
+{
+    void DoubleClick();
+    void SingleClick();
+}
+
 //自定义事件接口方法（无响应 循环相应DoubleClick,SingleClick 目前没有选择性触发）
 public class DoubleClickMonoBehaviour : MonoBehaviour, IDoubleClick
 {

@@ -177,11 +177,11 @@ public class DragRotator : DoubleClickMonoBehaviour, IPointerDownHandler, IPoint
         // Graphic2DHelper.Ratio and rounded to whole pixels.
         if (theWidth != 0)
         {
-            mTran.SetUIWidth(Mathf.RoundToInt(theWidth * Graphic2DHelper.Ratio));
+            UIHelper.SetUIWidth(mTran, Mathf.RoundToInt(theWidth * Graphic2DHelper.Ratio));
         }
         if (theHeight != 0)
         {
-            mTran.SetUIHeight(Mathf.RoundToInt(theHeight * Graphic2DHelper.Ratio));
+            UIHelper.SetUIHeight(mTran, Mathf.RoundToInt(theHeight * Graphic2DHelper.Ratio));
         }
     }
 
@@ -389,7 +389,7 @@ public class DragRotator : DoubleClickMonoBehaviour, IPointerDownHandler, IPoint
         if (corners.Contains(c1) && corners.Contains(c2))
         {
             Segment2 b = new Segment2(c1.ToVector2D(), c2.ToVector2D());
-            transform.SetEulerAngles(b.P0, b.P1);
+            UIHelper.SetEulerAngles(transform, b.P0, b.P1);
             Vector2 v2 = b.GetPointAt(ratioPosition);
             // A degenerate segment can yield NaN, in which case the position is left unchanged.
             if (!float.IsNaN(v2.x))

@@ -14,6 +14,8 @@ public enum ViewMode
     _2D,
     _3D,
     _Decoration,
+    _3DFPS,       // first-person walk through the 3D house
+    stall,        // street-stall scene, panned faster by MouseScrollWheel
 }
 
 public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler
@@ -162,7 +164,7 @@ public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler
         if (!CursorManager.Instance.IsDragGoods)
         {
             //fix pos from other point        
-            var roundPoint = Corner.GetRoundVector2D(pos);
+            var roundPoint = Corner.GetRoundVector2D(pos, Graphic2DHelper.Snap);
             var mvpPos = StaticValues.NoPosition3D;
 
             // While drawing a locked straight wall, the cursor marker shows the locked end point.
@@ -854,7 +856,7 @@ public bool CreateObjectTexture()
     }
 
 
-    public void GoodsDragEndOn2d(model_goods data , GenerateGoodsCommand genCmd)
+    public void GoodsDragEndOn2d(model_goods data , GenerateGoodsCommand genCmd = null)
     {
          Goods good = new Goods();
          // When replaying a command, its stored Goods and 2D position are reused instead of the
@@ -975,7 +977,7 @@ public bool CreateObjectTexture()
         }
     }
 
-    public void OnWinDoorHoleDragEnd(model_goods data, GenerateGoodsCommand genCmd)
+    public void OnWinDoorHoleDragEnd(model_goods data, GenerateGoodsCommand genCmd = null)
     {
         Goods good = new Goods();
         if (genCmd != null)

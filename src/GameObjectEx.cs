@@ -21,6 +21,18 @@ public static class GameObjectEx
         }
     }
     /// <summary>
+    /// The extension forms of CGTools.DestroyAllChildren and CGTools.Destroy, as Graphic2DHelper
+    /// calls them.
+    /// </summary>
+    public static void DestroyAllChildren(this Transform trans)
+    {
+        CGTools.DestroyAllChildren(trans);
+    }
+    public static void Destroy(this GameObject go)
+    {
+        CGTools.Destroy(go);
+    }
+    /// <summary>
     /// Only direct children are deactivated. Deeper descendants keep their own active flag.
     /// </summary>
     public static void HideChildren(this Transform trans)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
 using DG.Tweening;
-using modelConfig;
 using System.Collections;
 using System.Collections.Generic;
 using System;

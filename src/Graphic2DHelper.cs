@@ -619,7 +619,7 @@ public class Graphic2DHelper : X_SingletonMonoBehaviour<Graphic2DHelper>
         tester.Hide();
         // The return to Drag mode is scheduled through AssignSys with a 3f argument, not done at
         // once.
-        AssignSys.Invoke<DrawMode>(nameof(DrawerMgr.ChangeDrawMode), DrawMode.Drag, AssignSys.ACDT.Default, 3f);
+        AssignSys.Invoke<DrawMode>(nameof(DrawerMgr.ChangeDrawModeTo), DrawMode.Drag, AssignSys.ACDT.Default, 3f);
 
     }
     public void ShowTestWall2D()

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Vectrosity;
 
 public class Graphic3DHelper : X_SingletonMonoBehaviour<Graphic3DHelper>
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using soldano;
-using DestMath;
 
 /// <summary>
 /// 大厅数据管理者，保存大厅数据

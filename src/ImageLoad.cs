@@ -32,11 +32,11 @@ public class ImageLoad
             var houzui = UTool.GetImageExtensionName(picpath);
             if (houzui.IsValid())
             {
-                currentfilename = picpath.GetHashCode() + picpath.RectExOther() + houzui;
+                currentfilename = picpath.GetHashCode() + RectTool.RectExOther(picpath) + houzui;
             }
             else
             {
-                currentfilename = picpath.GetHashCode() + picpath.RectExOther() + ".jpg";
+                currentfilename = picpath.GetHashCode() + RectTool.RectExOther(picpath) + ".jpg";
             }
         }
         else
@@ -109,7 +109,7 @@ public class ImageLoad
                 // LoadImage resizes the 1x1 texture to the size of the decoded image.
                 Texture2D www2 = new Texture2D(1, 1);
                 www2.LoadImage(request.downloadHandler.data);
-                www2.name = currentfilename.CutoutStr_Last(".");
+                www2.name = RectTool.CutoutStr_Last(currentfilename, ".");
                 // The callback runs before the texture is added to the cache. The file write is
                 // queued only if no file exists yet.
                 callback?.Invoke(www2);
@@ -164,7 +164,7 @@ public class ImageLoad
         // LoadImage resizes this placeholder to the size of the decoded image.
         var www2 = new Texture2D(1, 1);
         www2.LoadImage(bytes);
-        www2.name = path.CutoutStr("/", ".");
+        www2.name = RectTool.CutoutStr(path, "/", ".");
         actImg?.Invoke(www2);
         www2 = null;
         await Resources.UnloadUnusedAssets();

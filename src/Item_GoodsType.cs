@@ -71,7 +71,7 @@ public class Item_GoodsType : Item_H
             {
                 image.texture = sp;
                 loadedImg = true;
-                image.rectTransform.SetNativeSize();
+                image.SetNativeSize();
                 SetSize();
             }
         }), 4);

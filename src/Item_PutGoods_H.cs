@@ -1,4 +1,3 @@
-using Com.TheFallenGames.OSA.Util.Drawer;
 using Com.TheFallenGames.OSA.Util.PullToRefresh;
 
 using DG.Tweening;
@@ -8,7 +7,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using static CositeItem;
 
 /// <summary>
 /// List item for one goods entry. A drag either goes to the enclosing scroll views or places the

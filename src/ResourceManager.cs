@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using MiniJSON;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
@@ -104,10 +103,9 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
         sqlBase._connection.Commit();
         sqlBase._connection.Close();
         action?.Invoke(0.93f);
-        // Counts are read from goods, category, sample and sample_room after WriteTb, which
-        // returns early on null without throwing, so a null list here throws.
-        var sqlInfo = new X_SqlMgr.SqlJ(dataList.goods.Count, dataList.category.Count,
-            dataList.sample.Count,dataList.sample_room.Count);
+        // A table with no new rows comes back null and counts 0; SqlJ keeps the local count.
+        var sqlInfo = new X_SqlMgr.SqlJ(dataList.goods?.Count ?? 0, dataList.category?.Count ?? 0,
+            dataList.sample?.Count ?? 0, dataList.sample_room?.Count ?? 0);
         var PlayerinfoInfo = UserDataMgr.PlayerMemory;
         PlayerinfoInfo.lastUpdateVersionTime = RectTool.GetTimeStamp(false);
         PlayerinfoInfo.sql = JsonConvert.SerializeObject(sqlInfo);
@@ -164,6 +162,7 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
             {
                 sqlBase = new SqliteOPBase(true);
                 sqlBase.CreatTable(list);
+                WriteTb<T>(sqlBase, list);
             }
             catch
             {
@@ -199,6 +198,10 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
             {
                 
                 sqlite.CreatTable(list);
+                foreach (var en in list)
+                {
+                    sqlite._connection.InsertOrReplace(en);
+                }
             }
             catch
             {
@@ -244,8 +247,7 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
             
             var playInfo = UserDataMgr.PlayerMemory;
             WriteTableToSql(ack.data);
-            // The timestamp is cast to int, so it must fit in 32 bits.
-            playInfo.lastCategoryTableVersion = (int) RectTool.GetTimeStamp(false);
+            playInfo.lastCategoryTableVersion = RectTool.GetTimeStamp(false);
             UserDataMgr.PlayerMemory = playInfo;
             
         }
@@ -264,7 +266,7 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
         {
             var playInfo = UserDataMgr.PlayerMemory;
             WriteTableToSql(ack.data);
-            playInfo.lastGoodsTableVersion = (int) RectTool.GetTimeStamp(false);
+            playInfo.lastGoodsTableVersion = RectTool.GetTimeStamp(false);
             UserDataMgr.PlayerMemory = playInfo;
         }
     }

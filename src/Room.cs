@@ -983,3 +983,26 @@ public class Room : IToDictionary
 
 
 }
+
+/// <summary>
+/// A room in a HouseModel snapshot: its corner ids in order and whether it is closed, named in
+/// JSON as in Room.ToDictionary and soldano.J_Room.
+/// </summary>
+public class RoomModel
+{
+    public string roomName;
+    public List<long> corners;
+    [Newtonsoft.Json.JsonProperty("closed")]
+    public bool isClosed;
+
+    public RoomModel()
+    {
+    }
+
+    public RoomModel(Room r)
+    {
+        roomName = r.RoomName;
+        corners = r.Corners.ConvertAll(c => c.id);
+        isClosed = r.Closed;
+    }
+}

@@ -1,6 +1,5 @@
 using Dest.Math;
 using System.Collections.Generic;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Resource;
 using LitJson;
 using Newtonsoft.Json;
 

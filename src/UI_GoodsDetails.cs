@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
-using I2.Loc;
 using LitJson;
 using DG.Tweening;
 using Newtonsoft.Json;
@@ -205,6 +204,13 @@ public class UI_GoodsDetails : X_UIBase
             // during conversion.
             gtext.Init(HtmlTool.HtmlToGT.ConvertGT(urls,new List<string>() { "&nbsp;" }));
         }
+    }
+
+    /// <summary>
+    /// How the details panel was entered or left. No caller names a value yet.
+    /// </summary>
+    public enum EnterExitGoodsDetailsCode
+    {
     }
 
     public class GoodsDetailsMode

@@ -46,8 +46,8 @@ public class PlayerMemoryInfo
     public bool IsFirstOpenApp = true;
     public bool IsFirstLogin = true;
     public int appVersion;
-    public int lastGoodsTableVersion;
-    public int lastCategoryTableVersion;
+    public long lastGoodsTableVersion;
+    public long lastCategoryTableVersion;
     public string account = "";
     public string password = "";
 

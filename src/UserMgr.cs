@@ -87,7 +87,7 @@ public class UserMgr : X_SingletonMonoBehaviour<UserMgr>
             // redownloads the tables.
             if (playerinfo.companyId!=data.member.company_id)
             {
-                UserDataMgr.PlayerMemory.lastUpdateVersionTime=0;
+                playerinfo.lastUpdateVersionTime=0;
             }
             playerinfo.companyId = data.member.company_id;
             

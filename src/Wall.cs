@@ -408,3 +408,31 @@ public class WallInfo
 	{
 	}
 }
+
+/// <summary>
+/// A wall in a HouseModel snapshot, with Wall.ToDictionary's keys, which soldano.J_Wall's
+/// constructor takes.
+/// </summary>
+public class WallModel
+{
+	public long id;
+	public long c1_id;
+	public long c2_id;
+	public float width;
+	public float height;
+	public bool isBearing;
+
+	public WallModel()
+	{
+	}
+
+	public WallModel(Wall w)
+	{
+		id = w.id;
+		c1_id = w.CornerId1;
+		c2_id = w.CornerId2;
+		width = w.Width;
+		height = w.Height;
+		isBearing = w.isBearing;
+	}
+}

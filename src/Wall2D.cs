@@ -232,11 +232,11 @@ public class Wall2D : DraggerHandlerMonoBehaviour, IPointerDownHandler, IDispose
 			// Each neighbour line is moved inwards by half the default wall width, scaled by 100
 			// as UpdateView scales Width. Returns zero unless the corner has exactly two
 			// neighbours whose lines meet at a single point.
-			Line2 s3 = new Line2(s2.Center - v1 * ApartmentMgr.Instance.wallWidth / 2 * 100, s2.Direction);
+			Dest.Math.Line2 s3 = new Dest.Math.Line2(s2.Center - v1 * ApartmentMgr.Instance.wallWidth / 2 * 100, s2.Direction);
 
 			Segment2 s4 = new Segment2(listWall[1].C1.ToVector2D(), listWall[1].C2.ToVector2D());
 			Vector2 v2 = NormalEx.GetOutwardsNormal(s4).normalized;
-			Line2 s5 = new Line2(s4.Center - v2 * ApartmentMgr.Instance.wallWidth / 2 * 100, s4.Direction);
+			Dest.Math.Line2 s5 = new Dest.Math.Line2(s4.Center - v2 * ApartmentMgr.Instance.wallWidth / 2 * 100, s4.Direction);
 
 			Line2Line2Intr intrPt;
 			if (Intersection.FindLine2Line2(ref s3, ref s5, out intrPt))

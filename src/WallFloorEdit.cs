@@ -74,7 +74,7 @@ public class WallFloorEdit : MonoBehaviour, IPointerClickHandler
         {
             // Only a change of selection state counts, and nothing happens while the transform
             // manager's operation is NULL.
-            if ((this.isSelect != b) && (X_SingletonMonoBehaviour<TransfromMgr>.Instance.transOperation != HandleTransMes.NULL))
+            if ((this.isSelect != b) && (X_SingletonMonoBehaviour<TransfromMgr>.Instance.transOperation != TransformOperation.None))
             {
                 this.SetGizmo(b , _uuid);
                 return;
@@ -161,4 +161,13 @@ public class WallFloorEdit : MonoBehaviour, IPointerClickHandler
     void ClearCommands()
     {
     }
+}
+
+/// <summary>
+/// Whether a WallFloorEdit piece is a wall or a floor.
+/// </summary>
+public enum WallFloorEditMode
+{
+    wall,
+    floor,
 }

@@ -64,6 +64,7 @@ public class X_Loading : X_SingletonMonoBehaviour<X_Loading>
 
             //数据下载
             pm.lastUpdateVersionTime = 0;
+            UserDataMgr.PlayerMemory = pm;
             MesSet ms = new MesSet("", false, new Rect(Vector2.down * Screen.height * 0.36f, new Vector2(Screen.width - 320, 360)), Color.clear);
             MessageB prog = MesMgr.Instance.CreateSb(ms);
             ResourceManager.Instance.UpdateData((float f) =>
@@ -152,7 +153,7 @@ public class X_Loading : X_SingletonMonoBehaviour<X_Loading>
     {
         TouchMgr.Instance.initInst();//其实没必要
         // Additive, so the current scene stays loaded.
-        CameraMgr.Instance.LoadSence("ResourceViewer", UnityEngine.SceneManagement.LoadSceneMode.Additive,delayTime:0f);
+        CameraMgr.Instance.LoadSence("ResourceViewer", UnityEngine.SceneManagement.LoadSceneMode.Additive,wait:0f);
         BundleUpdate.LoadAsync("ar.bin");
     }
 

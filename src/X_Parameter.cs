@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using LitJson;
-using DestMath.Matrix.MatrixTool;
-using DestMath.Common;
 public class FurnitureGoodsMode : MonoBehaviour
 {
     public string Space { get; set; }//空间

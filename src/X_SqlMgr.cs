@@ -78,11 +78,12 @@ public class X_SqlMgr : X_SingletonMonoBehaviour<X_SqlMgr>
 
     public bool IsSqlUpdatedAll()
     {
-        if (Updateds == null)
+        var updateds = Updateds;
+        if (updateds == null)
         {
-           IsSqlUpdate();
+           updateds = IsSqlUpdate();
         }
-        foreach (var dic in Updateds)
+        foreach (var dic in updateds)
         {
             if (!dic.Value)
             {

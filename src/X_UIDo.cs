@@ -147,11 +147,11 @@ public class X_UIDo : MonoBehaviour
         // action.
         if (_uIEnterMes != null)
         {
-            _uIEnterMes.SetMes(openLaterTime, bDel, bEnabled, resetInit);
+            _uIEnterMes.SetMes(openLaterTime, bDel: bDel, bEnabled: bEnabled, resetInit: resetInit);
         }
         else
         {
-            _uIEnterMes = new X_UIEnterMes(openLaterTime, bDel, bEnabled, resetInit);
+            _uIEnterMes = new X_UIEnterMes(openLaterTime, bDel: bDel, bEnabled: bEnabled, resetInit: resetInit);
         }
         return this;
     }
@@ -181,7 +181,7 @@ public class X_UIDo : MonoBehaviour
     /// <param name="ht">层级</param>
     /// <param name="pt">运动类型</param>
     /// <returns></returns>
-    public X_UIDo UIInit(X_UIAnchorType at, X_UIHierarchyType ht, X_UIMoveType pt)
+    public X_UIDo UIInit(X_UIAnchorType at, X_UIHierarchyType ht = X_UIHierarchyType.panel, X_UIMoveType pt = X_UIMoveType.Default)
     {
         _uICommand.UIInit(at, ht, pt);
         return this;

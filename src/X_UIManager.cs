@@ -19,7 +19,7 @@ public class X_UIManager : X_Singleton<X_UIManager>
 
     public Dictionary<string, X_UIBase> MLoadedUI { get => mLoadedUI; }
 
-    public void OpenUI(string szName,X_UIAnchorType anchor,X_UIHierarchyType hierarchy, X_UIMoveType uIMoveType,Action<X_UIBase> action)
+    public void OpenUI(string szName,X_UIAnchorType anchor,X_UIHierarchyType hierarchy, X_UIMoveType uIMoveType,Action<X_UIBase> action = null)
     {
         // An empty name reports null but still falls through to _OpenUI, so the callback may be
         // called twice.

@@ -5,7 +5,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using X_UIMrg;
 
 /// <summary>
 /// Singleton that parents UI windows under per-layer roots, slides the side panel and switches

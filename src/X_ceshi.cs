@@ -5,7 +5,6 @@ using System.Net.Http;
 using DG.Tweening;
 using LitJson;
 using Newtonsoft.Json;
-using static AppData;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -11,4 +11,35 @@ namespace soldano
     
 
     
+    /// <summary>
+    /// What a RoomPart or HouseTag stands for; Room.AddRoomBase keeps only walls, floors and roofs.
+    /// </summary>
+    public enum PartType
+    {
+        None,
+        Wall,
+        Floor,
+        Roof,
+        WallPlane,
+        Ceil,
+    }
+
+    /// <summary>
+    /// Which face of a soldano.Wall a WallPlane is (wType), and how it is edited (EditType).
+    /// </summary>
+    public enum WallPlaneType
+    {
+        None,
+        Undifferentiated,
+        InsidePlane,
+        OutSidePlane,
+        StartPlane,
+        EndPlane,
+        BottomPlane,
+        TopPlane,
+        EditPlane,
+        KickingLinePlane,
+        KickingLineTopPlane,
+        KickingLineBottomPlane,
+    }
 }

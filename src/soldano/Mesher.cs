@@ -174,7 +174,7 @@ namespace soldano
             return tempList;
         }
         //生成墙板四个顶点 
-        public static List<Vector3> RectQuadrilateral(Vector3 _start, Vector3 _end, float _height, float _unit)
+        public static List<Vector3> RectQuadrilateral(Vector3 _start, Vector3 _end, float _height, float _unit = 1.0f)
         {
             List<Vector3> list = new List<Vector3>();
 

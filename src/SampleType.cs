@@ -1,0 +1,6 @@
+/// <summary>
+/// Key of SampleMode's filter dictionary. No caller names a value yet.
+/// </summary>
+public enum SampleType
+{
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+
+// Runs the program as the README starts it: the back-end stand-in and the player with its proxy setting.
+public sealed class Programs : IDisposable
+{
+    public static readonly string Root = FindRoot();
+    static readonly string Config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
+    Process server;
+    public int Port;
+    public readonly List<string> ServerLog = new List<string>();
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    static string FindRoot()
+    {
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
+        throw new InvalidOperationException("Game.sln not found");
+    }
+
+    static string Dll(string project, string name) => Path.Combine(Root, "stubs", project, "bin", Config, "net10.0", name + ".dll");
+
+    public Programs StartServer()
+    {
+        server = Process.Start(new ProcessStartInfo("dotnet", Dll("Server", "Server") + " --port 0")
+        { RedirectStandardOutput = true, UseShellExecute = false });
+        string line;
+        while ((line = server.StandardOutput.ReadLine()) != null)
+        {
+            var m = Regex.Match(line, @"listening on http://127\.0\.0\.1:(\d+)");
+            if (m.Success) { Port = int.Parse(m.Groups[1].Value); break; }
+        }
+        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (ServerLog) ServerLog.Add(e.Data); };
+        server.BeginOutputReadLine();
+        return this;
+    }
+
+    // A port on which nothing listens, for the unreachable-server path.
+    public Programs NoServer()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        Port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return this;
+    }
+
+    // Runs the player on the script's commands (one a line) and returns what it printed.
+    public string Play(params string[] script)
+    {
+        Directory.CreateDirectory(Data);
+        string file = Path.Combine(Data, "script.txt");
+        File.WriteAllLines(file, script);
+        var psi = new ProcessStartInfo("dotnet", $"{Dll("Player", "Player")} --data {Data} {file}")
+        { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+        if (Port != 0) psi.Environment["http_proxy"] = "http://127.0.0.1:" + Port;
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        string output = p.StandardOutput.ReadToEnd();
+        if (!p.WaitForExit(120000)) p.Kill(true);
+        return output + err.Result;
+    }
+
+    public void Dispose()
+    {
+        if (server != null && !server.HasExited) server.Kill(true);
+        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+    }
+}
