@@ -30,7 +30,8 @@ public class BundleUpdate : X_SingletonMonoBehaviour<BundleUpdate>
     {
         if (keptBundles.TryGetValue(name, out AssetBundle kept))
         {
-            callback?.Invoke(TakeAsset(name, kept, false, instantiate));
+            GameObject asset = TakeAsset(name, kept, false, instantiate);
+            callback?.Invoke(asset);
             return;
         }
         Instance.StartCoroutine(HttPItemX.LoadAssetBundle(BundleUrl(name), false, null, null, (bundle) =>
@@ -45,7 +46,8 @@ public class BundleUpdate : X_SingletonMonoBehaviour<BundleUpdate>
             {
                 keptBundles[name] = bundle;
             }
-            callback?.Invoke(TakeAsset(name, bundle, !keepLoaded, instantiate));
+            GameObject asset = TakeAsset(name, bundle, !keepLoaded, instantiate);
+            callback?.Invoke(asset);
         }));
     }
 
@@ -129,7 +131,7 @@ public class BundleUpdate : X_SingletonMonoBehaviour<BundleUpdate>
         for (int i = 0; i < changed.Count; i++)
         {
             progress?.Invoke(i / (float)changed.Count);
-            yield return HttPItemX.DownDataFile(UrlUtil.SERVER_RES_URL + changed[i], null, (ok) => allOk &= ok, true, UrlUtil.LOCAL_RES_PATH + changed[i]);
+            yield return HttPItemX.DownloadFile(UrlUtil.SERVER_RES_URL + changed[i], UrlUtil.LOCAL_RES_PATH + changed[i], null, (ok) => allOk &= ok, null);
         }
         if (allOk)
         {

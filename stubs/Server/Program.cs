@@ -148,14 +148,18 @@ class Backend
         catch (JsonException) { return Ack(400, "bad request body"); }
         if (req?["tables"] is not JsonArray asked) return Ack(400, "no tables");
         var data = new JsonObject();
+        var sent = new List<string>();
         foreach (var t in asked)
         {
             string name = (string)t?["name"];
             if (name == null) continue;
             long since = (long?)t["version"] ?? 0;
             var rows = tables.TryGetValue(name, out var list) ? list : new List<JsonObject>();
-            data[name] = new JsonArray(rows.Where(r => (long)r["update_time"] > since).Select(r => (JsonNode)Out(r)).ToArray());
+            var newer = rows.Where(r => (long)r["update_time"] > since).Select(r => (JsonNode)Out(r)).ToArray();
+            data[name] = new JsonArray(newer);
+            sent.Add(name + " since " + since + ": " + newer.Length);
         }
+        Console.WriteLine("tables sent: " + string.Join(", ", sent));
         return Ok(data);
     }
 

@@ -25,9 +25,11 @@ public sealed class Programs : IDisposable
 
     static string Dll(string project, string name) => Path.Combine(Root, "stubs", project, "bin", Config, "net10.0", name + ".dll");
 
-    public Programs StartServer()
+    // dataDir: a folder holding the server's data.json, in place of the one it ships with.
+    public Programs StartServer(string dataDir = null)
     {
-        server = Process.Start(new ProcessStartInfo("dotnet", Dll("Server", "Server") + " --port 0")
+        string data = dataDir == null ? "" : " --data " + dataDir;
+        server = Process.Start(new ProcessStartInfo("dotnet", Dll("Server", "Server") + " --port 0" + data)
         { RedirectStandardOutput = true, UseShellExecute = false });
         string line;
         while ((line = server.StandardOutput.ReadLine()) != null)
@@ -35,8 +37,10 @@ public sealed class Programs : IDisposable
             var m = Regex.Match(line, @"listening on http://127\.0\.0\.1:(\d+)");
             if (m.Success) { Port = int.Parse(m.Groups[1].Value); break; }
         }
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (ServerLog) ServerLog.Add(e.Data); };
-        server.BeginOutputReadLine();
+        // The stream was read synchronously above, so the rest is read on a thread of its own.
+        var output = server.StandardOutput;
+        new System.Threading.Thread(() => { string l; while ((l = output.ReadLine()) != null) lock (ServerLog) ServerLog.Add(l); })
+        { IsBackground = true }.Start();
         return this;
     }
 
