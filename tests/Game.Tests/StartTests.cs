@@ -2,13 +2,27 @@ using Xunit;
 
 public class StartTests
 {
+    // Start -> X_Start -> Main -> X_Main -> X_Loading: the home page and the tab bar open, and a tab
+    // whose page has no bundle yet says so.
     [Fact]
-    public void StartLoadsTheStarterSceneThenMain()
+    public void StartOpensTheHomePageAndTheTabBar()
     {
-        using var run = new Programs();
-        string log = run.Play("wait 1", "tree", "quit");
-        Assert.Contains("Loading scene Start", log);
+        using var run = new Programs().StartServer();
+        string log = run.Play("wait 3", "tree Canvas/panel", "click ui_rootbottom/panel/type", "wait 1", "quit");
         Assert.Contains("Loading scene Main", log);
-        Assert.Matches(@"scene Start\n\s+X_Start", log.Replace("\r", ""));
+        Assert.Contains("X_Main Loading", log);
+        Assert.Matches(@"root_panel\n\s+pt_homepage", log.Replace("\r", ""));
+        Assert.Matches(@"root_navigation\n\s+ui_rootbottom", log.Replace("\r", ""));
+        Assert.Contains("home [toggle on]", log);
+        Assert.Contains("bundle not found: pt_goodstype.bin", log);
+    }
+
+    // The back key on the home page (the root screen) shows the "press again" toast.
+    [Fact]
+    public void BackOnTheHomePageShowsThePressAgainToast()
+    {
+        using var run = new Programs().NoServer();
+        string log = run.Play("wait 3", "key LeftArrow", "wait 0.2", "tree mesP", "quit");
+        Assert.Contains("cont \"再按一次返回键回到桌面\"", log);
     }
 }
