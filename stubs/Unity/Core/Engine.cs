@@ -29,6 +29,7 @@ namespace UnityStub
         static readonly object endOfFrame = new object();
 
         public static int Frame { get; private set; }
+        static float fixedTime;
         // Called by the frame loop's input stage before the scripts' Update (the player feeds input).
         public static event Action BeforeUpdate;
         public static event Action AfterFrame;
@@ -47,6 +48,13 @@ namespace UnityStub
             BeforeUpdate?.Invoke();
             foreach (var mb in behaviours.ToArray())
                 if (mb && mb.isActiveAndEnabled && started.Add(mb)) RunStart(mb);
+            // Fixed steps of Time.fixedDeltaTime catch up with the frame's time, as Unity's physics loop does.
+            while (fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                fixedTime += Time.fixedDeltaTime;
+                foreach (var mb in behaviours.ToArray())
+                    if (mb && mb.isActiveAndEnabled && started.Contains(mb)) Send(mb, "FixedUpdate");
+            }
             foreach (var mb in behaviours.ToArray())
                 if (mb && mb.isActiveAndEnabled && started.Contains(mb)) Send(mb, "Update");
             RunInvokes();
@@ -57,8 +65,13 @@ namespace UnityStub
             foreach (var mb in behaviours.ToArray())
                 if (mb && mb.isActiveAndEnabled && started.Contains(mb)) Send(mb, "LateUpdate");
             RunCoroutines(true);
-            foreach (var d in pendingDestroy.ToArray())
-                if (d.at <= Time.time) { pendingDestroy.Remove(d); DestroyNow(d.obj); }
+            // What OnDisable/OnDestroy destroy in turn goes in the same pass.
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (var d in pendingDestroy.ToArray())
+                    if (d.at <= Time.time) { pendingDestroy.Remove(d); DestroyNow(d.obj); any = true; }
+            }
             AfterFrame?.Invoke();
         }
 
