@@ -20,13 +20,21 @@ scene Main
   child UserMgr UserMgr
   child Canvas {Rect} {U}Canvas {U}UI.CanvasScaler {U}UI.GraphicRaycaster {U}CanvasGroup X_WindowManager
     child panel {Rect}
+      rect 0 0 1 1 0 0 0 0
       child root_panel {Rect}
+        rect 0 0 1 1 0 0 0 0
       child root_navigation {Rect}
+        rect 0 0 1 1 0 0 0 0
       child root_low {Rect}
+        rect 0 0 1 1 0 0 0 0
       child root_overlap {Rect}
+        rect 0 0 1 1 0 0 0 0
       child root_popup {Rect}
+        rect 0 0 1 1 0 0 0 0
     child MesMgr {Rect} MesMgr
+      rect 0 0 1 1 0 0 0 0
       child mesP {Rect}
+        rect 0 0 1 1 0 0 0 0
       field MesMgr.mesObjA messageA
       field MesMgr.mesObjAB messageB
       field MesMgr.mesObjC messageC
@@ -51,23 +59,5 @@ prefab messageC {Rect} MessageC
         System.Reflection.Assembly.Load(typeof(X_Start).Assembly.GetName());
         SceneManager.BuildOrder.AddRange(new[] { "Start", "Main", "ResourceViewer" });
         AssetBundle.LoadFromMemory(Encoding.UTF8.GetBytes(Text));
-        var main = SceneManager.Builders["Main"];
-        SceneManager.Builders["Main"] = () =>
-        {
-            main();
-            // The layers fill the canvas, as the scene's anchors set them.
-            foreach (var t in GameObject.Find("Canvas/panel").GetComponentsInChildren<RectTransform>(true))
-                if (t.name.StartsWith("root_") || t.name == "panel") Stretch(t);
-            Stretch((RectTransform)GameObject.Find("Canvas/MesMgr").transform);
-            Stretch((RectTransform)GameObject.Find("Canvas/MesMgr/mesP").transform);
-        };
-    }
-
-    static void Stretch(RectTransform t)
-    {
-        t.anchorMin = Vector2.zero;
-        t.anchorMax = Vector2.one;
-        t.sizeDelta = Vector2.zero;
-        t.anchoredPosition = Vector2.zero;
     }
 }

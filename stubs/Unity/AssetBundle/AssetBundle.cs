@@ -18,6 +18,9 @@
 //                            prefab's root; a list member gets VALUE appended
 //     click TYPE.METHOD      the object's onClick (a Button) calls the public METHOD of the nearest TYPE
 //                            component on the object or its parents (a persistent listener)
+//     rect MINX MINY MAXX MAXY X Y W H   the RectTransform's anchorMin, anchorMax, anchoredPosition and
+//                            sizeDelta ("rect 0 0 1 1 0 0 0 0" fills the parent); without it 100x100
+//                            at the parent's centre
 //   scene NAME               a scene that SceneManager can load while the bundle is loaded; its `child`
 //                            lines are the scene's root objects, written as prefabs are
 //   texture NAME, material NAME   a blank Texture2D (2x2) or Material

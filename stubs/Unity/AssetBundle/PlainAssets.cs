@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -104,7 +105,10 @@ namespace UnityStub
                     case "text": Check(l, l.Children.Count == 0, "text STRING"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
-                    default: Check(l, false, "child, inactive, text, field or click"); break;
+                    case "rect":
+                        Check(l, l.Args.Length == 8 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), "rect MINX MINY MAXX MAXY X Y W H");
+                        break;
+                    default: Check(l, false, "child, inactive, text, field, click or rect"); break;
                 }
             }
         }
@@ -208,6 +212,16 @@ namespace UnityStub
                     return;
                 }
                 Debug.LogWarning("No component with a text on '" + go.name + "'" + where);
+                return;
+            }
+            if (line.Key == "rect")
+            {
+                var n = line.Args.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+                if (!(go.transform is RectTransform rt)) { Debug.LogWarning("No RectTransform on '" + go.name + "'" + where); return; }
+                rt.anchorMin = new Vector2(n[0], n[1]);
+                rt.anchorMax = new Vector2(n[2], n[3]);
+                rt.anchoredPosition = new Vector2(n[4], n[5]);
+                rt.sizeDelta = new Vector2(n[6], n[7]);
                 return;
             }
             int dot = line.Args[0].LastIndexOf('.');
