@@ -1,4 +1,4 @@
-// The player's commands: wait, click, type, toggle, select, tap, drag, key, tree, quit.
+// Part of the Unity player stand-in: the player's commands: wait, click, type, toggle, select, tap, drag, key, tree, quit.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The scenes of the app, built in code (the host's part): what each scene holds that the code reads,
+// Part of the Unity player stand-in: the scenes of the app, built in code (the host's part): what each scene holds that the code reads,
 // written in the stand-in's plain asset format (see stubs/Unity/AssetBundle/AssetBundle.cs) and
 // loaded as a bundle that stays loaded, as the player's built-in scenes would.
 using System.Text;
@@ -57,7 +57,6 @@ prefab messageC {Rect} MessageC
     {
         // Loads the app's assembly, whose types the scenes name.
         System.Reflection.Assembly.Load(typeof(X_Start).Assembly.GetName());
-        SceneManager.BuildOrder.AddRange(new[] { "Start", "Main", "ResourceViewer" });
         AssetBundle.LoadFromMemory(Encoding.UTF8.GetBytes(Text));
     }
 }

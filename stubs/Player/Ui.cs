@@ -1,4 +1,4 @@
-// The player's UI commands (click, type, toggle, select) and the control state that `tree` prints.
+// Part of the Unity player stand-in: the player's UI commands (click, type, toggle, select) and the control state that `tree` prints.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,10 +2,8 @@
 // hosts), written from the callers in src/. The app reaches it through http_proxy, so requests come
 // in proxy form and are dispatched on the URL's path alone. State lives in memory, seeded from data.json.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -360,46 +358,10 @@ class Backend
         const int size = 8;
         uint h = 2166136261;
         foreach (char c in key) h = (h ^ c) * 16777619;
-        var raw = new MemoryStream();
-        for (int y = 0; y < size; y++)
-        {
-            raw.WriteByte(0);
-            for (int x = 0; x < size; x++)
-            {
-                raw.WriteByte((byte)h);
-                raw.WriteByte((byte)(h >> 8));
-                raw.WriteByte((byte)(h >> 16));
-            }
-        }
-        var packed = new MemoryStream();
-        using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
-        var header = new byte[13];
-        BinaryPrimitives.WriteInt32BigEndian(header, size);
-        BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), size);
-        header[8] = 8;
-        header[9] = 2;
+        var pixels = new byte[size * size * 3];
+        for (int i = 0; i < pixels.Length; i++) pixels[i] = (byte)(h >> (8 * (i % 3)));
         var png = new MemoryStream();
-        png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-        Chunk(png, "IHDR", header);
-        Chunk(png, "IDAT", packed.ToArray());
-        Chunk(png, "IEND", Array.Empty<byte>());
+        new StbImageWriteSharp.ImageWriter().WritePng(pixels, size, size, StbImageWriteSharp.ColorComponents.RedGreenBlue, png);
         return png.ToArray();
-    }
-
-    static void Chunk(Stream s, string type, byte[] data)
-    {
-        var b = new byte[4];
-        BinaryPrimitives.WriteInt32BigEndian(b, data.Length);
-        s.Write(b);
-        var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-        s.Write(body);
-        uint crc = 0xFFFFFFFF;
-        foreach (byte x in body)
-        {
-            crc ^= x;
-            for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-        }
-        BinaryPrimitives.WriteUInt32BigEndian(b, ~crc);
-        s.Write(b);
     }
 }

@@ -9,19 +9,12 @@ using System.Text.RegularExpressions;
 // Runs the program as the README starts it: the back-end stand-in and the player with its proxy setting.
 public sealed class Programs : IDisposable
 {
-    public static readonly string Root = FindRoot();
+    public static readonly string Root = UnityStub.Host.RepoRoot;
     static readonly string Config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
     Process server;
     public int Port;
     public readonly List<string> ServerLog = new List<string>();
     public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-
-    static string FindRoot()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
-        throw new InvalidOperationException("Game.sln not found");
-    }
 
     static string Dll(string project, string name) => Path.Combine(Root, "stubs", project, "bin", Config, "net10.0", name + ".dll");
 
@@ -64,10 +57,10 @@ public sealed class Programs : IDisposable
         { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
         if (Port != 0) psi.Environment["http_proxy"] = "http://127.0.0.1:" + Port;
         using var p = Process.Start(psi);
+        var output = p.StandardOutput.ReadToEndAsync();
         var err = p.StandardError.ReadToEndAsync();
-        string output = p.StandardOutput.ReadToEnd();
         if (!p.WaitForExit(120000)) p.Kill(true);
-        return output + err.Result;
+        return output.Result + err.Result;
     }
 
     public void Dispose()

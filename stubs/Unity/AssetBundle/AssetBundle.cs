@@ -89,16 +89,6 @@ namespace UnityEngine
 
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => new AssetBundleCreateRequest(binary);
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (!System.IO.File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            return LoadFromMemory(System.IO.File.ReadAllBytes(path));
-        }
-
         public T LoadAsset<T>(string name) where T : Object => (T)assets.Find(name, typeof(T));
         public Object[] LoadAllAssets() => assets.All();
 

@@ -55,10 +55,8 @@ namespace UnityEngine
         // IEnumerator stops nothing, as in Unity.
         public void StopCoroutine(IEnumerator routine) => UnityStub.Engine.StopCoroutines(this, c => c.Routine == routine);
         public void StopCoroutine(Coroutine routine) => UnityStub.Engine.StopCoroutines(this, c => c == routine);
-        public void StopAllCoroutines() => UnityStub.Engine.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => UnityStub.Engine.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => UnityStub.Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => UnityStub.Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => UnityStub.Engine.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => UnityStub.Engine.IsInvoking(this, methodName);

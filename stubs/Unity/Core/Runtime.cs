@@ -47,10 +47,7 @@ namespace UnityEngine
         public static string persistentDataPath => UnityStub.Host.PersistentDataPath;
         public static string temporaryCachePath => persistentDataPath + "/cache";
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
         public static event Action lowMemory;
@@ -76,22 +73,16 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get => orientationField; set { if (value != ScreenOrientation.AutoRotation) orientationField = value; } }
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static float dpi => 440f;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, message);
         public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -136,7 +127,6 @@ namespace UnityEngine
             Save();
         }
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue)
@@ -147,9 +137,6 @@ namespace UnityEngine
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue)
             => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -183,7 +170,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && pressedThisFrame;
         public static bool GetMouseButtonUp(int button) => button == 0 && releasedThisFrame;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static float GetAxis(string axisName)
         {
             switch (axisName)
@@ -194,7 +180,6 @@ namespace UnityEngine
                 default: return 0f;
             }
         }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => down || pressedThisFrame || releasedThisFrame ? 1 : 0;
         public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
         public static Touch GetTouch(int index)
@@ -208,7 +193,6 @@ namespace UnityEngine
         // Fed by the player once a frame, before the scripts run.
         public static class Feed
         {
-            public static void BeginFrame() { }
             public static void EndFrame()
             {
                 lastPointer = pointer;
@@ -220,8 +204,6 @@ namespace UnityEngine
             public static void Press(Vector2 p) { pointer = lastPointer = p; down = true; pressedThisFrame = true; }
             public static void Release() { down = false; releasedThisFrame = true; }
             public static void Key(KeyCode k) => keysDown.Add(k);
-            public static void Scroll(float delta) => scroll = delta;
-            public static bool IsDown => down;
         }
     }
 

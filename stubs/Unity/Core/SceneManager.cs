@@ -17,8 +17,6 @@ namespace UnityEngine.SceneManagement
         public string path => "Assets/Scenes/" + name + ".unity";
         public bool isLoaded => SceneManager.loaded.Contains(handle);
         public bool IsValid() => handle != 0;
-        public int buildIndex => SceneManager.BuildIndexOf(name);
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
@@ -30,7 +28,6 @@ namespace UnityEngine.SceneManagement
     {
         // Scene name -> code that creates its objects; the player fills this (the host's part).
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
-        public static readonly List<string> BuildOrder = new List<string>();
         internal static readonly List<int> loaded = new List<int>();
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         internal const int DontDestroyScene = -1;
@@ -41,12 +38,10 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
 
         internal static string NameOf(int handle) => handle == DontDestroyScene ? "DontDestroyOnLoad" : names.TryGetValue(handle, out var n) ? n : "";
-        internal static int BuildIndexOf(string name) => BuildOrder.IndexOf(name);
 
         public static int sceneCount => loaded.Count;
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetActiveScene() => new Scene(ActiveHandle);
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; ActiveHandle = scene.Handle; return true; }
         public static Scene GetSceneByName(string name)
         {
             foreach (var h in loaded) if (names[h] == name) return new Scene(h);

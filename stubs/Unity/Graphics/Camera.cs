@@ -39,7 +39,6 @@ namespace UnityEngine
 
         // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main => AllEnabled().FirstOrDefault(c => c.CompareTag("MainCamera"));
-        public static Camera[] allCameras => AllEnabled().ToArray();
         static IEnumerable<Camera> AllEnabled()
             => GameObject.all.Where(g => g && g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled);
 

@@ -39,9 +39,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 
         // A property the shader would declare: here, one that was set.
         public bool HasProperty(string name) => props.ContainsKey(name) || props.ContainsKey(name + "_ST");
@@ -51,7 +49,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => Get(name, 0f);
         public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
 
@@ -62,7 +59,6 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { var st = ST(name); props[name + "_ST"] = new Vector4(st.x, st.y, value.x, value.y); }
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
         // Takes the other material's properties and keywords (Unity copies them whatever the shaders).
         public void CopyPropertiesFromMaterial(Material mat)

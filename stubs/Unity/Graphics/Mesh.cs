@@ -32,15 +32,6 @@ namespace UnityEngine
                 RecalculateBounds();
             }
         }
-        public int subMeshCount
-        {
-            get => subMeshes.Count;
-            set
-            {
-                while (subMeshes.Count > value) subMeshes.RemoveAt(subMeshes.Count - 1);
-                while (subMeshes.Count < value) subMeshes.Add(new int[0]);
-            }
-        }
         public void SetTriangles(int[] triangles, int submesh)
         {
             subMeshes[submesh] = Copy(triangles);

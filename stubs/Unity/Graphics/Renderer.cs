@@ -26,7 +26,6 @@ namespace UnityEngine
                 mats[0] = value;
             }
         }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
 
         public Material material
         {

@@ -11,7 +11,6 @@ using Unity.Collections;
 namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
@@ -19,7 +18,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class RenderTexture : Texture
@@ -82,14 +80,6 @@ namespace UnityEngine
             if (fmt == TextureFormat.RGBA32) raw[o + 3] = c.a;
         }
 
-        // Out-of-range coordinates wrap or clamp as the wrap mode says.
-        public Color GetPixel(int x, int y)
-        {
-            if (w == 0 || h == 0) return Color.clear;
-            x = wrapMode == TextureWrapMode.Repeat ? ((x % w) + w) % w : Mathf.Clamp(x, 0, w - 1);
-            y = wrapMode == TextureWrapMode.Repeat ? ((y % h) + h) % h : Mathf.Clamp(y, 0, h - 1);
-            return Read(y * w + x);
-        }
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < w && y < h) Write(y * w + x, color);

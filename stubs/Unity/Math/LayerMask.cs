@@ -41,22 +41,5 @@ namespace UnityEngine
             }
             return -1;
         }
-
-        // The name of a layer, or "" if it has none.
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length && names[layer] != null ? names[layer] : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

@@ -21,15 +21,5 @@ namespace UnityEngine
             if (minInclusive < maxExclusive) return (int)(minInclusive + rng.NextInt64((long)maxExclusive - minInclusive));
             return (int)(minInclusive - rng.NextInt64((long)minInclusive - maxExclusive));
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = rng.NextDouble() * 2 * System.Math.PI;
-                float r = (float)System.Math.Sqrt(rng.NextDouble());
-                return new Vector2(r * (float)System.Math.Cos(angle), r * (float)System.Math.Sin(angle));
-            }
-        }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
         bool focused;
 
         public string text { get => m_Text; set => SetText(value); }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text); } }
         public ContentType contentType
         {
             get => m_ContentType;
@@ -43,9 +42,7 @@ namespace UnityEngine.UI
             get => m_InputType;
             set { m_InputType = value; m_ContentType = ContentType.Custom; ShowText(); }
         }
-        public bool isFocused => focused;
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 
         public void ActivateInputField()
         {

@@ -121,16 +121,6 @@ namespace UnityEngine.UI
                 if (t != toggle) t.Set(false, sendCallback);
         }
 
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn).ToArray();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in toggles.ToArray()) t.Set(false, sendCallback);
-            m_AllowSwitchOff = old;
-        }
-
         void EnsureValidState()
         {
             if (!m_AllowSwitchOff && !AnyTogglesOn() && toggles.Count > 0)
@@ -178,9 +168,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
         public float normalizedValue
         {
