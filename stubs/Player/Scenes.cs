@@ -3,7 +3,6 @@
 // loaded as a bundle that stays loaded, as the player's built-in scenes would.
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public static class Scenes
 {
