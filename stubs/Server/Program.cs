@@ -67,10 +67,15 @@ app.MapGet("/api/goods/qr/id/{id:int}", (HttpRequest r, int id) =>
     lock (back) known = back.Row("goods", "goods_id", id) != null;
     return known ? Results.Bytes(Backend.Png(r.Path), "image/png") : Results.NotFound();
 });
-// Catalogue files: images get a small PNG, models and bundles an empty placeholder body.
-app.MapGet("/uploads/{**file}", (HttpRequest r, string file) => Backend.IsImage(file)
-    ? Results.Bytes(Backend.Png(r.Path), "image/png")
-    : Results.Bytes(Array.Empty<byte>(), "application/octet-stream"));
+// Catalogue files: images get a small PNG; a goods or sample room model URL a plain bundle built from
+// its row (Backend.Model); any other file an empty placeholder body.
+app.MapGet("/uploads/{**file}", (HttpRequest r, string file) =>
+{
+    if (Backend.IsImage(file)) return Results.Bytes(Backend.Png(r.Path), "image/png");
+    string model;
+    lock (back) model = back.Model(r.Path);
+    return Results.Bytes(model == null ? Array.Empty<byte>() : Encoding.UTF8.GetBytes(model), "application/octet-stream");
+});
 // Bundle update files under UrlUtil.SERVER_RES: a version json that lists no changed bundles.
 app.MapGet("/down/appRes/appUpdate/demoapp/demoapp_test/res/{**file}", (string file) => file.EndsWith(".json")
     ? Json(() => back.BundleUpdate)
@@ -346,6 +351,45 @@ class Backend
             }
         }
         return Ok();
+    }
+
+    /// <summary>
+    /// The model bundle (plain asset format, see stubs/Unity/AssetBundle/AssetBundle.cs) of the goods or
+    /// sample room whose source URL has this path, or null. A goods is one prefab: a blank box of its
+    /// length x height x width (mm, as metres) standing on the origin, with a BoxCollider on the root. A
+    /// sample room is a scene named after its scene_name: a floor, four walls and a top as boxes.
+    /// </summary>
+    public string Model(string path)
+    {
+        bool Named(JsonObject row) => new[] { "source_url_android", "source_url_ios" }
+            .Any(k => ((string)row[k] ?? "").EndsWith(path, StringComparison.Ordinal));
+        string F(double v) => v.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
+        string file = path.Substring(path.LastIndexOf('/') + 1);
+        var goods = tables["goods"].FirstOrDefault(Named);
+        if (goods != null)
+        {
+            double l = (int)goods["length"] / 1000.0, h = (int)goods["height"] / 1000.0, w = (int)goods["width"] / 1000.0;
+            // The prefab comes first: the app hands on the bundle's first asset.
+            return $"bundle {file}\nprefab goods_{goods["goods_id"]} UnityEngine.BoxCollider\n"
+                + $"  field UnityEngine.BoxCollider.size {F(l)},{F(h)},{F(w)}\n  field UnityEngine.BoxCollider.center 0,{F(h / 2)},0\n"
+                + $"  child box UnityEngine.MeshFilter UnityEngine.MeshRenderer\n    position 0 {F(h / 2)} 0\n    scale {F(l)} {F(h)} {F(w)}\n"
+                + "    field UnityEngine.MeshFilter.sharedMesh box\n    field UnityEngine.MeshRenderer.sharedMaterial blank\nmesh box\nmaterial blank\n";
+        }
+        var room = tables["sample_room"].FirstOrDefault(Named);
+        if (room == null) return null;
+        const double x = 6, y = 2.8, z = 5, t = 0.1;
+        var parts = new (string name, double px, double py, double pz, double sx, double sy, double sz)[]
+        {
+            ("floor", 0, -t / 2, 0, x, t, z), ("top", 0, y + t / 2, 0, x, t, z),
+            ("wall_n", 0, y / 2, z / 2 + t / 2, x, y, t), ("wall_s", 0, y / 2, -z / 2 - t / 2, x, y, t),
+            ("wall_e", x / 2 + t / 2, y / 2, 0, t, y, z), ("wall_w", -x / 2 - t / 2, y / 2, 0, t, y, z),
+        };
+        var text = new StringBuilder($"bundle {file}\nmesh box\nmaterial blank\nscene {room["scene_name"]}\n  child {room["scene_name"]}\n");
+        foreach (var p in parts)
+            text.Append($"    child {p.name} UnityEngine.MeshFilter UnityEngine.MeshRenderer UnityEngine.BoxCollider\n")
+                .Append($"      position {F(p.px)} {F(p.py)} {F(p.pz)}\n      scale {F(p.sx)} {F(p.sy)} {F(p.sz)}\n")
+                .Append("      field UnityEngine.MeshFilter.sharedMesh box\n      field UnityEngine.MeshRenderer.sharedMaterial blank\n");
+        return text.ToString();
     }
 
     public static bool IsImage(string file) =>

@@ -15,15 +15,18 @@
 //     field TYPE.MEMBER VALUE  sets a field or property of the object's TYPE component to the asset
 //                            VALUE of this bundle (its GameObject, or its component of the member's type)
 //                            or, if no asset has that name, to the object at path VALUE under the
-//                            prefab's root; a list member gets VALUE appended
+//                            prefab's root; a list member gets VALUE appended. A Vector3, number, bool
+//                            or enum member takes VALUE as a literal ("X,Y,Z" for a Vector3)
 //     click TYPE.METHOD      the object's onClick (a Button) calls the public METHOD of the nearest TYPE
 //                            component on the object or its parents (a persistent listener)
 //     rect MINX MINY MAXX MAXY X Y W H   the RectTransform's anchorMin, anchorMax, anchoredPosition and
 //                            sizeDelta ("rect 0 0 1 1 0 0 0 0" fills the parent); without it 100x100
 //                            at the parent's centre
+//     position X Y Z, scale X Y Z   the Transform's localPosition and localScale
 //   scene NAME               a scene that SceneManager can load while the bundle is loaded; its `child`
 //                            lines are the scene's root objects, written as prefabs are
 //   texture NAME, material NAME   a blank Texture2D (2x2) or Material
+//   mesh NAME                a unit cube Mesh centred on the origin (for a MeshFilter's sharedMesh)
 //   manifest                 the AssetBundleManifest asset ("AssetBundleManifest"), with lines
 //     depends BUNDLE [DEPENDENCY ...]   a bundle and its direct dependencies (NAME.VARIANT names a variant)
 // A child of an object with a RectTransform gets a RectTransform too. When a prefab is built, every null

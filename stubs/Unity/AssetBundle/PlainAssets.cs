@@ -79,6 +79,7 @@ namespace UnityStub
                         break;
                     case "texture":
                     case "material":
+                    case "mesh":
                         Check(entry, entry.Args.Length == 1 && entry.Children.Count == 0, entry.Key + " NAME");
                         result.assets.Add(entry);
                         break;
@@ -86,7 +87,7 @@ namespace UnityStub
                         foreach (var d in entry.Children) Check(d, d.Key == "depends" && d.Args.Length >= 1, "depends BUNDLE [DEPENDENCY ...]");
                         result.assets.Add(entry);
                         break;
-                    default: Check(entry, false, "bundle, prefab, scene, texture, material or manifest"); break;
+                    default: Check(entry, false, "bundle, prefab, scene, texture, material, mesh or manifest"); break;
                 }
             }
             if (result.assets.Count + result.scenes.Count == 0) throw new FormatException("no assets");
@@ -108,7 +109,11 @@ namespace UnityStub
                     case "rect":
                         Check(l, l.Args.Length == 8 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), "rect MINX MINY MAXX MAXY X Y W H");
                         break;
-                    default: Check(l, false, "child, inactive, text, field, click or rect"); break;
+                    case "position":
+                    case "scale":
+                        Check(l, l.Args.Length == 3 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), l.Key + " X Y Z");
+                        break;
+                    default: Check(l, false, "child, inactive, text, field, click, rect, position or scale"); break;
                 }
             }
         }
@@ -152,6 +157,7 @@ namespace UnityStub
             {
                 case "texture": obj = new Texture2D(2, 2); break;
                 case "material": obj = new Material(Shader.Find("Standard")); break;
+                case "mesh": obj = GameObject.CubeMesh(); break;
                 case "manifest": return built[entry] = new AssetBundleManifest(entry.Children.ToDictionary(d => d.Args[0], d => d.Args.Skip(1).ToArray()));
                 default: return BuildPrefab(entry);
             }
@@ -224,6 +230,13 @@ namespace UnityStub
                 rt.sizeDelta = new Vector2(n[6], n[7]);
                 return;
             }
+            if (line.Key == "position" || line.Key == "scale")
+            {
+                var v = line.Args.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+                if (line.Key == "position") go.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+                else go.transform.localScale = new Vector3(v[0], v[1], v[2]);
+                return;
+            }
             int dot = line.Args[0].LastIndexOf('.');
             var type = FindType(line.Args[0].Substring(0, dot));
             string member = line.Args[0].Substring(dot + 1);
@@ -243,6 +256,25 @@ namespace UnityStub
             var prop = comp == null || field != null ? null : comp.GetType().GetProperty(member, Members);
             var memberType = field?.FieldType ?? (prop != null && prop.CanWrite ? prop.PropertyType : null);
             if (memberType == null) { Debug.LogWarning("No member " + line.Args[0] + " on '" + go.name + "'" + where); return; }
+            if (memberType == typeof(Vector3) || memberType.IsPrimitive || memberType.IsEnum)
+            {
+                var n = line.Args[1].Split(',');
+                object literal;
+                try
+                {
+                    literal = memberType == typeof(Vector3)
+                        ? new Vector3(float.Parse(n[0], CultureInfo.InvariantCulture), float.Parse(n[1], CultureInfo.InvariantCulture), float.Parse(n[2], CultureInfo.InvariantCulture))
+                        : memberType.IsEnum ? Enum.Parse(memberType, line.Args[1]) : System.Convert.ChangeType(line.Args[1], memberType, CultureInfo.InvariantCulture);
+                }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+                {
+                    Debug.LogWarning("Bad value " + line.Args[1] + " for " + line.Args[0] + where);
+                    return;
+                }
+                if (field != null) field.SetValue(comp, literal);
+                else prop.SetValue(comp, literal);
+                return;
+            }
             Object value = Find(line.Args[1], typeof(Object)) ?? root.transform.Find(line.Args[1])?.gameObject;
             var elem = ElementType(memberType);
             var converted = Convert(value, elem ?? memberType);

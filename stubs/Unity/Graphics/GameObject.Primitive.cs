@@ -20,8 +20,8 @@ namespace UnityEngine
             return go;
         }
 
-        // Four vertices per face, so each face keeps its own normal; wound clockwise seen from outside.
-        static Mesh CubeMesh()
+        // A unit cube centred on the origin (also the plain asset format's `mesh`). Four vertices per face, so each face keeps its own normal; wound clockwise seen from outside.
+        internal static Mesh CubeMesh()
         {
             var verts = new List<Vector3>();
             var uvs = new List<Vector2>();
