@@ -210,10 +210,9 @@ public class HttPItemX
                 }
             }
             yield return www.SendWebRequest();
-            // On failure callback is never invoked, so a caller cannot rely on it to learn of an
-            // error.
             if (www.isNetworkError || www.isHttpError || www.downloadHandler == null)
             {
+                callback?.Invoke(null);
                 Debug.Log(www.error);
             }
             else
@@ -286,10 +285,9 @@ public class HttPItemX
                 }
             }
             yield return www.SendWebRequest();
-            // On failure callback is never invoked, so a caller cannot rely on it to learn of an
-            // error.
             if (www.isNetworkError || www.isHttpError)
             {
+                callback?.Invoke(null);
                 Debug.Log(www.error);
             }
             else

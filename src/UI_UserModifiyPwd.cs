@@ -122,9 +122,13 @@ public class UI_UserModifiyPwd : X_UIBase
     }
     void RegisterCallback(object obj)
     {
-        // Only a null response stops here. The response body is not read before the success
-        // prompt.
         if (obj == null) return;
+        HTTPPacketAck<object> data = Newtonsoft.Json.JsonConvert.DeserializeObject<HTTPPacketAck<object>>(obj.ToString());
+        if (data.code != 200)
+        {
+            X_SingletonMonoBehaviour<MesMgr>.Instance.CreateBt(new MesSet("提示", data.msg));
+            return;
+        }
 
         X_SingletonMonoBehaviour<MesMgr>.Instance.CreateBt(
             new MesSet("提示", "修改成功，确定并登录..."),

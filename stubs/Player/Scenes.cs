@@ -48,6 +48,14 @@ scene Main
 scene ResourceViewer
   child ResourceViewerMgr ResourceViewerMgr
 prefab messageA {Rect} MessageA
+  child sureObj {Rect}
+    child onlySureB {Rect} {U}UI.Image {U}UI.Button
+  child sureCanObj {Rect}
+    child sureB {Rect} {U}UI.Image {U}UI.Button
+    child cancelB {Rect} {U}UI.Image {U}UI.Button
+  field MessageA.onlySureB sureObj/onlySureB
+  field MessageA.sureB sureCanObj/sureB
+  field MessageA.cancelB sureCanObj/cancelB
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC
 ";

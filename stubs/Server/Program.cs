@@ -1,6 +1,7 @@
 // Stand-in for the app's back end (www.home-b.example/api, www.velvefen.example/api, the resource
 // hosts), written from the callers in src/. The app reaches it through http_proxy, so requests come
-// in proxy form and are dispatched on the URL's path alone. State lives in memory, seeded from data.json.
+// in proxy form and are dispatched on the URL's path alone. State lives in memory, seeded from data.json
+// (the catalogue) and users.json (the accounts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +25,9 @@ for (int i = 0; i + 1 < args.Length; i++)
     if (args[i] == "--port") port = int.Parse(args[++i]);
     else if (args[i] == "--data") dataDir = args[++i];
 }
-var back = new Backend(JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json"))).AsObject());
+// The accounts come from users.json beside data.json, or the one the server ships with.
+string usersFile = Path.Combine(File.Exists(Path.Combine(dataDir, "users.json")) ? dataDir : AppContext.BaseDirectory, "users.json");
+var back = new Backend(JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json"))).AsObject(), JsonNode.Parse(File.ReadAllText(usersFile)).AsArray());
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.ClearProviders();
@@ -100,11 +103,11 @@ class Backend
     readonly List<string> shares = new();
     public readonly JsonObject BundleUpdate;
 
-    public Backend(JsonObject data)
+    public Backend(JsonObject data, JsonArray userRows)
     {
         foreach (var t in data["tables"].AsObject())
             tables[t.Key] = t.Value.AsArray().Select(n => n.AsObject()).ToList();
-        foreach (var u in data["users"].AsArray())
+        foreach (var u in userRows)
         {
             var user = new User
             {

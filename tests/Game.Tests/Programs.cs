@@ -53,12 +53,27 @@ public sealed class Programs : IDisposable
         Directory.CreateDirectory(Data);
         string file = Path.Combine(Data, "script.txt");
         File.WriteAllLines(file, script);
+        return Run(file, null);
+    }
+
+    // Runs the player on commands typed one by one on its standard input, as a user at the console
+    // does: each is taken from the sequence only when the one before was sent, so a later command may
+    // wait for what the run has shown so far (an SMS code in ServerLog).
+    public string PlayTyped(IEnumerable<string> commands) => Run("", commands);
+
+    string Run(string file, IEnumerable<string> typed)
+    {
         var psi = new ProcessStartInfo("dotnet", $"{Dll("Player", "Player")} --data {Data} {file}")
-        { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+        { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = typed != null, UseShellExecute = false };
         if (Port != 0) psi.Environment["http_proxy"] = "http://127.0.0.1:" + Port;
         using var p = Process.Start(psi);
         var output = p.StandardOutput.ReadToEndAsync();
         var err = p.StandardError.ReadToEndAsync();
+        if (typed != null)
+        {
+            foreach (var line in typed) { p.StandardInput.WriteLine(line); p.StandardInput.Flush(); }
+            p.StandardInput.Close();
+        }
         if (!p.WaitForExit(120000)) p.Kill(true);
         return output.Result + err.Result;
     }

@@ -20,7 +20,7 @@ public class SyncTests
         return db.ExecuteScalar<int>("select count(*) from model_" + table);
     }
 
-    static JsonObject Memory(Programs run) =>
+    internal static JsonObject Memory(Programs run) =>
         JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Path.Combine(run.Data, "PlayerPrefs.json")))["PlayerMemoryInfo"]).AsObject();
 
     static string Sent(Func<string, string> rows, long since) =>
