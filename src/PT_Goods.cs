@@ -251,7 +251,7 @@ public class PT_Goods : X_UIBase
         //add goodsMode
         if (goodsMode.goodsMode.ContainsKey(goodsType))
         {
-            goodsMode.goodsMode[goodsType].Clear();
+            goodsMode.goodsMode[goodsType] = new List<int>();
         }
         else
         {
@@ -280,8 +280,7 @@ public class PT_Goods : X_UIBase
     List<bool> sort = new List<bool>();
 
     /// <summary>
-    /// goodsModels is never used afterwards, and OnOverrideGoods(true) re-sorts goodsList by
-    /// goods_order, so the chosen order does not reach the list.
+    /// Shows goodsList in the chosen order; option 0 goes back to the goods_order order.
     /// </summary>
     void OnSort(int n)
     {
@@ -290,7 +289,7 @@ public class PT_Goods : X_UIBase
         switch (n)
         {
             case 0:
-                goodsModels = goodsList;
+                goodsModels = goodsList.OrderBy(a => a.goods_order).ToList();
                 break;
             case 1:
                 if (sort[n])
@@ -317,13 +316,14 @@ public class PT_Goods : X_UIBase
                 break;
         }
 
-        OnOverrideGoods(true);
+        goodsList = goodsModels;
+        osaScrlol.Init(goodsList, 2);
     }
 
     GoodsMode _goodsMode;
     /// <summary>
     /// islist false reloads from the database only when the filter differs from the snapshot in
-    /// _goodsMode; the copy keeps later in-place edits of goodsMode from matching the snapshot.
+    /// _goodsMode; a filter change puts a new list in goodsMode, so it never matches the snapshot's.
     /// </summary>
     public void OnOverrideGoods(bool islist = false)
     {

@@ -23,6 +23,7 @@ public class PT_GoodsCase : X_UIBase
     public Text objName;
     public Text size;
     public Text brand;
+    public RawImage img;
     public Button arBtn;
     public Button caseBtn;
     public Button callBtn;
@@ -180,6 +181,8 @@ public class PT_GoodsCase : X_UIBase
             }
             loadImageTask = new TaskX(ImageLoad.LoadImageIE(UTool.Directory_Goods, _model_goods.goods_id.ToString(), _model_goods.images, (Texture2D sp) =>
             {
+                img.texture = sp;
+                updateCicle.SetActive(false);
             }, true), true);
         }
         else
@@ -200,12 +203,9 @@ public class PT_GoodsCase : X_UIBase
 
 
             yield return null;
-
-            brand.text = X_SqlMgr.RectStringCET(_model_goods.brand);
-            size.text = _model_goods.length + "*" + _model_goods.width + "*" + _model_goods.height + "(mm)";
-
-
         }
+        brand.text = X_SqlMgr.RectStringCET(_model_goods.brand);
+        size.text = _model_goods.length + "*" + _model_goods.width + "*" + _model_goods.height + "(mm)";
 
         StopCoroutine(LoadM(_model_goods));
     }

@@ -160,8 +160,8 @@ public class PT_Sample : X_UIBase
     }
     public void OnOverrideGoods()
     {
-        // Runs after every choice, so sample_order decides the final order shown.
-        currlist.Sort((a,b)=>
+        // The merged list is shown by sample_order; a sorted copy keeps its order.
+        if (currlist == list) currlist.Sort((a,b)=>
         {
             return a.sample_order < b.sample_order ? -1 : 1;
         });
@@ -173,7 +173,7 @@ public class PT_Sample : X_UIBase
     /// </summary>
     public void EnterDesign(model_sample_room msr,model_sample ms)
     {
-        Debug.Log("sample room id..."+ msr.sample_room_id+"  sample id..."+msr.sample_id);
+        Debug.Log("sample room id..."+ msr?.sample_room_id+"  sample id..."+msr?.sample_id);
         // Entering design needs a valid source url for the room. Otherwise a message is shown and
         // nothing opens.
         if (msr == null||X_SqlMgr.GetSourceUrl(msr).IsValid()==false)

@@ -47,6 +47,18 @@ scene Main
   child X_Main X_Main
 scene ResourceViewer
   child ResourceViewerMgr ResourceViewerMgr
+    child view
+      child resourceCamera {U}Camera SimpleMouseScrollWheel
+        position 0 1 -3
+        field SimpleMouseScrollWheel.target cameraTarget
+        field SimpleMouseScrollWheel.sunLight view/DirectionalLight
+      child DirectionalLight {U}Light
+      child ShowD
+    child cameraTarget
+    child container
+    field ResourceViewerMgr.resourceCamera view/resourceCamera
+    field ResourceViewerMgr.DirectionalLight view/DirectionalLight
+    field ResourceViewerMgr.ShowD view/ShowD
 prefab messageA {Rect} MessageA
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC

@@ -12,6 +12,7 @@
 //     inactive               the object starts inactive
 //     text STRING            the object's text (the first component with a string `text` property;
 //                            "\n" in STRING is a line break)
+//     option STRING          appends an option to the object's Dropdown
 //     field TYPE.MEMBER VALUE  sets a field or property of the object's TYPE component to the asset
 //                            VALUE of this bundle (its GameObject, or its component of the member's type)
 //                            or, if no asset has that name, to the object at path VALUE under the

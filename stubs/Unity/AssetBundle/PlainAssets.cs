@@ -104,6 +104,7 @@ namespace UnityStub
                     case "child": CheckObject(l); break;
                     case "inactive": Check(l, l.Args.Length == 0 && l.Children.Count == 0, "inactive"); break;
                     case "text": Check(l, l.Children.Count == 0, "text STRING"); break;
+                    case "option": Check(l, l.Children.Count == 0, "option STRING"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
                     case "rect":
@@ -113,7 +114,7 @@ namespace UnityStub
                     case "scale":
                         Check(l, l.Args.Length == 3 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), l.Key + " X Y Z");
                         break;
-                    default: Check(l, false, "child, inactive, text, field, click, rect, position or scale"); break;
+                    default: Check(l, false, "child, inactive, text, option, field, click, rect, position or scale"); break;
                 }
             }
         }
@@ -218,6 +219,12 @@ namespace UnityStub
                     return;
                 }
                 Debug.LogWarning("No component with a text on '" + go.name + "'" + where);
+                return;
+            }
+            if (line.Key == "option")
+            {
+                if (go.GetComponent<UnityEngine.UI.Dropdown>() is UnityEngine.UI.Dropdown dropdown) dropdown.options.Add(new UnityEngine.UI.Dropdown.OptionData(line.Rest));
+                else Debug.LogWarning("No Dropdown on '" + go.name + "'" + where);
                 return;
             }
             if (line.Key == "rect")
