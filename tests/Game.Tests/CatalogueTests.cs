@@ -25,11 +25,11 @@ public class CatalogueTests
     [Fact]
     public void HomePageChipFiltersTheGoods()
     {
-        string log = Play("wait 3", "tree pt_homepage/osa", "toggle typesP/zuoju on", "wait 0.5", "tree mesP", "tree Content/row(Clone)", "quit");
+        string log = Play("wait 3", "tree pt_homepage/osa", "toggle typesP/zuoju on", "wait 0.5", "tree header(Clone)/chips", "tree Content/row(Clone)", "quit");
         string all = Part(log, "tree pt_homepage/osa");
         Assert.Matches("objName \"布艺三人沙发\"\\n\\s+price \"¥:4999\"", all);
         Assert.Contains("img [image 8x8]", all);
-        Assert.Matches("label \"单椅\"[^>]*label \"凳子\"", Part(log, "tree mesP"));
+        Assert.Matches("label \"单椅\"[^>]*label \"凳子\"", Part(log, "tree header(Clone)/chips"));
         string chosen = Part(log, "tree Content/row(Clone)");
         Assert.Contains("北欧单椅", chosen);
         Assert.Contains("实木圆凳", chosen);
