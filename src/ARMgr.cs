@@ -302,6 +302,7 @@ public class ARMgr : X_SingletonMonoBehaviour<ARMgr>
         // The lambda takes one argument, so this resolves to the private overload with
         // Action<GameObject>. That overload has no progress callback.
         CreateGoods(currGoods, null,(go)=> {
+            if (go == null) { act?.Invoke(); return; }
             AddToPool(currGoods.goods_id.ToString(), go, act);
         });
     }

@@ -77,7 +77,7 @@ public class PT_AR : X_UIBase
 
         SelectT.onValueChanged.AddListener(SelectTOnclick);
 
-        toZeroB.onClick.AddListener(() => { ToZeroBOnclick(); });
+        toZeroB.onClick.AddListener(ToZeroBOnclick);
 
         ts_CloseB.onClick.AddListener(() => { OnTsCloseB(false); });
 
@@ -317,6 +317,8 @@ public class PT_AR : X_UIBase
     void OnError(string error)
     {
         X_SingletonMonoBehaviour<X_WindowManager>.Instance.SetUIDisplay(true, false);
+        if (jt_Panel && !jt_Panel.activeInHierarchy)
+            jt_Panel.SetActive(true);
         if (jt_Panel_title)
             jt_Panel_title.text = "保持图片失败";
         if (jt_Panel_url)
@@ -360,8 +362,6 @@ public class PT_AR : X_UIBase
                     // callback decides whether to open real AR.
                     X_SingletonMonoBehaviour<ARMgr>.Instance.CheckRealAr(false, () =>
                     {
-                        ARMgr.isSupportAr = true;
-
                         if (ARMgr.isSupportAr)
                         {
                             OpenRealAr();

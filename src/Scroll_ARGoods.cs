@@ -218,7 +218,7 @@ public class Scroll_ARGoods : MonoBehaviour
     {
         // The goods query and list rebuild are skipped while the filter equals the one last
         // loaded.
-        if (goodsMode_c != null && goodsMode_c.EqualX(_goodsMode))
+        if (goodsMode_c != null && goodsMode_c.EqualX(_goodsMode) && _goodsMode.EqualX(goodsMode_c))
         {
             return;
         }

@@ -99,8 +99,8 @@ public class UI_RootBottom : X_UIBase {
                     break;
             }
             selectId = i;
-            // lastSelectId is the tab to return to if AR is refused.
-            lastSelectId = selectId;
+            // lastSelectId is the tab to return to if AR is refused, so entering AR keeps it.
+            if (i != 2) lastSelectId = selectId;
         }
     }
 

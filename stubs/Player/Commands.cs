@@ -1,4 +1,4 @@
-// Part of the Unity player stand-in: the player's commands: wait, click, type, toggle, select, tap, drag, key, tree, quit.
+// Part of the Unity player stand-in: the player's commands: wait, click, type, toggle, select, tap, drag, key, tree, device, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -30,6 +30,12 @@ public class Commands
             case "quit": Host.QuitRequested = true; break;
             case "tree": Tree(arg); break;
             case "key": Input.Feed.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            // The device's settings, as its user would change them: `device ar off`, `device camera off`.
+            case "device":
+                if (arg == "ar") Device.ArSupported = rest == "on";
+                else if (arg == "camera") Device.CameraGranted = rest == "on";
+                else Console.WriteLine("usage: device ar|camera on|off");
+                break;
             case "tap":
             {
                 var p = new Vector2(F(arg), F(rest));

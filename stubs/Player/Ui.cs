@@ -125,6 +125,12 @@ public static class Ui
                 case ScrollRect sr when sr.enabled: parts.Add("[scroll]"); break;
             }
         }
+        // Where a camera, a light or a 3D object is seen: its world position and rotation.
+        if (go.GetComponent<Camera>() || go.GetComponent<Light>() || go.GetComponent<Collider>())
+        {
+            Vector3 p = go.transform.position, r = go.transform.eulerAngles;
+            parts.Add(FormattableString.Invariant($"[at {p.x:0.##},{p.y:0.##},{p.z:0.##} rot {r.x:0.#},{r.y:0.#},{r.z:0.#}]"));
+        }
         return string.Join(" ", parts);
     }
 

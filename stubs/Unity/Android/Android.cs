@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Android's Permission and UnityEngine's Java bridge (AndroidJavaObject,
 // AndroidJavaClass, AndroidJavaRunnable), written from the callers in src/. The device has granted
-// every permission. There is no Java VM: a Java call is logged and answers the default value.
+// every permission, the camera unless UnityStub.Device.CameraGranted is off. There is no Java VM: a Java call is logged and answers the default value.
 using System.Linq;
 
 namespace UnityEngine.Android
@@ -11,9 +11,10 @@ namespace UnityEngine.Android
         public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
         public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
 
-        public static bool HasUserAuthorizedPermission(string permission) => true;
+        public static bool HasUserAuthorizedPermission(string permission) => permission != Camera || UnityStub.Device.CameraGranted;
 
-        public static void RequestUserPermission(string permission) => Debug.Log("Permission granted: " + permission);
+        public static void RequestUserPermission(string permission)
+            => Debug.Log((HasUserAuthorizedPermission(permission) ? "Permission granted: " : "Permission denied: ") + permission);
     }
 }
 

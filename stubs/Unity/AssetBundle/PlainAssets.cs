@@ -106,6 +106,7 @@ namespace UnityStub
                     case "text": Check(l, l.Children.Count == 0, "text STRING"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
+                    case "layer": Check(l, l.Args.Length == 1 && LayerMask.NameToLayer(l.Args[0]) >= 0, "layer NAME"); break;
                     case "rect":
                         Check(l, l.Args.Length == 8 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), "rect MINX MINY MAXX MAXY X Y W H");
                         break;
@@ -228,6 +229,11 @@ namespace UnityStub
                 rt.anchorMax = new Vector2(n[2], n[3]);
                 rt.anchoredPosition = new Vector2(n[4], n[5]);
                 rt.sizeDelta = new Vector2(n[6], n[7]);
+                return;
+            }
+            if (line.Key == "layer")
+            {
+                go.layer = LayerMask.NameToLayer(line.Args[0]);
                 return;
             }
             if (line.Key == "position" || line.Key == "scale")

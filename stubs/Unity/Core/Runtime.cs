@@ -55,7 +55,7 @@ namespace UnityEngine
 
         // The device stand-in grants what it is asked for.
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) => new AsyncOperation();
-        public static bool HasUserAuthorization(UserAuthorization mode) => true;
+        public static bool HasUserAuthorization(UserAuthorization mode) => mode != UserAuthorization.WebCam || UnityStub.Device.CameraGranted;
         public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
         public static void Quit() => UnityStub.Host.QuitRequested = true;

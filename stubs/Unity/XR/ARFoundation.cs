@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.XR.ARFoundation, written from the callers in src/. It answers as a
-// supported device would: the session reaches SessionTracking and finds one horizontal plane, the
+// supported device would (one without AR, UnityStub.Device.ArSupported off, reports Unsupported): the session reaches SessionTracking and finds one horizontal plane, the
 // floor at y = 0 of session space (see UnityStub.Device), which raycasts hit with real ray math
 // from the AR camera; camera frames arrive with no CPU image.
 using System;
@@ -26,7 +26,7 @@ namespace UnityEngine.XR.ARFoundation
         public static ARSessionState state { get; private set; }
         float enabledAt;
 
-        // The check takes a frame; the device supports AR, so it ends in Ready.
+        // The check takes a frame; it ends in Ready, or Unsupported on a device without AR.
         public static IEnumerator CheckAvailability()
         {
             if (state != ARSessionState.None)
@@ -34,12 +34,12 @@ namespace UnityEngine.XR.ARFoundation
             state = ARSessionState.CheckingAvailability;
             yield return null;
             if (state == ARSessionState.CheckingAvailability)
-                state = ARSessionState.Ready;
+                state = UnityStub.Device.ArSupported ? ARSessionState.Ready : ARSessionState.Unsupported;
         }
 
         void OnEnable()
         {
-            state = ARSessionState.SessionInitializing;
+            state = UnityStub.Device.ArSupported ? ARSessionState.SessionInitializing : ARSessionState.Unsupported;
             enabledAt = Time.time;
         }
 

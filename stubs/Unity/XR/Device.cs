@@ -13,5 +13,9 @@ namespace UnityStub
         public static float FloorSize = 8f;
         // Seconds from enabling the session until it tracks and has found the floor.
         public static float TrackingDelay = 0.5f;
+        // Whether the device supports AR, and whether its user grants the camera permission; the
+        // player's `device` command turns them off.
+        public static bool ArSupported = true;
+        public static bool CameraGranted = true;
     }
 }
