@@ -144,7 +144,11 @@ public class PT_GoodsCase : X_UIBase
     void DoingAr()
     {
 
-        X_SingletonMonoBehaviour<ARMgr>.Instance.CreateGoods(curr_mg, currObj);
+        // Before the model has loaded there is no object to copy, so AR downloads it.
+        if (currObj == null)
+            X_SingletonMonoBehaviour<ARMgr>.Instance.PutObj(new ArGoodsMes(curr_mg, null));
+        else
+            X_SingletonMonoBehaviour<ARMgr>.Instance.CreateGoods(curr_mg, currObj);
         X_SingletonMonoBehaviour<ARMgr>.Instance.SetSMSWCamTrans();
 
     }
