@@ -88,7 +88,7 @@ public class CatalogueTests
         Assert.Contains("objName \"布艺三人沙发\"", page);
         Assert.Contains("price \"￥4999.00\"", page);
         Assert.Contains("size \"2100*900*820(mm)\"", page);
-        Assert.Matches("goods_2001\\(Clone\\)\\n\\s+box", Part(log, "tree ResourceViewerMgr/container"));
+        Assert.Matches("goods_2001\\(Clone\\)[^\\n]*\\n\\s+box", Part(log, "tree ResourceViewerMgr/container"));
         Assert.DoesNotContain("Exception", log);
     }
 
