@@ -569,7 +569,7 @@ public class Graphic3DHelper : X_SingletonMonoBehaviour<Graphic3DHelper>
 
     public void CreateSampleRoom(model_sample_room data, bool needAlign = false, System.Action<float> progressCall = null)
     {
-        GameObject prefab = GetGoodsGoFromPool(data.source_url_ios);
+        GameObject prefab = GetGoodsGoFromPool(X_SqlMgr.GetSourceUrl(data));
         if (prefab == null)
         {
             TaskMgr.Instance.AddIE(UTool.NewId, HttPItemX.LoadSampleroomModel(data,

@@ -106,7 +106,7 @@ public class UI_CustomDesign : X_UIBase
         detailsBtn.onClick.AddListener(DetailsBtnOnclick);
 
         moveBtn.onClick.AddListener(() => {
-            AssignSys.Invoke("TransformOperation", TransformOperation.Translate, AssignSys.ACDT.Default, 3); });
+            AssignSys.Invoke("TransformOperation", TransformOperation.Translate, AssignSys.ACDT.Default, 3f); });
 
         reversalBtn.onClick.AddListener(() =>
         {
@@ -127,11 +127,11 @@ public class UI_CustomDesign : X_UIBase
             }
         });
 
-        deleteBtn.onClick.AddListener(() => { AssignSys.Invoke("DeleteGoods", AssignSys.ACDT.Default, 3);
+        deleteBtn.onClick.AddListener(() => { AssignSys.Invoke("DeleteGoods", AssignSys.ACDT.Default, 3f);
             operateGroupTrans.gameObject.SetActive(false);
         });
         copyBtn.onClick.AddListener(() => {
-            AssignSys.Invoke("DuplicationGoods", AssignSys.ACDT.Default, 3); });
+            AssignSys.Invoke("DuplicationGoods", AssignSys.ACDT.Default, 3f); });
 
 
         // On, the gizmo is in translate mode. Off, it is set to None, so dragging does not move
@@ -370,7 +370,7 @@ public class UI_CustomDesign : X_UIBase
         await new WaitForSeconds(0.01f);
         // This reports load progress from 0 to 1 to the message bar while the room is being
         // created.
-        X_SingletonMonoBehaviour<Graphic3DHelper>.Instance.CreateSampleRoom(result.msr, false, f => { mesb.SetScrollFloat(f); });
+        X_SingletonMonoBehaviour<Graphic3DHelper>.Instance.CreateSampleRoom(result.msr, false, f => { if (mesb) mesb.SetScrollFloat(f); });
         
     }
 
@@ -446,7 +446,7 @@ public class UI_CustomDesign : X_UIBase
     {
         // Walk-through controls are closed before the window returns, so the joystick does not
         // outlive this screen.
-        AssignSys.Invoke("JoystickOpen", false, AssignSys.ACDT.Default, 3);
+        AssignSys.Invoke("JoystickOpen", false, AssignSys.ACDT.Default, 3f);
         X_SingletonMonoBehaviour<X_WindowManager>.Instance.DiyReturn(action);
         // The history is cleared so undo cannot act on objects from the room being left.
         X_SingletonMonoBehaviour<MyCommandStack>.Instance.Clear();

@@ -45,6 +45,9 @@ scene Main
     field X_WindowManager.rootParentList panel/root_overlap
     field X_WindowManager.rootParentList panel/root_popup
   child X_Main X_Main
+  child Graphic2DHelper {Rect} Graphic2DHelper
+  child ApartmentMgr ApartmentMgr
+  child CursorManager {Rect} CursorManager
 scene ResourceViewer
   child ResourceViewerMgr ResourceViewerMgr
 prefab messageA {Rect} MessageA

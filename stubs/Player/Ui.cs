@@ -123,10 +123,17 @@ public static class Ui
                 case Slider sl: parts.Add("[slider " + sl.value.ToString("0.##") + off + "]"); break;
                 case Scrollbar sb: parts.Add("[scrollbar " + sb.value.ToString("0.##") + " size " + sb.size.ToString("0.##") + off + "]"); break;
                 case ScrollRect sr when sr.enabled: parts.Add("[scroll]"); break;
+                // A 3D mesh as the user sees it: where it stands, its turn about y and its size (x < 0: mirrored).
+                case MeshRenderer _:
+                    var t3 = go.transform;
+                    parts.Add($"[mesh at {V(t3.position)} turn {t3.eulerAngles.y:0} size {V(t3.lossyScale)}]");
+                    break;
             }
         }
         return string.Join(" ", parts);
     }
+
+    static string V(Vector3 v) => FormattableString.Invariant($"{v.x:0.00},{v.y:0.00},{v.z:0.00}");
 
     static string Quote(string s)
     {

@@ -23,6 +23,7 @@
 //                            sizeDelta ("rect 0 0 1 1 0 0 0 0" fills the parent); without it 100x100
 //                            at the parent's centre
 //     position X Y Z, scale X Y Z   the Transform's localPosition and localScale
+//     tag NAME, layer NAME   the object's tag, and its layer by name
 //   scene NAME               a scene that SceneManager can load while the bundle is loaded; its `child`
 //                            lines are the scene's root objects, written as prefabs are
 //   texture NAME, material NAME   a blank Texture2D (2x2) or Material

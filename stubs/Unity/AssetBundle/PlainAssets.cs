@@ -104,6 +104,8 @@ namespace UnityStub
                     case "child": CheckObject(l); break;
                     case "inactive": Check(l, l.Args.Length == 0 && l.Children.Count == 0, "inactive"); break;
                     case "text": Check(l, l.Children.Count == 0, "text STRING"); break;
+                    case "tag":
+                    case "layer": Check(l, l.Args.Length == 1 && l.Children.Count == 0, l.Key + " NAME"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
                     case "rect":
@@ -113,7 +115,7 @@ namespace UnityStub
                     case "scale":
                         Check(l, l.Args.Length == 3 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), l.Key + " X Y Z");
                         break;
-                    default: Check(l, false, "child, inactive, text, field, click, rect, position or scale"); break;
+                    default: Check(l, false, "child, inactive, text, tag, layer, field, click, rect, position or scale"); break;
                 }
             }
         }
@@ -220,6 +222,8 @@ namespace UnityStub
                 Debug.LogWarning("No component with a text on '" + go.name + "'" + where);
                 return;
             }
+            if (line.Key == "tag") { go.tag = line.Args[0]; return; }
+            if (line.Key == "layer") { go.layer = LayerMask.NameToLayer(line.Args[0]); return; }
             if (line.Key == "rect")
             {
                 var n = line.Args.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
