@@ -33,10 +33,8 @@ public class MyCommandStack : X_SingletonMonoBehaviour<MyCommandStack>
     {
         this.btnRedo = re;
         this.btnUndo = un;
-        CheckButtonStatus();
-        // CheckButtonStatus runs before state is reset, so the buttons reflect the previous state
-        // until the next update.
-        this.state = -1;
+        // A new design page starts with an empty history.
+        Clear();
     }
 
     public void Clear()
@@ -250,7 +248,7 @@ public class CreateGoodsCommand : IMyCommand
             return mPos2d;
         }
     }
-    public Vector2 Pos3d
+    public Vector3 Pos3d
     {
         get
         {
@@ -324,7 +322,7 @@ public class DeleteGoodsCommand : IMyCommand
             return mPos2d;
         }
     }
-    public Vector2 Pos3d
+    public Vector3 Pos3d
     {
         get
         {
@@ -352,9 +350,9 @@ public class DeleteGoodsCommand : IMyCommand
         this.mGoods = goods;
         this.mData = goods.data;
         this.mPos2d = goods.Thumb.RectTran.anchoredPosition;
-        // Records the local position before deletion so undo can recreate the goods in the same
-        // spot.
-        this.mPos3d = goods.GoGoods.transform.localPosition;
+        // Records the world position before deletion (a selected goods sits at zero under the
+        // selection root) so undo can recreate the goods in the same spot.
+        this.mPos3d = goods.GoGoods.transform.position;
     }
 
     public void ReDo()

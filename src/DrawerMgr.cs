@@ -856,7 +856,7 @@ public bool CreateObjectTexture()
     }
 
 
-    public void GoodsDragEndOn2d(model_goods data , GenerateGoodsCommand genCmd = null)
+    public void GoodsDragEndOn2d(model_goods data , CreateGoodsCommand genCmd = null)
     {
          Goods good = new Goods();
          // When replaying a command, its stored Goods and 2D position are reused instead of the
@@ -904,7 +904,7 @@ public bool CreateObjectTexture()
 
              if (genCmd == null)
              {
-                 GenerateGoodsCommand genCmd1 = new GenerateGoodsCommand(good);
+                 CreateGoodsCommand genCmd1 = new CreateGoodsCommand(good);
                  MyCommandStack.Instance.PutCommand(genCmd1);
              }
          });
@@ -977,7 +977,7 @@ public bool CreateObjectTexture()
         }
     }
 
-    public void OnWinDoorHoleDragEnd(model_goods data, GenerateGoodsCommand genCmd = null)
+    public void OnWinDoorHoleDragEnd(model_goods data, CreateGoodsCommand genCmd = null)
     {
         Goods good = new Goods();
         if (genCmd != null)
@@ -1033,7 +1033,7 @@ public bool CreateObjectTexture()
 
                 if (genCmd == null)
                 {
-                    GenerateGoodsCommand genCmd1 = new GenerateGoodsCommand(good);
+                    CreateGoodsCommand genCmd1 = new CreateGoodsCommand(good);
                     MyCommandStack.Instance.PutCommand(genCmd1);
                 }
             });

@@ -75,8 +75,8 @@ public class Goods
 
     public Goods()
     {
-        // The timestamp serves as the uuid, so two items created in the same tick get the same id.
-        uuid = RectTool.GetTimeStamp().ToString();
+        // A new id (millisecond timestamp and a counter), so two goods never share it.
+        uuid = UTool.NewId.ToString();
     }
         public bool IsValid
     {
@@ -656,14 +656,11 @@ public class Goods
             GoGoods.transform.localEulerAngles = Vector3.zero;
             resultPos.z += boxSize.z * 0.5f;
         }
-        else
+        // The selection root (TransfromMgr) carries the goods to the corrected point; for a
+        // direction other than the four axes no rotation is applied and that point is the hit.
+        if (GoGoods.transform.parent.GetComponent<TransfromMgr>())
         {
-            // For any direction other than the four axes, no rotation is applied and the parent
-            // TransfromMgr is moved to the hit point instead.
-            if (GoGoods.transform.parent.GetComponent<TransfromMgr>())
-            {
-                GoGoods.transform.parent.localPosition = resultPos;
-            }
+            GoGoods.transform.parent.localPosition = resultPos;
         }
         return;
     }

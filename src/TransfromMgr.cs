@@ -265,8 +265,12 @@ public class TransfromMgr : X_SingletonMonoBehaviour<TransfromMgr>
                 }
                 //记录选择命令
                 MyCommandStack.Instance.AddCommand_Select(selectObj, hitInfo.collider.gameObject);
+                // A goods picked before goes back to the container and is no longer the selection.
+                ClearHighGlow();
                 //设置最后选择的物体为当前对象
                 selectObj = hitInfo.collider.gameObject;
+                if (select3d != null) select3d.isSelected = false;
+                select3d = null;
                 
                 //让物体显示
                 go.GetComponent<WallFloorEdit>().SetSelectShow(true,go.GetComponent<WallFloorEdit>().uuid);

@@ -70,7 +70,7 @@ public class UI_DIY_Furniture : X_UIBase
         {
             panel.GetComponent<RectTransform>().DOAnchorPosX(startPos, time).OnComplete(() =>
             {
-                AssignSys.Invoke("QuitDiyGoodsSelectTog", AssignSys.ACDT.Default, 3);
+                AssignSys.Invoke("QuitDiyGoodsSelectTog", AssignSys.ACDT.Default, 3f);
                 onCloseUI();
             });
         });

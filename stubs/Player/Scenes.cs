@@ -46,6 +46,10 @@ scene Main
     field X_WindowManager.rootParentList panel/root_popup
   child X_Main X_Main
   child Graphic2DHelper {Rect} Graphic2DHelper
+    child goods2DContainer {Rect}
+    field Graphic2DHelper.GoodsContainer goods2DContainer
+    field Graphic2DHelper.goods2dImgPrefab goods2d
+    field Graphic2DHelper.door2dImgPrefab door2d
   child ApartmentMgr ApartmentMgr
   child CursorManager {Rect} CursorManager
 scene ResourceViewer
@@ -62,6 +66,9 @@ scene ResourceViewer
     field ResourceViewerMgr.resourceCamera view/resourceCamera
     field ResourceViewerMgr.DirectionalLight view/DirectionalLight
     field ResourceViewerMgr.ShowD view/ShowD
+prefab goods2d {Rect} {U}UI.RawImage
+prefab door2d {Rect}
+  child image {U}UI.RawImage
 prefab messageA {Rect} MessageA
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC

@@ -39,4 +39,17 @@ public class DesignerTests
         Assert.Contains("box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]", goods);
         Assert.Contains("title \"客厅  89㎡\"", Part(log, "tree pt_diy3d/title"));
     }
+
+    // 家具 opens the picker on its category; a search narrows it (two sofas); a sofa cell dragged into the
+    // room loads its model where the pointer meets the ground: it stands on the floor.
+    [Fact]
+    public void APickedGoodsDraggedIntoTheRoomStandsOnTheFloor()
+    {
+        string log = Play("toggle pt_diy3d/jiajuTog on", "wait 1.5", "tree types", "type ui_diy_furniture/panel/searchInput 沙发", "wait 0.5",
+            "tree uI_PutGoodsScroll", "tree panel/back", "drag 150 650 960 400", "wait 1.5", Goods, "quit");
+        Assert.Contains("nameL \"家具\"", Part(log, "tree types"));
+        Assert.Equal(2, Regex.Matches(Part(log, "tree uI_PutGoodsScroll"), @"goods\d \[button\]").Count);
+        Assert.Contains("label \"沙发\"", Part(log, "tree panel/back"));
+        Assert.Contains("box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]", Part(log, Goods));
+    }
 }

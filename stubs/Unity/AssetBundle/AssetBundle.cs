@@ -25,6 +25,8 @@
 //                            at the parent's centre
 //     position X Y Z, scale X Y Z   the Transform's localPosition and localScale
 //     tag NAME, layer NAME   the object's tag, and its layer by name
+//     empty TYPE.MEMBER      keeps that serialized member of the object's TYPE component null, as a
+//                            field left unwired in the editor (the code looks it up or sets it)
 //   scene NAME               a scene that SceneManager can load while the bundle is loaded; its `child`
 //                            lines are the scene's root objects, written as prefabs are
 //   texture NAME, material NAME   a blank Texture2D (2x2) or Material

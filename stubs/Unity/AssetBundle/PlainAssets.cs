@@ -32,6 +32,8 @@ namespace UnityStub
         readonly List<Line> assets = new List<Line>();
         readonly List<Line> scenes = new List<Line>();
         readonly Dictionary<Line, Object> built = new Dictionary<Line, Object>();
+        // Members an `empty` line keeps null (component, member name).
+        static readonly HashSet<(Component, string)> leftEmpty = new HashSet<(Component, string)>();
 
         public string BundleName { get; private set; }
         public IEnumerable<string> SceneNames => scenes.Select(s => s.Args[0]);
@@ -107,6 +109,7 @@ namespace UnityStub
                     case "tag":
                     case "layer": Check(l, l.Args.Length == 1 && l.Children.Count == 0, l.Key + " NAME"); break;
                     case "option": Check(l, l.Children.Count == 0, "option STRING"); break;
+                    case "empty": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "empty TYPE.MEMBER"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
                     case "rect":
@@ -116,7 +119,7 @@ namespace UnityStub
                     case "scale":
                         Check(l, l.Args.Length == 3 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), l.Key + " X Y Z");
                         break;
-                    default: Check(l, false, "child, inactive, text, option, tag, layer, field, click, rect, position or scale"); break;
+                    default: Check(l, false, "child, inactive, text, option, tag, layer, field, empty, click, rect, position or scale"); break;
                 }
             }
         }
@@ -227,6 +230,12 @@ namespace UnityStub
             {
                 if (go.GetComponent<UnityEngine.UI.Dropdown>() is UnityEngine.UI.Dropdown dropdown) dropdown.options.Add(new UnityEngine.UI.Dropdown.OptionData(line.Rest));
                 else Debug.LogWarning("No Dropdown on '" + go.name + "'" + where);
+                return;
+            }
+            if (line.Key == "empty")
+            {
+                var owner = go.GetComponent(FindType(line.Args[0].Substring(0, line.Args[0].LastIndexOf('.'))) ?? typeof(Transform));
+                if (owner != null) leftEmpty.Add((owner, line.Args[0].Substring(line.Args[0].LastIndexOf('.') + 1)));
                 return;
             }
             if (line.Key == "tag") { go.tag = line.Args[0]; return; }
@@ -346,7 +355,7 @@ namespace UnityStub
             {
                 foreach (var f in SerializedFields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || leftEmpty.Contains((c, f.Name))) continue;
                     var ft = f.FieldType;
                     var elem = ElementType(ft);
                     if (ft == typeof(string)) f.SetValue(c, "");
