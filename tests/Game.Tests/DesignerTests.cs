@@ -52,4 +52,21 @@ public class DesignerTests
         Assert.Contains("label \"沙发\"", Part(log, "tree panel/back"));
         Assert.Contains("box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]", Part(log, Goods));
     }
+
+    // With move on, a tap selects the table (the operations show), a drag moves it, mirror flips it; undo
+    // takes back the mirror, then the move, each restoring the place it had; redo moves it again.
+    [Fact]
+    public void SelectMoveMirrorAndUndoThemStepByStep()
+    {
+        const string Sel = "tree camera_other(Clone)/TransfromMgr";
+        string log = Play("toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "tree operateGroupTrans",
+            "drag 960 540 1100 500", "wait 0.5", Sel, "click operateGroupTrans/reversalBtn", "wait 0.3", Sel,
+            "click pt_diy3d/undoBtn", "wait 0.3", Sel, "click pt_diy3d/undoBtn", "wait 0.3", Sel, "click pt_diy3d/redoBtn", "wait 0.3", Sel, "quit");
+        Assert.Contains("deleteBtn [button]", Part(log, "tree operateGroupTrans"));
+        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 1));
+        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size -1.20,0.45,0.60]", Part(log, Sel, 2));
+        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 3));
+        Assert.Contains("box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 4));
+        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 5));
+    }
 }
