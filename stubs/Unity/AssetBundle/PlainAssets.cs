@@ -32,6 +32,8 @@ namespace UnityStub
         readonly List<Line> assets = new List<Line>();
         readonly List<Line> scenes = new List<Line>();
         readonly Dictionary<Line, Object> built = new Dictionary<Line, Object>();
+        // Members an `empty` line keeps null (component, member name).
+        static readonly HashSet<(Component, string)> leftEmpty = new HashSet<(Component, string)>();
 
         public string BundleName { get; private set; }
         public IEnumerable<string> SceneNames => scenes.Select(s => s.Args[0]);
@@ -104,7 +106,9 @@ namespace UnityStub
                     case "child": CheckObject(l); break;
                     case "inactive": Check(l, l.Args.Length == 0 && l.Children.Count == 0, "inactive"); break;
                     case "text": Check(l, l.Children.Count == 0, "text STRING"); break;
+                    case "tag": Check(l, l.Args.Length == 1 && l.Children.Count == 0, "tag NAME"); break;
                     case "option": Check(l, l.Children.Count == 0, "option STRING"); break;
+                    case "empty": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "empty TYPE.MEMBER"); break;
                     case "field": Check(l, l.Args.Length == 2 && l.Args[0].Contains('.') && l.Children.Count == 0, "field TYPE.MEMBER VALUE"); break;
                     case "click": Check(l, l.Args.Length == 1 && l.Args[0].Contains('.') && l.Children.Count == 0, "click TYPE.METHOD"); break;
                     case "layer": Check(l, l.Args.Length == 1 && LayerMask.NameToLayer(l.Args[0]) >= 0, "layer NAME"); break;
@@ -115,7 +119,7 @@ namespace UnityStub
                     case "scale":
                         Check(l, l.Args.Length == 3 && l.Args.All(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out _)), l.Key + " X Y Z");
                         break;
-                    default: Check(l, false, "child, inactive, text, option, field, click, rect, position or scale"); break;
+                    default: Check(l, false, "child, inactive, text, option, tag, layer, field, empty, click, rect, position or scale"); break;
                 }
             }
         }
@@ -228,6 +232,14 @@ namespace UnityStub
                 else Debug.LogWarning("No Dropdown on '" + go.name + "'" + where);
                 return;
             }
+            if (line.Key == "empty")
+            {
+                var owner = go.GetComponent(FindType(line.Args[0].Substring(0, line.Args[0].LastIndexOf('.'))) ?? typeof(Transform));
+                if (owner != null) leftEmpty.Add((owner, line.Args[0].Substring(line.Args[0].LastIndexOf('.') + 1)));
+                return;
+            }
+            if (line.Key == "tag") { go.tag = line.Args[0]; return; }
+            if (line.Key == "layer") { go.layer = LayerMask.NameToLayer(line.Args[0]); return; }
             if (line.Key == "rect")
             {
                 var n = line.Args.Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
@@ -236,11 +248,6 @@ namespace UnityStub
                 rt.anchorMax = new Vector2(n[2], n[3]);
                 rt.anchoredPosition = new Vector2(n[4], n[5]);
                 rt.sizeDelta = new Vector2(n[6], n[7]);
-                return;
-            }
-            if (line.Key == "layer")
-            {
-                go.layer = LayerMask.NameToLayer(line.Args[0]);
                 return;
             }
             if (line.Key == "position" || line.Key == "scale")
@@ -348,7 +355,7 @@ namespace UnityStub
             {
                 foreach (var f in SerializedFields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || leftEmpty.Contains((c, f.Name))) continue;
                     var ft = f.FieldType;
                     var elem = ElementType(ft);
                     if (ft == typeof(string)) f.SetValue(c, "");
