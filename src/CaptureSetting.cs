@@ -18,7 +18,7 @@ public class CaptureSetting : X_SingletonMonoBehaviour<CaptureSetting>
 			gameObject.transform.SetParent(base.transform);
 			gameObject.GetComponent<CaptureAndSave>().FILENAME_PREFIX = "JH_ARScreenshot";
 			GameObject gameObject2 = new GameObject("RefreshGalleryWrapper", typeof(RefreshGalleryWrapper));
-			gameObject.transform.SetParent(base.transform);
+			gameObject2.transform.SetParent(base.transform);
 			gameObject.GetComponent<CaptureAndSave>().refreshGalleryPrefab = gameObject2;
 			captureAndSave = gameObject.GetComponent<CaptureAndSave>();
 		}

@@ -945,7 +945,8 @@ public class Goods
         }
         GoodsPlaceCfg gpcfg = new GoodsPlaceCfg();
         gpcfg.goodsId = g.data.goods_id;
-        gpcfg.position = g.pos3d;
+        // Saved relative to the sample room, as DrawerMgr.LoadingGoods adds the room's offset back.
+        gpcfg.position = g.pos3d - ApartmentMgr.Instance.GetSampleRoomRelativePos();
         // This needs GoGoods to be set. Height and width are saved as strings in the current
         // culture.
         gpcfg.rotation = g.GoGoods.transform.localEulerAngles;

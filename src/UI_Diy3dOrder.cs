@@ -193,7 +193,7 @@ public class UI_Diy3dOrder : MonoBehaviour
     {
         // Select-all is broadcast by name rather than set here; rows listening for that name apply
         // it.
-        AssignSys.Invoke("Diy3dOrderAllSelect", b, AssignSys.ACDT.Default, 3);
+        AssignSys.Invoke("Diy3dOrderAllSelect", b, AssignSys.ACDT.Default, 3f);
     }
 
     /// <summary>

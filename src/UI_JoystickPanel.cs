@@ -159,8 +159,6 @@ public class UI_JoystickPanel : X_UIBase
         if (canAwake)
         {
             Debug.Log("mDirectionJoyStick.OnClickHandler += OnClickHandler;....." + p.pressPosition);
-        }
-        {
             clickRay = rFpsCamera.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(clickRay, out hitInfo, 500, (int)PublicManager.Instance.layerMaskFloor3d))
             {

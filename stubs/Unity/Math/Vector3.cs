@@ -4,13 +4,15 @@ using System.Globalization;
 
 namespace UnityEngine
 {
+    // Serialisers (Json.NET) see x, y and z only, as the Json.NET builds made for Unity write it.
+    [System.Runtime.Serialization.DataContract]
     public struct Vector3 : IEquatable<Vector3>
     {
         public const float kEpsilon = 1e-5f;
 
-        public float x;
-        public float y;
-        public float z;
+        [System.Runtime.Serialization.DataMember] public float x;
+        [System.Runtime.Serialization.DataMember] public float y;
+        [System.Runtime.Serialization.DataMember] public float z;
 
         public Vector3(float x, float y, float z)
         {
