@@ -309,14 +309,14 @@ public class HttPItemX
         // the same url for the same goods maps to the same cached file.
         string path = UTool.GetDirectory(UTool.Directory_Goods, data.goods_id.ToString()) + fileName;
         // callback runs only for a non-null result, so it is skipped when the load fails.
-        yield return LoadModel(path,url, processCallback,endCallback, obj => { if (obj != null) callback(obj as Material); }, callbackBundle ,isDes);
+        yield return LoadModel(path,url, processCallback,endCallback, obj => { if (obj != null) callback?.Invoke(obj as Material); }, callbackBundle ,isDes);
     }
     public static IEnumerator LoadGoodsModel(model_goods data, Action<float> processCallback = null, Action<bool> endCallback = null, Action<GameObject> callback = null, Action<AssetBundle> callbackBundle = null, bool isDes = true)
     {
         string url = X_SqlMgr.GetSourceUrl(data);
         string fileName = UTool.GetFileNamePrefix(url);
         string path = UTool.GetDirectory(UTool.Directory_Goods, data.goods_id.ToString()) + fileName;
-        yield return LoadModel(path, url, processCallback, endCallback, obj => callback(obj as GameObject), callbackBundle,isDes);
+        yield return LoadModel(path, url, processCallback, endCallback, obj => callback?.Invoke(obj as GameObject), callbackBundle,isDes);
     }
     public static IEnumerator LoadSampleroomModel(model_sample_room data, Action<float> processCallback = null, Action<bool> endCallback = null, Action<GameObject> callback = null, Action<AssetBundle> callbackBundle =null, bool isDes = true)
     {

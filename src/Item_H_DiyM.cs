@@ -52,6 +52,7 @@ public class Item_H_DiyM : Item_H
     void OnDisable()
     {
         GetComponent<Button>().onClick.RemoveAllListeners();
+        ctrlB.onClick.RemoveAllListeners();
 
         delB.onClick.RemoveAllListeners();
         editB.onClick.RemoveAllListeners();

@@ -222,22 +222,17 @@ public class PT_Diy : X_UIBase
     }
 
     /// <summary>
-    /// A room counts as downloaded when its iOS source file name exists in the scene directory of
-    /// the sample, using org_sample_id instead of sample_id when it is non-zero so copies share
-    /// their origin's files.
+    /// A room counts as downloaded when its source file exists where HttPItemX.LoadSampleroomModel
+    /// saves it: the scene directory of its sample_id.
     /// </summary>
     bool CheckDownload(model_sample_room model_Sample_Room)
     {
         model_sample_room j = model_Sample_Room;
         model_sample k = X_SingletonMonoBehaviour<X_SqlMgr>.Instance.GetSampleById_S(j.sample_id);
 
-        string str = UTool.GetFileNamePrefix(j.source_url_ios);
+        string str = UTool.GetFileNamePrefix(X_SqlMgr.GetSourceUrl(j));
 
         int sea_id = k.sample_id;
-        if (k.org_sample_id != 0)
-        {
-            sea_id = k.org_sample_id;
-        }
         if (File.Exists(UTool.GetDirectory(UTool.Directory_Scene, sea_id.ToString()) + str))
         {
             return true;
