@@ -45,8 +45,23 @@ scene Main
     field X_WindowManager.rootParentList panel/root_overlap
     field X_WindowManager.rootParentList panel/root_popup
   child X_Main X_Main
+  child Graphic2DHelper {Rect} Graphic2DHelper
+  child ApartmentMgr ApartmentMgr
+  child CursorManager {Rect} CursorManager
 scene ResourceViewer
   child ResourceViewerMgr ResourceViewerMgr
+    child view
+      child resourceCamera {U}Camera SimpleMouseScrollWheel
+        position 0 1 -3
+        field SimpleMouseScrollWheel.target cameraTarget
+        field SimpleMouseScrollWheel.sunLight view/DirectionalLight
+      child DirectionalLight {U}Light
+      child ShowD
+    child cameraTarget
+    child container
+    field ResourceViewerMgr.resourceCamera view/resourceCamera
+    field ResourceViewerMgr.DirectionalLight view/DirectionalLight
+    field ResourceViewerMgr.ShowD view/ShowD
 prefab messageA {Rect} MessageA
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC

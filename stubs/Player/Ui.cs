@@ -110,6 +110,7 @@ public static class Ui
             switch (c)
             {
                 case Text t when t.enabled: parts.Add(Quote(t.text)); break;
+                case RawImage r when r.enabled && r.texture != null: parts.Add("[image " + r.texture.width + "x" + r.texture.height + "]"); break;
                 case Button _: parts.Add("[button" + off + "]"); break;
                 case Toggle t: parts.Add("[toggle " + (t.isOn ? "on" : "off") + off + "]"); break;
                 case InputField f:
@@ -123,10 +124,17 @@ public static class Ui
                 case Slider sl: parts.Add("[slider " + sl.value.ToString("0.##") + off + "]"); break;
                 case Scrollbar sb: parts.Add("[scrollbar " + sb.value.ToString("0.##") + " size " + sb.size.ToString("0.##") + off + "]"); break;
                 case ScrollRect sr when sr.enabled: parts.Add("[scroll]"); break;
+                // A 3D mesh as the user sees it: where it stands, its turn about y and its size (x < 0: mirrored).
+                case MeshRenderer _:
+                    var t3 = go.transform;
+                    parts.Add($"[mesh at {V(t3.position)} turn {t3.eulerAngles.y:0} size {V(t3.lossyScale)}]");
+                    break;
             }
         }
         return string.Join(" ", parts);
     }
+
+    static string V(Vector3 v) => FormattableString.Invariant($"{v.x:0.00},{v.y:0.00},{v.z:0.00}");
 
     static string Quote(string s)
     {

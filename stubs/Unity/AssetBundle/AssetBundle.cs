@@ -12,6 +12,7 @@
 //     inactive               the object starts inactive
 //     text STRING            the object's text (the first component with a string `text` property;
 //                            "\n" in STRING is a line break)
+//     option STRING          appends an option to the object's Dropdown
 //     field TYPE.MEMBER VALUE  sets a field or property of the object's TYPE component to the asset
 //                            VALUE of this bundle (its GameObject, or its component of the member's type)
 //                            or, if no asset has that name, to the object at path VALUE under the
@@ -23,6 +24,7 @@
 //                            sizeDelta ("rect 0 0 1 1 0 0 0 0" fills the parent); without it 100x100
 //                            at the parent's centre
 //     position X Y Z, scale X Y Z   the Transform's localPosition and localScale
+//     tag NAME, layer NAME   the object's tag, and its layer by name
 //   scene NAME               a scene that SceneManager can load while the bundle is loaded; its `child`
 //                            lines are the scene's root objects, written as prefabs are
 //   texture NAME, material NAME   a blank Texture2D (2x2) or Material
