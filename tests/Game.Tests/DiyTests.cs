@@ -108,8 +108,11 @@ public class DiyTests
     public void ATileOpensTheDesigner()
     {
         using var run = new Programs().StartServer();
-        string log = run.Play("wait 3", Open, "wait 1", "click row(Clone)/room1", "wait 1", "quit");
+        string log = run.Play("wait 3", Open, "wait 1", "click row(Clone)/room1", "wait 3", "tree root_panel", "quit");
         Assert.Contains("sample room id...5902  sample id...4901", log);
-        Assert.Matches("pt_diy3d", log.Substring(log.IndexOf("> click row(Clone)/room1")));
+        Assert.Contains("Loading scene room_5902", log);
+        string tree = log.Substring(log.IndexOf("> tree root_panel"));
+        Assert.Contains("title \"全屋样板二  90㎡\"", tree);
+        Assert.DoesNotContain("pt_diy\n", tree.Replace("\r", ""));
     }
 }
