@@ -184,7 +184,7 @@ public class Item_H_DiyM : Item_H
                    // Only the local parameter is cleared; the image keeps the texture.
                    sp = null;
                }
-           }));
+           }, false)); // by its file name, as UI_CustomDesign saves the capture
     }
 
     void Enter3D()

@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// On-screen joystick. While pressed it reports, every frame, the pointer's offset from the centre
-/// of its rect divided by the rect's radius (half the shorter side), clamped to length 1.
-/// A press released without dragging is a click.
+/// On-screen joystick. Once dragged, until released, it reports every frame the pointer's offset from
+/// the centre of its rect divided by the rect's radius (half the shorter side), clamped to length 1.
+/// A press released without dragging is a click and no movement.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
 public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler, IPointerClickHandler
@@ -15,13 +15,13 @@ public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
     public event Action<MyJoyStick> OnEndJoystickMovement;
     public event Action<PointerEventData> OnClickHandler;
 
-    bool pressed;
+    bool moving;
     Vector2 axis;
 
     void Update()
     {
         // A held stick keeps reporting, so the listener keeps moving or turning.
-        if (pressed)
+        if (moving)
         {
             OnJoystickMovement?.Invoke(this, axis);
         }
@@ -47,21 +47,27 @@ public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        pressed = true;
         axis = GetAxis(eventData);
-        OnStartJoystickMovement?.Invoke(this, axis);
     }
 
     public void OnDrag(PointerEventData eventData)
     {
         axis = GetAxis(eventData);
+        if (!moving)
+        {
+            moving = true;
+            OnStartJoystickMovement?.Invoke(this, axis);
+        }
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        pressed = false;
         axis = Vector2.zero;
-        OnEndJoystickMovement?.Invoke(this);
+        if (moving)
+        {
+            moving = false;
+            OnEndJoystickMovement?.Invoke(this);
+        }
     }
 
     public void OnPointerClick(PointerEventData eventData)

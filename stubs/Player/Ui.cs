@@ -124,6 +124,10 @@ public static class Ui
                 case Slider sl: parts.Add("[slider " + sl.value.ToString("0.##") + off + "]"); break;
                 case Scrollbar sb: parts.Add("[scrollbar " + sb.value.ToString("0.##") + " size " + sb.size.ToString("0.##") + off + "]"); break;
                 case ScrollRect sr when sr.enabled: parts.Add("[scroll]"); break;
+                // A camera that shows the view: where it stands and its turn about y.
+                case Camera cam when cam.isActiveAndEnabled && go.transform is not RectTransform:
+                    parts.Add($"[camera at {V(go.transform.position)} turn {go.transform.eulerAngles.y:0}]");
+                    break;
                 // A 3D mesh as the user sees it: where it stands, its turn about y and its size (x < 0: mirrored).
                 case MeshRenderer _:
                     var t3 = go.transform;
