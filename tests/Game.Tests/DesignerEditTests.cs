@@ -73,4 +73,15 @@ public class DesignerEditTests
         Assert.Contains("pt_diy3d", trees[4]);
         Assert.DoesNotContain("ui_joystick", trees[4]);
     }
+
+    // A tapped goods (with move on) opens its details from the designer.
+    [Fact]
+    public void DetailsOfTheSelectedGoods()
+    {
+        using var run = new Programs().StartServer();
+        var trees = Trees(Play(run, "toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "click detailsBtn", "wait 1.5",
+            "tree root_panel/ui_goodsdetails/uiMain"));
+        Assert.Contains("xingHao \"CJ-2002\"", trees[0]);
+        Assert.Contains("price \"￥1999\"", trees[0]);
+    }
 }
