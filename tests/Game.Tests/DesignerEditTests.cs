@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // The designer's editing jobs from the start, through the player and the server: save as, the bill of
-// materials, the walk-through, wall and floor materials, goods details.
+// materials, the walk-through, goods details.
 public class DesignerEditTests
 {
     // Home -> samples -> the first room (5006, a sofa and a coffee table).
