@@ -47,7 +47,16 @@ scene Main
   child X_Main X_Main
   child Graphic2DHelper {Rect} Graphic2DHelper
     child goods2DContainer {Rect}
+    child testRect {Rect} {U}UI.Image
+      child width0 {Rect} {U}UI.Text
+      child width1 {Rect} {U}UI.Text
+      child height0 {Rect} {U}UI.Text
+      child height1 {Rect} {U}UI.Text
     field Graphic2DHelper.GoodsContainer goods2DContainer
+    field Graphic2DHelper.tester.RectRule2dList testRect/width0
+    field Graphic2DHelper.tester.RectRule2dList testRect/width1
+    field Graphic2DHelper.tester.RectRule2dList testRect/height0
+    field Graphic2DHelper.tester.RectRule2dList testRect/height1
     field Graphic2DHelper.goods2dImgPrefab goods2d
     field Graphic2DHelper.door2dImgPrefab door2d
   child ApartmentMgr ApartmentMgr

@@ -128,7 +128,16 @@ public static class Ui
                 case MeshRenderer _:
                     var t3 = go.transform;
                     parts.Add($"[mesh at {V(t3.position)} turn {t3.eulerAngles.y:0} size {V(t3.lossyScale)}]");
+                    // Its paint: the colour of its texture and how often it repeats.
+                    var mat = ((MeshRenderer)c).sharedMaterial;
+                    if (mat != null && mat.GetTexture("_MainTex") is Texture2D tex)
+                    {
+                        Color32 px = tex.GetPixels()[0];
+                        var scale = mat.mainTextureScale;
+                        parts.Add(FormattableString.Invariant($"[painted #{px.r:X2}{px.g:X2}{px.b:X2} tiled {scale.x:0.##},{scale.y:0.##}]"));
+                    }
                     break;
+                case HighlightingSystem.Highlighter h when h.enabled: parts.Add("[highlighted]"); break;
             }
         }
         // Where a camera, a light or a 3D object is seen: its world position and rotation.

@@ -3,8 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The designer's editing jobs from the start, through the player and the server: save as, the bill of
-// materials, the walk-through, goods details.
+// The designer's editing jobs from the start, through the player and the server: wall and floor materials,
+// save as, the bill of materials, the walk-through, goods details.
 public class DesignerEditTests
 {
     // Home -> samples -> the first room (5006, a sofa and a coffee table).
@@ -14,6 +14,27 @@ public class DesignerEditTests
     static string[] Trees(string log) => Regex.Split(log.Replace("\r", ""), "> tree ").Skip(1).ToArray();
 
     static string Play(Programs run, params string[] script) => run.Play(Open.Concat(script).Append("quit").ToArray());
+
+    // 建材 lists the materials; the floor (橡木地板) dragged onto the floor and a wallpaper (条纹墙纸) onto the
+    // west wall paint them with their image, tiled; undo takes the wallpaper off, redo puts it back; with
+    // move on, a tap on the wall selects it (highlighted).
+    [Fact]
+    public void PaintingTheFloorAndAWallWithUndoAndRedo()
+    {
+        using var run = new Programs().StartServer();
+        var trees = Trees(Play(run, "toggle pt_diy3d/jiancaiTog on", "wait 1.5", "drag 150 650 800 500", "wait 0.5", "drag 150 370 800 750",
+            "wait 0.5", "tree room_5006", "click pt_diy3d/undoBtn", "wait 0.3", "tree room_5006", "click pt_diy3d/redoBtn", "wait 0.3",
+            "tree room_5006", "click ui_diy_furniture/panel/back", "wait 0.5", "toggle pt_diy3d/operateTog on", "tap 800 750", "wait 0.5",
+            "tree room_5006/wall_w"));
+        const string Floor = @"floor \[mesh [^\]]*\] \[painted #\w{6} tiled 125,125\]", Wall = @"wall_w \[mesh [^\]]*\] \[painted #\w{6} tiled 125,125\]";
+        Assert.Matches(Floor, trees[0]);
+        Assert.Matches(Wall, trees[0]);
+        Assert.NotEqual(Regex.Match(trees[0], Floor).Value.Split('#')[1], Regex.Match(trees[0], Wall).Value.Split('#')[1]);
+        Assert.Matches(Floor, trees[1]);
+        Assert.DoesNotMatch(Wall, trees[1]);
+        Assert.Matches(Wall, trees[2]);
+        Assert.Contains("[highlighted]", trees[3]);
+    }
 
     // Save as a new name: the capture is written as a JPG, the design is a row of mine in SQLite; on the
     // next start my designs on pt_diy list it and it opens with its goods where they were.

@@ -17,7 +17,8 @@
 //                            VALUE of this bundle (its GameObject, or its component of the member's type)
 //                            or, if no asset has that name, to the object at path VALUE under the
 //                            prefab's root; a list member gets VALUE appended. A Vector3, number, bool
-//                            or enum member takes VALUE as a literal ("X,Y,Z" for a Vector3)
+//                            or enum member takes VALUE as a literal ("X,Y,Z" for a Vector3);
+//                            TYPE.FIELD.MEMBER sets a member of the [Serializable] object held in FIELD
 //     click TYPE.METHOD      the object's onClick (a Button) calls the public METHOD of the nearest TYPE
 //                            component on the object or its parents (a persistent listener)
 //     rect MINX MINY MAXX MAXY X Y W H   the RectTransform's anchorMin, anchorMax, anchoredPosition and
@@ -38,8 +39,8 @@
 // component types is filled as the editor's wiring would leave it: a GameObject or component field gets
 // the direct child named after the field (made blank if missing, with the component the field needs,
 // up to three placeholder levels deep), a Texture2D/Sprite/Material field a blank asset, a list or array
-// an empty one, a string "". A loaded prefab is a template outside every scene (no Awake, not found by
-// GameObject.Find); Instantiate clones it into the scene.
+// an empty one, a string "", a [Serializable] class a new one filled the same way. A loaded prefab is a
+// template outside every scene (no Awake, not found by GameObject.Find); Instantiate clones it into the scene.
 //
 // Example:
 //   bundle ui_login.bin

@@ -260,6 +260,14 @@ namespace UnityStub
             int dot = line.Args[0].LastIndexOf('.');
             var type = FindType(line.Args[0].Substring(0, dot));
             string member = line.Args[0].Substring(dot + 1);
+            // TYPE.FIELD.MEMBER: a member of the [Serializable] object that the component holds in FIELD.
+            int outerDot = dot > 0 ? line.Args[0].LastIndexOf('.', dot - 1) : -1;
+            string holder = null;
+            if (type == null && outerDot > 0 && FindType(line.Args[0].Substring(0, outerDot)) is Type outer)
+            {
+                holder = line.Args[0].Substring(outerDot + 1, dot - outerDot - 1);
+                type = outer;
+            }
             if (type == null) { Debug.LogWarning("Unknown type " + line.Args[0].Substring(0, dot) + where); return; }
             if (line.Key == "click")
             {
@@ -271,7 +279,12 @@ namespace UnityStub
                 else onClick.AddPersistentListener(target, member);
                 return;
             }
-            var comp = go.GetComponent(type);
+            object comp = go.GetComponent(type);
+            if (holder != null && comp != null && FieldOf(comp.GetType(), holder) is FieldInfo held)
+            {
+                if (held.GetValue(comp) == null) held.SetValue(comp, Activator.CreateInstance(held.FieldType));
+                comp = held.GetValue(comp);
+            }
             var field = comp == null ? null : FieldOf(comp.GetType(), member);
             var prop = comp == null || field != null ? null : comp.GetType().GetProperty(member, Members);
             var memberType = field?.FieldType ?? (prop != null && prop.CanWrite ? prop.PropertyType : null);
@@ -351,17 +364,26 @@ namespace UnityStub
         {
             var written = go.transform.children.Select(t => t.gameObject).ToArray();
             var made = new List<GameObject>();
-            foreach (var c in go.components.ToArray())
+            foreach (var c in go.components.ToArray()) FillFields(c, c, 0);
+            foreach (var child in written) Fill(child, level);
+            foreach (var child in made) Fill(child, level + 1);
+
+            // A [Serializable] class held in a field is filled as its component is (the editor wires
+            // its references too), down to Unity's depth of 10.
+            void FillFields(object owner, Component c, int depth)
             {
-                foreach (var f in SerializedFields(c.GetType()))
+                foreach (var f in SerializedFields(owner.GetType()))
                 {
-                    if (f.GetValue(c) != null || leftEmpty.Contains((c, f.Name))) continue;
                     var ft = f.FieldType;
+                    bool nested = ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && !ft.IsAbstract
+                        && !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null && depth < 10;
+                    if (nested && f.GetValue(owner) != null) FillFields(f.GetValue(owner), c, depth + 1);
+                    if (f.GetValue(owner) != null || leftEmpty.Contains((c, f.Name))) continue;
                     var elem = ElementType(ft);
-                    if (ft == typeof(string)) f.SetValue(c, "");
+                    if (ft == typeof(string)) f.SetValue(owner, "");
                     else if (elem != null)
                     {
-                        if (!elem.IsGenericType && !typeof(Delegate).IsAssignableFrom(elem)) f.SetValue(c, Collection(ft, elem, new ArrayList()));
+                        if (!elem.IsGenericType && !typeof(Delegate).IsAssignableFrom(elem)) f.SetValue(owner, Collection(ft, elem, new ArrayList()));
                     }
                     else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
@@ -372,17 +394,17 @@ namespace UnityStub
                             child = NewObject(f.Name, go.transform);
                             made.Add(child);
                         }
-                        f.SetValue(c, ft == typeof(GameObject) ? child
+                        f.SetValue(owner, ft == typeof(GameObject) ? child
                             : child.GetComponent(ft) ?? (Concrete(ft) ? child.AddComponent(ft) : null));
                     }
-                    else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, BlankAsset(ft, f.Name));
-                    else if (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && !ft.IsAbstract
-                        && !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null)
-                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(owner, BlankAsset(ft, f.Name));
+                    else if (nested)
+                    {
+                        f.SetValue(owner, Activator.CreateInstance(ft));
+                        FillFields(f.GetValue(owner), c, depth + 1);
+                    }
                 }
             }
-            foreach (var child in written) Fill(child, level);
-            foreach (var child in made) Fill(child, level + 1);
         }
 
         static bool Concrete(Type t)
