@@ -61,6 +61,28 @@ public class DesignerEditTests
         Assert.Contains("box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]", trees[2]);
     }
 
+    // Save on a design of mine (我的客厅, is_mine 1, from my designs on pt_diy) overwrites it: a sofa dragged
+    // in and the painted floor are there when it is opened again on the next start.
+    [Fact]
+    public void SavingADesignOfMineOverwritesIt()
+    {
+        using var run = new Programs().StartServer();
+        const string OpenMine = "tap 540 1670", Goods = "tree camera_other(Clone)/GoodsContainer";
+        var trees = Trees(run.Play("wait 3", "click ui_rootbottom/panel/diy", "wait 1", OpenMine, "wait 4", "toggle pt_diy3d/jiajuTog on", "wait 1.5",
+            "drag 150 650 960 400", "wait 1.5", "click ui_diy_furniture/panel/back", "wait 0.5", "toggle pt_diy3d/jiancaiTog on", "wait 1.5",
+            "drag 150 650 800 500", "wait 0.5", "click ui_diy_furniture/panel/back", "wait 0.5", "click pt_diy3d/saveBtn",
+            "click ProjectNameBox/saveBtn", "wait 0.5", "tree mesP", "tree room_5903/floor", "quit"));
+        Assert.Contains("cont \"保存成功！\"", trees[0]);
+        string floor = Regex.Match(trees[1], @"\[painted #\w{6} tiled 125,125\]").Value;
+        Assert.NotEmpty(floor);
+
+        trees = Trees(run.Play("wait 3", "click ui_rootbottom/panel/diy", "wait 1", OpenMine, "wait 4", "tree pt_diy3d/title", Goods,
+            "tree room_5903/floor", "quit"));
+        Assert.Contains("title \"我的客厅  25㎡\"", trees[0]);
+        Assert.Contains("box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]", trees[1]);
+        Assert.Contains(floor, trees[2]);
+    }
+
     // The bill lists the placed goods once per goods id with their count; select all ticks every row;
     // the category filter ("沙发": goods of type 1002) keeps the sofa only.
     [Fact]
