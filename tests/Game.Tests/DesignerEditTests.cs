@@ -117,14 +117,19 @@ public class DesignerEditTests
         Assert.DoesNotContain("ui_joystick", trees[4]);
     }
 
-    // A tapped goods (with move on) opens its details from the designer.
+    // A goods dragged in (胡桃木茶几, found by a search) and tapped with move on opens its details from the
+    // designer: its data and its HTML intro laid out as text and image; share shows its QR code.
     [Fact]
-    public void DetailsOfTheSelectedGoods()
+    public void DetailsOfTheSelectedGoodsWithItsIntroAndItsQrCode()
     {
         using var run = new Programs().StartServer();
-        var trees = Trees(Play(run, "toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "click detailsBtn", "wait 1.5",
-            "tree root_panel/ui_goodsdetails/uiMain"));
-        Assert.Contains("xingHao \"CJ-2002\"", trees[0]);
-        Assert.Contains("price \"￥1999\"", trees[0]);
+        var trees = Trees(Play(run, "toggle pt_diy3d/jiajuTog on", "wait 1.5", "type ui_diy_furniture/panel/searchInput 胡桃木", "wait 0.5",
+            "drag 150 650 960 400", "wait 1.5", "click ui_diy_furniture/panel/back", "wait 0.5", "toggle pt_diy3d/operateTog on",
+            "tap 960 400", "wait 0.5", "click detailsBtn", "wait 1.5", "tree root_panel/ui_goodsdetails", "click ui_goodsdetails/shareBtn",
+            "wait 1", "tree ui_scanshare"));
+        Assert.Contains("xingHao \"G-2007\"", trees[0]);
+        Assert.Contains("price \"￥2599\"", trees[0]);
+        Assert.Matches("content\\n\\s+GTt_0 \"<b>胡桃木茶几</b>\"\\n\\s+GTt_1 \"北美黑胡桃木实木榫卯结构，桌面圆角打磨。\"\\n\\s+GTg_2 \\[image 8x8\\]", trees[0]);
+        Assert.Contains("qrImg [image 8x8]", trees[1]);
     }
 }
