@@ -1,4 +1,4 @@
-// Part of the Unity player stand-in: the player's commands: wait, click, type, toggle, select, tap, drag, key, tree, device, quit.
+// Part of the Unity player stand-in: the player's commands: wait, click, type, toggle, select, tap, drag, scroll, key, tree, device, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -40,6 +40,14 @@ public class Commands
             {
                 var p = new Vector2(F(arg), F(rest));
                 Gesture(2, i => { if (i == 0) Input.Feed.Press(p); else Input.Feed.Release(); });
+                break;
+            }
+            // A turn of the mouse wheel at a point, for one frame: `scroll X Y AMOUNT` (positive turns away).
+            case "scroll":
+            {
+                var n = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(F).ToArray();
+                Input.Feed.Move(new Vector2(n[0], n[1]));
+                Input.Feed.Scroll(n[2]);
                 break;
             }
             case "drag":

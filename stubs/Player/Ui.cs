@@ -110,6 +110,7 @@ public static class Ui
             switch (c)
             {
                 case Text t when t.enabled: parts.Add(Quote(t.text)); break;
+                case TextMesh tm: parts.Add(Quote(tm.text)); break;
                 case RawImage r when r.enabled && r.texture != null: parts.Add("[image " + r.texture.width + "x" + r.texture.height + "]"); break;
                 case Button _: parts.Add("[button" + off + "]"); break;
                 case Toggle t: parts.Add("[toggle " + (t.isOn ? "on" : "off") + off + "]"); break;

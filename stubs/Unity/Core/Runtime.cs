@@ -204,6 +204,7 @@ namespace UnityEngine
             public static void Press(Vector2 p) { pointer = lastPointer = p; down = true; pressedThisFrame = true; }
             public static void Release() { down = false; releasedThisFrame = true; }
             public static void Key(KeyCode k) => keysDown.Add(k);
+            public static void Scroll(float amount) => scroll = amount;
         }
     }
 
