@@ -40,8 +40,8 @@ public class MyCommandStack : X_SingletonMonoBehaviour<MyCommandStack>
     public void Clear()
     {
         ClearCommands(commands);
-        CheckButtonStatus();
         state = -1;
+        CheckButtonStatus();
     }
 
     public void Redo(int levels)

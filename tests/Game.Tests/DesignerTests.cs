@@ -53,20 +53,76 @@ public class DesignerTests
         Assert.Contains("box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]", Part(log, Goods));
     }
 
-    // With move on, a tap selects the table (the operations show), a drag moves it, mirror flips it; undo
-    // takes back the mirror, then the move, each restoring the place it had; redo moves it again.
+    // With move on, a tap selects the table (the operations show), a drag moves it, the handle turns it, mirror
+    // flips it, delete removes it; undo step by step back to the start restores each place it had (the delete's
+    // undo brings it back where it stood), redo to the end does them again.
     [Fact]
-    public void SelectMoveMirrorAndUndoThemStepByStep()
+    public void ChangesToAGoodsUndoToTheStartAndRedoToTheEnd()
     {
-        const string Sel = "tree camera_other(Clone)/TransfromMgr";
+        const string Sel = "tree camera_other(Clone)/TransfromMgr", Undo = "click pt_diy3d/undoBtn", Redo = "click pt_diy3d/redoBtn";
         string log = Play("toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "tree operateGroupTrans",
-            "drag 960 540 1100 500", "wait 0.5", Sel, "click operateGroupTrans/reversalBtn", "wait 0.3", Sel,
-            "click pt_diy3d/undoBtn", "wait 0.3", Sel, "click pt_diy3d/undoBtn", "wait 0.3", Sel, "click pt_diy3d/redoBtn", "wait 0.3", Sel, "quit");
+            "drag 960 540 1100 500", "wait 0.5", "drag 1141 551 1281 346", "wait 0.5", "click operateGroupTrans/reversalBtn", "wait 0.3",
+            Sel, "click operateGroupTrans/deleteBtn", "wait 0.5", Sel,
+            Undo, "wait 1", Sel, Undo, "wait 0.3", Sel, Undo, "wait 0.3", Sel, Undo, "wait 0.3", Sel, Undo, "wait 0.3", Goods,
+            Redo, "wait 0.3", Redo, "wait 0.3", Sel, Redo, "wait 0.3", Sel, Redo, "wait 0.3", Sel, Redo, "wait 0.5", Sel, "tree pt_diy3d/redoBtn", "quit");
+        const string Moved = "box [mesh at 1.43,0.23,0.90 turn ", Start = "box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]";
         Assert.Contains("deleteBtn [button]", Part(log, "tree operateGroupTrans"));
-        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 1));
-        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size -1.20,0.45,0.60]", Part(log, Sel, 2));
-        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 3));
-        Assert.Contains("box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 4));
-        Assert.Contains("box [mesh at 1.43,0.23,0.90 turn 0 size 1.20,0.45,0.60]", Part(log, Sel, 5));
+        Assert.Contains(Moved + "90 size -1.20,0.45,0.60]", Part(log, Sel, 1));
+        Assert.DoesNotContain("goods_2002", Part(log, Sel, 2));
+        Assert.Contains(Moved, Part(log, Sel, 3));
+        Assert.Contains(Moved + "90 size 1.20,0.45,0.60]", Part(log, Sel, 4));
+        Assert.Contains(Moved + "0 size 1.20,0.45,0.60]", Part(log, Sel, 5));
+        Assert.Contains(Start, Part(log, Sel, 6));
+        Assert.Contains(Start, Part(log, Goods));
+        Assert.Contains(Moved + "0 size 1.20,0.45,0.60]", Part(log, Sel, 7));
+        Assert.Contains(Moved + "90 size 1.20,0.45,0.60]", Part(log, Sel, 8));
+        Assert.Contains(Moved + "90 size -1.20,0.45,0.60]", Part(log, Sel, 9));
+        Assert.DoesNotContain("goods_2002", Part(log, Sel, 10));
+        Assert.Contains("redoBtn [button disabled]", Part(log, "tree pt_diy3d/redoBtn"));
+    }
+
+    // With the rulers on, a tap shows the table's sizes and its distances to the sofa and the walls; copy puts a
+    // twin of it near it (at random, within 1.2 m); a tap on the empty floor puts both among the goods and hides the handle.
+    [Fact]
+    public void ASelectionShowsItsDistancesCopyAddsATwinAndAFloorTapDeselects()
+    {
+        string log = Play("toggle pt_diy3d/operateTog on", "toggle pt_diy3d/rectTog on", "tap 960 540", "wait 0.5",
+            "tree camera_other(Clone)/ShowDistance", "tree camera_other(Clone)/TransfromMgr", "click operateGroupTrans/copyBtn", "wait 1",
+            "tap 764 600", "wait 0.5", "tree camera_other(Clone)", "quit");
+        string distances = Part(log, "tree camera_other(Clone)/ShowDistance");
+        foreach (var d in new[] { "0_xian \"0.75m\"", "1_xian \"2.2m\"", "2_xian \"2.4m\"", "3_xian \"2.4m\"" }) Assert.Contains(d, distances);
+        Assert.Contains("0 \"1200mm\"", Part(log, "tree camera_other(Clone)/TransfromMgr"));
+        string after = Part(log, "tree camera_other(Clone)");
+        Assert.Equal(2, Regex.Matches(after, @"box \[mesh at -?\d\.\d\d,0\.23,-?\d\.\d\d turn 0 size 1\.20,0\.45,0\.60\]").Count);
+        Assert.Matches(@"TransfromMgr\n  ShowDistance", after);
+        Assert.DoesNotContain("SelectRt", after);
+    }
+
+    // The mouse wheel zooms the camera in towards the room's centre; a drag across the floor turns it about it.
+    [Fact]
+    public void TheWheelZoomsAndADragOnTheFloorOrbitsTheCamera()
+    {
+        const string Cam = "tree camera_other(Clone)/camera3D";
+        string log = Play(Cam, "scroll 960 540 1", "wait 0.3", Cam, "drag 818 566 1018 566", "wait 0.3", Cam, "quit");
+        Assert.Contains("camera3D [at 5.42,8.53,-4.54 rot 50,310,0]", Part(log, Cam, 1));
+        Assert.Contains("camera3D [at 3.61,5.72,-3.03 rot 50,310,0]", Part(log, Cam, 2));
+        Assert.Contains("rot 50,350,0]", Part(log, Cam, 3));
+    }
+
+    // A move taken back leaves something to redo; leaving by the back key and opening the design again starts an
+    // empty history (nothing to redo or undo); the back button returns to the samples.
+    [Fact]
+    public void AReopenedDesignHasNothingToRedoAndBackReturnsToTheSamples()
+    {
+        string log = Play("toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "drag 960 540 1100 500", "wait 0.5",
+            "click pt_diy3d/undoBtn", "wait 0.3", "tree pt_diy3d/redoBtn", "key LeftArrow", "wait 1",
+            "click pt_sample/osa/Viewport/Content/room(Clone)", "wait 2", "tree pt_diy3d/redoBtn", "tree pt_diy3d/undoBtn",
+            "click pt_diy3d/returnBtn", "wait 1", "tree Canvas/panel/root_panel", "quit");
+        Assert.Contains("redoBtn [button]", Part(log, "tree pt_diy3d/redoBtn", 1));
+        Assert.Contains("redoBtn [button disabled]", Part(log, "tree pt_diy3d/redoBtn", 2));
+        Assert.Contains("undoBtn [button disabled]", Part(log, "tree pt_diy3d/undoBtn"));
+        string page = Part(log, "tree Canvas/panel/root_panel");
+        Assert.Contains("pt_sample", page);
+        Assert.DoesNotContain("pt_diy3d", page);
     }
 }
