@@ -699,8 +699,10 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
         // The JSON round trip turns a HouseModel into a separate J_House through matching field
         // names. Nothing in the result shares references with the live lists. When there are no
         // corners or walls, the model is null.
-        CreatRoom.CreateHouse(JsonConvert.DeserializeObject<soldano.J_House>(JsonConvert
-            .SerializeObject(GetDrawHouseModel())), roomContainer);
+        var house = JsonConvert.DeserializeObject<soldano.J_House>(JsonConvert.SerializeObject(GetDrawHouseModel()));
+        // The house builder takes corners in tenths of the plan's units, as AddRoom passes them.
+        house.corners.ForEach(c => { c.x *= 0.1f; c.y *= 0.1f; });
+        CreatRoom.CreateHouse(house, roomContainer);
     }
 
     public bool IsCornerInRoom(Corner c, Room room)

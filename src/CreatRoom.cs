@@ -31,6 +31,9 @@ public class CreatRoom : MonoBehaviour
         // Registration comes before any GameObject is made. A repeated houseId throws here and
         // leaves no half-built house in the scene.
         HouseLib.Instance.AddHouse(house);
+        // The rooms and walls below look up their house and read the corners from its Xcorners.
+        house.rooms.ForEach(r => r.houseId = house.houseId);
+        house.UpdateX();
         GameObject game = new GameObject();
         game.AddComponent<soldano.HouseX>().Init(house.softName, house.GetHouseCenter());
         game.transform.SetParent(parent);//这就是需要改变的参数

@@ -18,7 +18,7 @@ public enum ViewMode
     stall,        // street-stall scene, panned faster by MouseScrollWheel
 }
 
-public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler
+public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler, IPointerDownHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     Graphic2DHelper g2d;
     public static bool isDragGoods;

@@ -21,10 +21,8 @@ namespace soldano
         public List<RoomPart> RoomParts = new List<RoomPart>();
         public J_Room room = new J_Room();
         public List<J_Wall> RoomWalls = new List<J_Wall>();
-        /// <summary>
-        /// MonoBehaviours cannot be built with new in Unity; Init is the path for attached
-        /// components.
-        /// </summary>
+        // AddComponent needs a parameterless constructor; Init fills an attached component.
+        public Room() { }
         public Room(J_Room rooms)
         {
             room = rooms;

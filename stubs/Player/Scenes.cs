@@ -46,6 +46,32 @@ scene Main
     field X_WindowManager.rootParentList panel/root_popup
   child X_Main X_Main
   child Graphic2DHelper {Rect} Graphic2DHelper
+    child plan {Rect} {U}Canvas {U}UI.GraphicRaycaster
+      field {U}Canvas.sortingOrder 1
+      child handlerParent {Rect}
+        rect 0 0 0 0 0 0 0 0
+      child rule2DParent {Rect}
+        rect 0 0 0 0 0 0 0 0
+      child tester {Rect}
+        rect 0 0 0 0 0 0 0 0
+        child testRule {Rect} Rule2D
+        child testRect {Rect} {U}UI.Image
+          child w1 {Rect} {U}UI.Text
+          child w2 {Rect} {U}UI.Text
+          child h1 {Rect} {U}UI.Text
+          child h2 {Rect} {U}UI.Text
+    field Graphic2DHelper.handlerParent plan/handlerParent
+    field Graphic2DHelper.rule2DParent plan/rule2DParent
+    field Graphic2DHelper.wall2DPrefab wall2d
+    field Graphic2DHelper.handlerPrefab corner_handler
+    field Graphic2DHelper.rulePrefab rule2d
+    field Graphic2DHelper.tester.testRule plan/tester/testRule
+    field Graphic2DHelper.tester.testRule2D plan/tester/testRule
+    field Graphic2DHelper.tester.testRect plan/tester/testRect
+    field Graphic2DHelper.tester.RectRule2dList plan/tester/testRect/w1
+    field Graphic2DHelper.tester.RectRule2dList plan/tester/testRect/w2
+    field Graphic2DHelper.tester.RectRule2dList plan/tester/testRect/h1
+    field Graphic2DHelper.tester.RectRule2dList plan/tester/testRect/h2
   child ApartmentMgr ApartmentMgr
   child CursorManager {Rect} CursorManager
 scene ResourceViewer
@@ -65,6 +91,11 @@ scene ResourceViewer
 prefab messageA {Rect} MessageA
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC
+prefab wall2d {U}MeshFilter {U}MeshRenderer {U}MeshCollider PolyMesh Wall2D
+  tag Wall2D
+prefab corner_handler {Rect} {U}UI.Image CornerHandler
+  rect 0.5 0.5 0.5 0.5 0 0 24 24
+prefab rule2d {Rect} Rule2D
 ";
 
     public static void Register()

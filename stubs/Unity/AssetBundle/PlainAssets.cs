@@ -250,7 +250,10 @@ namespace UnityStub
             }
             int dot = line.Args[0].LastIndexOf('.');
             var type = FindType(line.Args[0].Substring(0, dot));
-            string member = line.Args[0].Substring(dot + 1);
+            string member = line.Args[0].Substring(dot + 1), holder = null;
+            // TYPE.FIELD.MEMBER: a member of the [Serializable] object that the component's FIELD holds.
+            int outer = type == null ? line.Args[0].LastIndexOf('.', dot - 1) : -1;
+            if (outer > 0 && (type = FindType(line.Args[0].Substring(0, outer))) != null) holder = line.Args[0].Substring(outer + 1, dot - outer - 1);
             if (type == null) { Debug.LogWarning("Unknown type " + line.Args[0].Substring(0, dot) + where); return; }
             if (line.Key == "click")
             {
@@ -262,7 +265,10 @@ namespace UnityStub
                 else onClick.AddPersistentListener(target, member);
                 return;
             }
-            var comp = go.GetComponent(type);
+            var owner = go.GetComponent(type);
+            object comp = owner;
+            var held = owner == null || holder == null ? null : FieldOf(owner.GetType(), holder);
+            if (held != null) { comp = held.GetValue(owner) ?? Activator.CreateInstance(held.FieldType); held.SetValue(owner, comp); }
             var field = comp == null ? null : FieldOf(comp.GetType(), member);
             var prop = comp == null || field != null ? null : comp.GetType().GetProperty(member, Members);
             var memberType = field?.FieldType ?? (prop != null && prop.CanWrite ? prop.PropertyType : null);
