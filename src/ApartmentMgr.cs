@@ -696,6 +696,8 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
     public void LoadRooms()
     {
         Graphic2DHelper.Instance.ClearAllRooms();
+        // The house is built anew in place of the one before.
+        CGTools.DestroyAllChildren(roomContainer);
         // The JSON round trip turns a HouseModel into a separate J_House through matching field
         // names. Nothing in the result shares references with the live lists. When there are no
         // corners or walls, the model is null.
@@ -1010,6 +1012,7 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
             wall.isBuilded = false;
             wall.refCount = 0;
         }
+        LoadRooms();
     }
 
     public void AddAndRenderRoom(Corner c1, Corner c2)
@@ -1018,6 +1021,8 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
         Room room = new Room(c1, c2, false); ;
         mRoomList.Add(room);
         AddRoom(room);
+        // The polygon gives the room its area and the outline that CanAddRoom tests.
+        room.RefreshPolygon();
     }
 
     void AddRoom(Room room)
@@ -1124,6 +1129,9 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
         {
             return;
         }
+        // The snapshot replaces the plan: the current corners, walls, rooms and handles go first.
+        Clear();
+        Graphic2DHelper.Instance.ClearCorners();
 
         foreach (var item in data.corners)
         {
@@ -1143,7 +1151,10 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
             mRoomList.Add(room);
             room.RefreshPolygon(false);
         }
-        // The house is built from the loaded corners and rooms; walls are not read from data.
+        foreach (var item in data.walls)
+        {
+            GetWall(GetCornerById(item.c1_id), GetCornerById(item.c2_id));
+        }
         LoadRooms();
 
         Graphic2DHelper.Instance.Create2DObjects();

@@ -83,9 +83,7 @@ public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler, IPointerDownHa
         {
             return;
         }
-        System.IO.StreamReader sr = new System.IO.StreamReader(
-        Application.streamingAssetsPath + "/testData1.json"
-        );
+        System.IO.StreamReader sr = new System.IO.StreamReader(path);
 
         if (sr == null)
         {

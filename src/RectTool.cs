@@ -113,13 +113,13 @@ public class RectTool : MonoBehaviour
     }
     public static Vector2 TexScale(Vector2 v2, Vector2 v2_1)
     {
-        // When v2 is narrower than v2_1, v2 is scaled to v2_1's height. For example, (100,200) in
-        // (300,300) gives (150,300).
+        // v2 is scaled to fit v2_1: to its height when narrower, else to its width. For example,
+        // (100,200) in (300,300) gives (150,300), and (200,100) gives (300,150).
         if (v2.x / v2.y < v2_1.x / v2_1.y)
         {
             return new Vector2(v2_1.y * v2.x / v2.y, v2_1.y);
         }
-        return new Vector2(v2_1.x * v2.y / v2.x, v2_1.x);
+        return new Vector2(v2_1.x, v2_1.x * v2.y / v2.x);
     }
 
     /// <summary>

@@ -215,6 +215,8 @@ namespace soldano
     }
     public class J_Corner
     {
+        // LitJson (CreatRoom.Start) makes the objects it fills with a parameterless constructor.
+        public J_Corner() { }
         public J_Corner(long id, float x, float y)
         {
             this.id = id;
@@ -236,6 +238,7 @@ namespace soldano
     }
     public class J_Wall
     {
+        public J_Wall() { }
         public J_Wall(long id, long c1_id, long c2_id, float width, float height, bool isBearing)
         {
             this.id = id;

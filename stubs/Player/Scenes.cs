@@ -48,8 +48,6 @@ scene Main
   child Graphic2DHelper {Rect} Graphic2DHelper
     child plan {Rect} {U}Canvas {U}UI.GraphicRaycaster
       field {U}Canvas.sortingOrder 1
-      child handlerParent {Rect}
-        rect 0 0 0 0 0 0 0 0
       child rule2DParent {Rect}
         rect 0 0 0 0 0 0 0 0
       child tester {Rect}
@@ -60,6 +58,8 @@ scene Main
           child w2 {Rect} {U}UI.Text
           child h1 {Rect} {U}UI.Text
           child h2 {Rect} {U}UI.Text
+      child handlerParent {Rect}
+        rect 0 0 0 0 0 0 0 0
     field Graphic2DHelper.handlerParent plan/handlerParent
     field Graphic2DHelper.rule2DParent plan/rule2DParent
     field Graphic2DHelper.wall2DPrefab wall2d

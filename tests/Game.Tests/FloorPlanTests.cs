@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,6 +46,14 @@ public class FloorPlanTests
         Frames(0.1f);
     }
 
+    static Transform[] Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
+
+    void DrawWall(float x1, float y1, float x2, float y2)
+    {
+        DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawFree);
+        Drag(x1, y1, x2, y2);
+    }
+
     [Fact]
     public void DrawingAPlanBuildsItsRoomsAndTheHouse()
     {
@@ -65,17 +74,50 @@ public class FloorPlanTests
             Frames(3.5f);
             if (DrawerMgr.Instance.ChangeViewModeTo(ViewMode._2D))
                 AssignSys.Invoke<ViewMode>("ChangeViewMode", ViewMode._2D, AssignSys.ACDT.Default, 3f);
-            Frames(0.2f);
-            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawFree);
-            Drag(600, 300, 1000, 300);
-            Console.WriteLine("walls " + ApartmentMgr.Instance.WallList.Count + " corners " + ApartmentMgr.Instance.CornerList.Count + " rooms " + ApartmentMgr.Instance.RoomList.Count);
-            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawFree);
-            Drag(1000, 300, 1000, 700);
-            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawFree);
-            Drag(1000, 700, 600, 300);
-            Console.WriteLine("walls " + ApartmentMgr.Instance.WallList.Count + " corners " + ApartmentMgr.Instance.CornerList.Count + " rooms " + ApartmentMgr.Instance.RoomList.Count);
-            Do("tree Graphic2DHelper");
-            Do("tree ApartmentMgr");
+            var plan = ApartmentMgr.Instance;
+            // Three walls, each a free stroke; the third closes the room.
+            DrawWall(600, 300, 1000, 300);
+            DrawWall(1000, 300, 1000, 700);
+            DrawWall(1000, 700, 600, 300);
+            Assert.Equal(3, plan.WallList.Count);
+            Assert.Equal(8f, Assert.Single(plan.RoomList).GetRoomArea());
+            Assert.Equal(new[] { "4M", "4M", "5.66M" }, Graphic2DHelper.Instance.rule2DList.Select(r => r.txt.text));
+            Transform house = Assert.Single(Children(plan.roomContainer));
+            Assert.Equal(new Vector3(4, 0, 4), Children(house).First().Find("floor_0").GetComponent<MeshFilter>().sharedMesh.bounds.size);
+            Assert.Equal(3, Children(house).Count(t => t.name.StartsWith("wall_")));
+            // A wall across the room is refused.
+            DrawWall(800, 200, 800, 600);
+            Assert.Equal(3, plan.WallList.Count);
+            // The corner at (1000,700) is dragged to (1104,704), on the plan's 16-unit grid.
+            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.Drag);
+            Drag(1000, 700, 1104, 704);
+            Assert.Contains(plan.CornerList, c => c.x == 1104 && c.y == 704);
+            Assert.Equal("4.17M", Graphic2DHelper.Instance.rule2DList[1].txt.text);
+            // Undo the refused stroke and the third wall, then redo them.
+            Do("click pt_diy3d/undoBtn");
+            Do("click pt_diy3d/undoBtn");
+            Assert.Equal(2, plan.WallList.Count);
+            Assert.Empty(plan.RoomList);
+            Do("click pt_diy3d/redoBtn");
+            Do("click pt_diy3d/redoBtn");
+            Assert.Equal(3, plan.WallList.Count);
+            Assert.Equal(8f, Assert.Single(plan.RoomList).GetRoomArea());
+            // A rectangular room beside it, then one overlapping that (refused).
+            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawRect, false, true);
+            Drag(1200, 300, 1600, 600);
+            Assert.Equal(new[] { 8f, 12f }, plan.RoomList.Select(r => r.GetRoomArea()));
+            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawRect, false, true);
+            Drag(1300, 400, 1500, 800);
+            Assert.Equal(2, plan.RoomList.Count);
+            // The plan file replaces the plan; the house file builds its house.
+            DrawerMgr.Instance.ReadHouseData();
+            Frames(0.1f);
+            Assert.Equal(4, plan.WallList.Count);
+            Assert.Equal(20f, Assert.Single(plan.RoomList).GetRoomArea());
+            new GameObject("house_file").AddComponent<CreatRoom>();
+            Frames(0.1f);
+            var fromFile = GameObject.Find("house_1527304865859").transform;
+            Assert.Equal(new Vector3(6, 0, 5), fromFile.Find("客厅/floor_0").GetComponent<MeshFilter>().sharedMesh.bounds.size);
         }
         finally { SynchronizationContext.SetSynchronizationContext(context); }
     }
