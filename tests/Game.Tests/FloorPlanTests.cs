@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -120,5 +121,61 @@ public class FloorPlanTests
             Assert.Equal(new Vector3(6, 0, 5), fromFile.Find("客厅/floor_0").GetComponent<MeshFilter>().sharedMesh.bounds.size);
         }
         finally { SynchronizationContext.SetSynchronizationContext(context); }
+    }
+
+    // The rules the plan rests on, without the running program: the corners and walls live in ApartmentMgr's
+    // lists, where walls look their corners up.
+    static List<Wall> Walls(List<Corner> corners, params (int, int)[] ends)
+    {
+        ApartmentMgr.Instance.CornerList.AddRange(corners);
+        ApartmentMgr.Instance.WallList.AddRange(ends.Select(e => new Wall(corners[e.Item1], corners[e.Item2])));
+        return ApartmentMgr.Instance.WallList;
+    }
+
+    static List<Corner> Square() => new List<Corner> { new Corner(0, 0), new Corner(400, 0), new Corner(400, 300), new Corner(0, 300) };
+
+    // The cycle search: a square is one room; its diagonal splits it into two.
+    [Fact]
+    public void CycleSearchFindsEachEnclosedRoom()
+    {
+        try
+        {
+            var corners = Square();
+            var walls = Walls(corners, (0, 1), (1, 2), (2, 3), (3, 0));
+            PositionFloyd.Instance.CalculateAllCycleRoom(corners, walls);
+            Assert.Equal(4, Assert.Single(PositionFloyd.Instance.GetRoomList()).Count);
+            walls.Add(new Wall(corners[0], corners[2]));
+            PositionFloyd.Instance.CalculateAllCycleRoom(corners, walls);
+            Assert.Equal(new[] { 3, 3 }, PositionFloyd.Instance.GetRoomList().Select(r => r.Count));
+        }
+        finally { UnityEngine.Object.DestroyImmediate(ApartmentMgr.Instance.gameObject); }
+    }
+
+    // The crossing test: walls crossing in their middles cross; walls meeting at an end do not.
+    [Fact]
+    public void WallsCrossOnlyAwayFromTheirEnds()
+    {
+        var wall = new GameObject("wall").AddComponent<Wall2D>();
+        wall.SetPoints(new Vector3(0, 0), new Vector3(400, 0));
+        Assert.True(wall.IntersectWithoutEnds(new Dest.Math.Segment2(new Vector2(200, -100), new Vector2(200, 100))));
+        Assert.False(wall.IntersectWithoutEnds(new Dest.Math.Segment2(new Vector2(400, 0), new Vector2(400, 300))));
+        UnityEngine.Object.DestroyImmediate(wall.gameObject);
+    }
+
+    // The overlap test and the area of a rectangular room (400 x 300 units: 12 square metres).
+    [Fact]
+    public void RectangularRoomsOverlapUnlessTheyOnlyShareAWall()
+    {
+        Room Rect(int x1, int y1, int x2, int y2)
+        {
+            var room = new Room(new Corner(x1, y1), new Corner(x2, y2), true);
+            room.RefreshPolygon(true);
+            return room;
+        }
+        var list = new List<Vector2>();
+        var room = Rect(0, 0, 400, 300);
+        Assert.Equal(12f, room.GetRoomArea());
+        Assert.True(room.Intersect(Rect(200, 100, 600, 500), ref list));
+        Assert.False(room.Intersect(Rect(400, 0, 800, 300), ref list));
     }
 }
