@@ -17,7 +17,8 @@
 //                            VALUE of this bundle (its GameObject, or its component of the member's type)
 //                            or, if no asset has that name, to the object at path VALUE under the
 //                            prefab's root; a list member gets VALUE appended. A Vector3, number, bool
-//                            or enum member takes VALUE as a literal ("X,Y,Z" for a Vector3)
+//                            or enum member takes VALUE as a literal ("X,Y,Z" for a Vector3); TYPE.FIELD.MEMBER
+//                            sets a member of the [Serializable] object held in the component's FIELD
 //     click TYPE.METHOD      the object's onClick (a Button) calls the public METHOD of the nearest TYPE
 //                            component on the object or its parents (a persistent listener)
 //     rect MINX MINY MAXX MAXY X Y W H   the RectTransform's anchorMin, anchorMax, anchoredPosition and
