@@ -18,7 +18,7 @@ public enum ViewMode
     stall,        // street-stall scene, panned faster by MouseScrollWheel
 }
 
-public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler
+public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler, IPointerDownHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
     Graphic2DHelper g2d;
     public static bool isDragGoods;
@@ -83,9 +83,7 @@ public class DrawerMgr: DoubleClickMonoBehaviour, IScrollHandler
         {
             return;
         }
-        System.IO.StreamReader sr = new System.IO.StreamReader(
-        Application.streamingAssetsPath + "/testData1.json"
-        );
+        System.IO.StreamReader sr = new System.IO.StreamReader(path);
 
         if (sr == null)
         {
