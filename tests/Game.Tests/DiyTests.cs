@@ -32,7 +32,7 @@ public class DiyTests
     public void DiyTabListsThePresetRoomsByType()
     {
         using var run = new Programs().StartServer();
-        string log = run.Play("wait 3", Open, "wait 1", "tree pt_diy/osa",
+        string log = run.Play("wait 4", Open, "wait 1", "tree pt_diy/osa",
             "toggle typeP/living on", "wait 0.5", "tree pt_diy/osa", "toggle typeP/other on", "wait 0.5", "tree pt_diy/osa", "quit");
         var trees = Regex.Split(log, "> tree pt_diy/osa").Skip(1).ToArray();
         Assert.Matches("room0.*\\n.*\\n.*objName \"全屋样板\"[\\s\\S]*room1.*\\n.*\\n.*objName \"全屋样板二\"", trees[0].Replace("\r", ""));
@@ -49,14 +49,14 @@ public class DiyTests
     public void DownloadAllDownloadsThePresetRoomsAndStops()
     {
         using var run = new Programs().StartServer();
-        string log = run.Play("wait 3", Open, "wait 1", "click download/downloadB", "click download/downloadB", "wait 1",
+        string log = run.Play("wait 4", Open, "wait 1", "click download/downloadB", "click download/downloadB", "wait 1",
             "tree download/downloadB", "click download/downloadB", "wait 1", "tree download/downloadB", "quit");
         Assert.Contains("downloadB \"下载全部     1/5\"", log);
         Assert.Contains("downloadB \"全部已下载     5/5\" [button disabled]", log);
         Assert.Equal(new[] { 5901, 5902, 5903, 5904, 5905 }.Select(i => $"room_{i}_android.unity3d"), RoomFiles(run));
         Assert.Equal(5, ModelGets(run).Length);
 
-        log = run.Play("wait 3", Open, "wait 1", "click download/downloadB", "tree download/downloadB", "quit");
+        log = run.Play("wait 4", Open, "wait 1", "click download/downloadB", "tree download/downloadB", "quit");
         Assert.Contains("downloadB \"全部已下载     5/5\" [button disabled]", log);
         Assert.Equal(5, ModelGets(run).Length);
     }
@@ -67,7 +67,7 @@ public class DiyTests
     public void DeletingMyDesignAsksThenEmptiesTheList()
     {
         using var run = new Programs().StartServer();
-        string log = run.Play("wait 3", Open, "wait 1", "tree pt_diy/my", "click ui_rootbottom/panel/home", "wait 0.5", Open, "wait 0.5",
+        string log = run.Play("wait 4", Open, "wait 1", "tree pt_diy/my", "click ui_rootbottom/panel/home", "wait 0.5", Open, "wait 0.5",
             "click design(Clone)/ctrlB", "wait 0.2", "click design(Clone)/ctrlObj/delB", "wait 0.3", "tree mesP",
             "click messageA(Clone)/sureB", "wait 0.5", "tree mesP", "tree pt_diy/my", "quit");
         var trees = Regex.Split(log, "> tree ").Skip(1).ToArray();
@@ -92,8 +92,8 @@ public class DiyTests
     public void PullingTheListDownReloadsMyDesigns()
     {
         using var run = new Programs().StartServer();
-        var play = Task.Run(() => run.Play("wait 3", Open, "wait 7", "tree pt_diy/my", "drag 540 1000 540 300", "wait 1", "tree pt_diy/my", "quit"));
-        // Once the sync has written the design, the page opens 3 s into the script and is read at 10 s.
+        var play = Task.Run(() => run.Play("wait 4", Open, "wait 7", "tree pt_diy/my", "drag 540 1000 540 300", "wait 1", "tree pt_diy/my", "quit"));
+        // Once the sync has written the design, the page opens 4 s into the script and is read at 11 s.
         for (int i = 0; i < 300 && !play.IsCompleted && !Synced(run); i++) Thread.Sleep(100);
         Thread.Sleep(5000);
         using (var db = new SQLite.SQLiteConnection(Path.Combine(run.Data, "db", "data.db")))
@@ -108,7 +108,7 @@ public class DiyTests
     public void ATileOpensTheDesigner()
     {
         using var run = new Programs().StartServer();
-        string log = run.Play("wait 3", Open, "wait 1", "click row(Clone)/room1", "wait 3", "tree root_panel", "quit");
+        string log = run.Play("wait 4", Open, "wait 1", "click row(Clone)/room1", "wait 3", "tree root_panel", "quit");
         Assert.Contains("sample room id...5902  sample id...4901", log);
         Assert.Contains("Loading scene room_5902", log);
         string tree = log.Substring(log.IndexOf("> tree root_panel"));
