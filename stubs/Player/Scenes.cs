@@ -63,6 +63,14 @@ scene ResourceViewer
     field ResourceViewerMgr.DirectionalLight view/DirectionalLight
     field ResourceViewerMgr.ShowD view/ShowD
 prefab messageA {Rect} MessageA
+  child sureObj {Rect}
+    child onlySureB {Rect} {U}UI.Image {U}UI.Button
+  child sureCanObj {Rect}
+    child sureB {Rect} {U}UI.Image {U}UI.Button
+    child cancelB {Rect} {U}UI.Image {U}UI.Button
+  field MessageA.onlySureB sureObj/onlySureB
+  field MessageA.sureB sureCanObj/sureB
+  field MessageA.cancelB sureCanObj/cancelB
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC
 ";
