@@ -69,7 +69,7 @@ public class DiyTests
         using var run = new Programs().StartServer();
         string log = run.Play("wait 4", Open, "wait 1", "tree pt_diy/my", "click ui_rootbottom/panel/home", "wait 0.5", Open, "wait 0.5",
             "click design(Clone)/ctrlB", "wait 0.2", "click design(Clone)/ctrlObj/delB", "wait 0.3", "tree mesP",
-            "click messageA(Clone)/sureB", "wait 0.5", "tree mesP", "tree pt_diy/my", "quit");
+            "click messageA(Clone)/sureCanObj/sureB", "wait 0.5", "tree mesP", "tree pt_diy/my", "quit");
         var trees = Regex.Split(log, "> tree ").Skip(1).ToArray();
         Assert.Contains("objName \"我的客厅\"", trees[0]);
         Assert.Contains("mes \"北欧风格丨客餐厅丨25㎡\"", trees[0]);
