@@ -81,21 +81,18 @@ public class DiyTests
         Assert.Equal(0, MyDesigns(run));
     }
 
-    static bool Synced(Programs run)
-    {
-        try { return File.Exists(Path.Combine(run.Data, "db", "data.db")) && MyDesigns(run) > 0; }
-        catch (SQLite.SQLiteException) { return false; }
-    }
-
     // Pulling the preset list down reloads my designs from SQLite.
     [Fact]
     public void PullingTheListDownReloadsMyDesigns()
     {
         using var run = new Programs().StartServer();
-        var play = Task.Run(() => run.Play("wait 4", Open, "wait 7", "tree pt_diy/my", "drag 540 1000 540 300", "wait 1", "tree pt_diy/my", "quit"));
-        // Once the sync has written the design, the page opens 4 s into the script and is read at 11 s.
-        for (int i = 0; i < 300 && !play.IsCompleted && !Synced(run); i++) Thread.Sleep(100);
-        Thread.Sleep(5000);
+        var play = Task.Run(() => run.Play("wait 4", Open, "wait 6", "tree pt_diy/my", "drag 540 1000 540 300", "wait 1", "tree pt_diy/my", "quit"));
+        // The design's tile asks for its image once it has shown its name; then the name changes in SQLite.
+        for (int i = 0; i < 400 && !play.IsCompleted; i++)
+        {
+            lock (run.ServerLog) if (run.ServerLog.Contains("GET /uploads/images/room_5906.png")) break;
+            Thread.Sleep(50);
+        }
         using (var db = new SQLite.SQLiteConnection(Path.Combine(run.Data, "db", "data.db")))
             db.Execute("update model_sample_room set name = ? where sample_room_id = ?", "改过的设计", 5906);
         var trees = Regex.Split(play.Result, "> tree ").Skip(1).ToArray();
