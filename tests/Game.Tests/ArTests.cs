@@ -54,7 +54,7 @@ public class ArTests
     public void WithTheCameraRefusedTheMessageShowsAndThePreviousTabReturns()
     {
         string log = Play("click ui_rootbottom/panel/type", "wait 0.5", "device camera off", Open, "wait 0.5", "tree mesP",
-            "click messageA(Clone)/onlySureB", "wait 0.6", "tree ui_rootbottom/panel");
+            "click messageA(Clone)/sureObj/onlySureB", "wait 0.6", "tree ui_rootbottom/panel");
         Assert.Contains("没用通过数据或相机使用权限!", After(log, "tree mesP"));
         Assert.DoesNotContain("pt_ar", log);
         Assert.Contains("Permission denied: android.permission.CAMERA", log);
