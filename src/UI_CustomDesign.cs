@@ -450,6 +450,9 @@ public class UI_CustomDesign : X_UIBase
         X_SingletonMonoBehaviour<X_WindowManager>.Instance.DiyReturn(action);
         // The history is cleared so undo cannot act on objects from the room being left.
         X_SingletonMonoBehaviour<MyCommandStack>.Instance.Clear();
+        // The room's goods go with it (the 2D and 3D goods, and a goods still selected).
+        AssignSys.Invoke("MessengeType.CLEAR_ALL_GOODS", AssignSys.ACDT.Default, 3f);
+        AssignSys.Invoke("CLEAR_ALL_GOODS", AssignSys.ACDT.Default, 3f);
 
         X_Singleton<X_UIEnterMgr>.Instance.Undo();
     }

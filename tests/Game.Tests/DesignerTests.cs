@@ -117,12 +117,15 @@ public class DesignerTests
         string log = Play("toggle pt_diy3d/operateTog on", "tap 960 540", "wait 0.5", "drag 960 540 1100 500", "wait 0.5",
             "click pt_diy3d/undoBtn", "wait 0.3", "tree pt_diy3d/redoBtn", "key LeftArrow", "wait 1",
             "click pt_sample/osa/Viewport/Content/room(Clone)", "wait 2", "tree pt_diy3d/redoBtn", "tree pt_diy3d/undoBtn",
-            "click pt_diy3d/returnBtn", "wait 1", "tree Canvas/panel/root_panel", "quit");
+            "click pt_diy3d/returnBtn", "wait 1", "tree Canvas/panel/root_panel",
+            "click pt_sample/osa/Viewport/Content/room(Clone)", "wait 2", Goods, "quit");
         Assert.Contains("redoBtn [button]", Part(log, "tree pt_diy3d/redoBtn", 1));
         Assert.Contains("redoBtn [button disabled]", Part(log, "tree pt_diy3d/redoBtn", 2));
         Assert.Contains("undoBtn [button disabled]", Part(log, "tree pt_diy3d/undoBtn"));
         string page = Part(log, "tree Canvas/panel/root_panel");
         Assert.Contains("pt_sample", page);
         Assert.DoesNotContain("pt_diy3d", page);
+        // The back button took the room's goods along: the design opened again holds its two goods once.
+        Assert.Equal(2, Regex.Matches(Part(log, Goods), @"(?m)^  \d+_ct_").Count);
     }
 }
