@@ -138,7 +138,6 @@ public static class Ui
                         parts.Add(FormattableString.Invariant($"[painted #{px.r:X2}{px.g:X2}{px.b:X2} tiled {scale.x:0.##},{scale.y:0.##}]"));
                     }
                     break;
-                case HighlightingSystem.Highlighter h when h.enabled: parts.Add("[highlighted]"); break;
             }
         }
         // Where a camera, a light or a 3D object is seen: its world position and rotation.
@@ -147,6 +146,7 @@ public static class Ui
             Vector3 p = go.transform.position, r = go.transform.eulerAngles;
             parts.Add(FormattableString.Invariant($"[at {p.x:0.##},{p.y:0.##},{p.z:0.##} rot {r.x:0.#},{r.y:0.#},{r.z:0.#}]"));
         }
+        if (go.GetComponent<HighlightingSystem.Highlighter>() is HighlightingSystem.Highlighter h && h.enabled) parts.Add("[highlighted]");
         return string.Join(" ", parts);
     }
 
