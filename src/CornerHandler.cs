@@ -63,6 +63,8 @@ public class CornerHandler : DraggerHandlerMonoBehaviour, IPointerDownHandler, I
         }
 
         base.OnBeginDrag(eventData);
+        // Where a release onto a crossing puts the corner back.
+        orignPos = corner.ToVector2D();
 
         RefCorners.Clear();
         Wall2D.RefWalls.Clear();

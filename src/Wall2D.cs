@@ -400,7 +400,10 @@ public class Wall2D : DraggerHandlerMonoBehaviour, IPointerDownHandler, IDispose
 		if (NotDrag)
 		{
 			DrawerMgr.Instance.OnPointerDown(eventData);
+			return;
 		}
+		// The grab offset keeps the wall from jumping to the pointer.
+		pointerOffset = GetPosition(eventData) - (Vector3)mWall.C1.ToVector2D();
 	}
 
 	private void FindRefWall(Corner c1, Corner c2)
@@ -426,6 +429,24 @@ public class Wall2D : DraggerHandlerMonoBehaviour, IPointerDownHandler, IDispose
 	public override void OnBeginDrag(PointerEventData eventData)
 	{
 		base.OnBeginDrag(eventData);
+		if (NotDrag)
+		{
+			return;
+		}
+
+		// The drag starts from the wall's corners: the locked axis, the positions a crossing reverts to,
+		// and the walls that share its corners.
+		isDraging = true;
+		orignPt0 = orignPos = mWall.C1.ToVector2D();
+		orignPt1 = mWall.C2.ToVector2D();
+		RefWalls.Clear();
+		foreach (var corner in new[] { mWall.C1, mWall.C2 })
+		{
+			foreach (var other in ApartmentMgr.Instance.FindNeighborCornerList(corner))
+			{
+				FindRefWall(corner, other);
+			}
+		}
 	}
 
 

@@ -106,7 +106,7 @@ prefab messageA {Rect} MessageA
   field MessageA.cancelB sureCanObj/cancelB
 prefab messageB {Rect} MessageB
 prefab messageC {Rect} MessageC
-prefab wall2d {U}MeshFilter {U}MeshRenderer {U}MeshCollider PolyMesh Wall2D
+prefab wall2d {Rect} {U}MeshFilter {U}MeshRenderer {U}MeshCollider PolyMesh Wall2D
   tag Wall2D
 prefab corner_handler {Rect} {U}UI.Image CornerHandler
   rect 0.5 0.5 0.5 0.5 0 0 24 24

@@ -110,6 +110,21 @@ public class FloorPlanTests
             DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.DrawRect, false, true);
             Drag(1300, 400, 1500, 800);
             Assert.Equal(2, plan.RoomList.Count);
+            Do("click messageA(Clone)/sureObj/onlySureB");
+            // The triangle's top wall is dragged up by 96 units (its 3D floor grows); dragged across the
+            // rectangle's walls, its right wall goes back.
+            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.Drag);
+            Drag(800, 300, 800, 204);
+            Assert.Equal(new[] { "600,204", "1000,204", "1000,700" }, plan.CornerList.Take(3).Select(c => c.x + "," + c.y));
+            Assert.Equal(new[] { "4M", "4.96M", "6.37M" }, Graphic2DHelper.Instance.rule2DList.Take(3).Select(r => r.txt.text));
+            Assert.Equal(4.96f, Children(Children(plan.roomContainer).Single()).First().Find("floor_0").GetComponent<MeshFilter>().sharedMesh.bounds.size.z, 2);
+            Drag(1000, 500, 1300, 500);
+            Assert.Equal(new[] { "600,204", "1000,204", "1000,700" }, plan.CornerList.Take(3).Select(c => c.x + "," + c.y));
+            // A loose wall's end dragged across the rectangle goes back.
+            DrawWall(1700, 300, 1700, 600);
+            DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.Drag);
+            Drag(1700, 600, 1400, 450);
+            Assert.Contains(plan.CornerList, c => c.x == 1700 && c.y == 600);
             // The plan file replaces the plan; the house file builds its house.
             DrawerMgr.Instance.ReadHouseData();
             Frames(0.1f);

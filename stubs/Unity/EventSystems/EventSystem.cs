@@ -19,8 +19,10 @@ namespace UnityEngine.EventSystems
 
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
         public abstract Camera eventCamera { get; }
-        // Which raycaster's hits come first: screen-space UI before the world behind it.
+        // Which raycaster's hits come first after the cameras' depths: overlay UI before the world behind it.
         public virtual int sortOrderPriority => int.MinValue;
+        // Hits of raycasters under one root compare their graphics' depths.
+        internal virtual BaseRaycaster rootRaycaster => this;
 
         protected override void OnEnable() => active.Add(this);
         protected override void OnDisable() => active.Remove(this);
@@ -96,15 +98,19 @@ namespace UnityEngine.EventSystems
             raycastResults.Sort(Compare);
         }
 
+        // Unity's order: hits of two raycasters with cameras by the deeper camera, then by the raycasters'
+        // priority; then the higher sorting order, the higher depth under one root, the nearer hit.
         static int Compare(RaycastResult a, RaycastResult b)
         {
             if (a.module != b.module)
             {
+                Camera ca = a.module.eventCamera, cb = b.module.eventCamera;
+                if (ca != null && cb != null && ca.depth != cb.depth) return cb.depth.CompareTo(ca.depth);
                 int m = b.module.sortOrderPriority.CompareTo(a.module.sortOrderPriority);
                 if (m != 0) return m;
             }
             if (a.sortingOrder != b.sortingOrder) return b.sortingOrder.CompareTo(a.sortingOrder);
-            if (a.depth != b.depth) return b.depth.CompareTo(a.depth);
+            if (a.depth != b.depth && a.module.rootRaycaster == b.module.rootRaycaster) return b.depth.CompareTo(a.depth);
             if (a.distance != b.distance) return a.distance.CompareTo(b.distance);
             return a.index.CompareTo(b.index);
         }

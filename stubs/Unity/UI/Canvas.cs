@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine's Canvas, CanvasGroup and RectTransformUtility and for UnityEngine.UI's
-// CanvasScaler and GraphicRaycaster. Canvases are Screen Space Overlay: a root canvas covers the
-// screen, so a RectTransform's world corners are screen pixels.
+// CanvasScaler and GraphicRaycaster. Every canvas is laid out as Screen Space Overlay: a root canvas covers the
+// screen, so a RectTransform's world corners are screen pixels. A canvas set to another render mode keeps that
+// layout but takes its pointer hits through its camera (worldCamera), which must see those pixels; unlike Unity,
+// a nested canvas may set its own render mode.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -11,10 +13,14 @@ namespace UnityEngine
     {
         [SerializeField] int m_SortingOrder;
         [SerializeField] bool m_OverrideSorting;
+        [SerializeField] RenderMode m_RenderMode;
+        [SerializeField] Camera m_Camera;
         float scale = 1f;
 
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
+        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
         public float scaleFactor { get => scale; set { scale = Mathf.Max(value, 0.0001f); Fit(); } }
         public bool isRootCanvas => Parent == null;
         public Canvas rootCanvas { get { var c = this; while (c.Parent != null) c = c.Parent; return c; } }
@@ -41,6 +47,8 @@ namespace UnityEngine
             rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         }
     }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class CanvasGroup : Behaviour
     {
@@ -130,29 +138,42 @@ namespace UnityEngine.UI
         }
     }
 
-    // Hits the raycast-target graphics of its canvas under a screen point, topmost first.
+    // Hits the raycast-target graphics of its canvas under a screen point, topmost first. An overlay canvas's
+    // hits come before every camera's; a camera's canvas's hits lie as far away as its plane along the ray.
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public override Camera eventCamera => null;
-        public override int sortOrderPriority => GetComponent<Canvas>().SortingOrder;
+        public override Camera eventCamera
+        {
+            get { var c = GetComponent<Canvas>(); return c.renderMode == RenderMode.ScreenSpaceOverlay ? null : c.worldCamera; }
+        }
+        public override int sortOrderPriority => eventCamera == null ? GetComponent<Canvas>().SortingOrder : base.sortOrderPriority;
+        internal override BaseRaycaster rootRaycaster
+        {
+            get { var root = GetComponent<Canvas>().rootCanvas.GetComponent<GraphicRaycaster>(); return root != null ? root : this; }
+        }
 
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var canvas = GetComponent<Canvas>();
             if (canvas == null) return;
+            var cam = eventCamera;
+            var ray = RectTransformUtility.ScreenPointToRay(cam, eventData.position);
             var all = canvas.rootCanvas.GetComponentsInChildren<Graphic>();
             for (int depth = 0; depth < all.Length; depth++)
             {
                 var g = all[depth];
                 if (!g.raycastTarget || !g.isActiveAndEnabled || g.canvas != canvas) continue;
-                if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null)) continue;
-                if (!g.Raycast(eventData.position, null)) continue;
+                if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
+                if (!g.Raycast(eventData.position, cam)) continue;
+                float distance = 0;
+                if (cam != null) new Plane(g.transform.rotation * Vector3.back, g.transform.position).Raycast(ray, out distance);
                 resultAppendList.Add(new RaycastResult
                 {
                     gameObject = g.gameObject,
                     module = this,
                     depth = depth,
+                    distance = distance,
                     sortingOrder = canvas.SortingOrder,
                     index = resultAppendList.Count,
                     screenPosition = eventData.position,
