@@ -125,6 +125,8 @@ public static class Ui
                 case Slider sl: parts.Add("[slider " + sl.value.ToString("0.##") + off + "]"); break;
                 case Scrollbar sb: parts.Add("[scrollbar " + sb.value.ToString("0.##") + " size " + sb.size.ToString("0.##") + off + "]"); break;
                 case ScrollRect sr when sr.enabled: parts.Add("[scroll]"); break;
+                // A door's animator (DragRotator3D) when it plays its opening.
+                case Animator an when an.GetBool("open"): parts.Add("[open]"); break;
                 // A 3D mesh as the user sees it: where it stands, its turn about y and its size (x < 0: mirrored).
                 case MeshRenderer _:
                     var t3 = go.transform;

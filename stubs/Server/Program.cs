@@ -360,7 +360,7 @@ class Backend
     /// The model bundle (plain asset format, see stubs/Unity/AssetBundle/AssetBundle.cs) of the goods or
     /// sample room whose source URL has this path, or null. A goods is one prefab: a blank box of its
     /// length x height x width (mm, as metres) standing on the origin, with a BoxCollider on the root. A
-    /// sample room is a scene named after its scene_name: a floor, four walls and a top as boxes.
+    /// sample room is a scene named after its scene_name: a floor, four walls and a top as boxes, and a door.
     /// </summary>
     public string Model(string path)
     {
@@ -392,6 +392,13 @@ class Backend
             text.Append($"    child {p.name} UnityEngine.MeshFilter UnityEngine.MeshRenderer UnityEngine.BoxCollider\n")
                 .Append($"      position {F(p.px)} {F(p.py)} {F(p.pz)}\n      scale {F(p.sx)} {F(p.sy)} {F(p.sz)}\n")
                 .Append("      field UnityEngine.MeshFilter.sharedMesh box\n      field UnityEngine.MeshRenderer.sharedMaterial blank\n");
+        // A door in the north wall, as the editor wires one: a trigger that opens it (DragRotator3D's
+        // Animator "open") while the walker, facing along it, is within half a metre of the wall.
+        text.Append($"    child door DragRotator3D UnityEngine.Animator UnityEngine.BoxCollider\n      position 0 0 {F(z / 2 + t / 2)}\n")
+            .Append("      field UnityEngine.BoxCollider.isTrigger true\n      field UnityEngine.BoxCollider.size 1,2.1,1\n")
+            .Append("      field UnityEngine.BoxCollider.center 0,1.05,0\n      field DragRotator3D.animator door\n");
+        foreach (var unwired in new[] { "highLight", "lenTxtMesh", "heightTxtMesh", "widthTxtMesh" })
+            text.Append($"      empty DragRotator3D.{unwired}\n");
         return text.ToString();
     }
 

@@ -119,6 +119,20 @@ public class DesignerEditTests
         Assert.DoesNotContain("ui_joystick", trees[5]);
     }
 
+    // The room's door (in the north wall) opens when the walker, facing it, walks up to it with the stick, and
+    // closes when the walker walks away.
+    [Fact]
+    public void TheDoorOpensWhenTheWalkerReachesIt()
+    {
+        using var run = new Programs().StartServer();
+        const string Forward = "drag 300 300 300 500", Back = "drag 300 300 300 100";
+        var trees = Trees(Play(run, "click pt_diy3d/manYouBtn", "wait 1.5", "tree room_5006/door", Forward, Forward, Forward, "wait 0.2",
+            "tree room_5006/door", Back, Back, "wait 0.2", "tree room_5006/door"));
+        Assert.Matches(@"door \[at 0,0,2\.55 ", trees[0]);
+        Assert.Contains("door [open]", trees[1]);
+        Assert.DoesNotContain("[open]", trees[2]);
+    }
+
     // A goods dragged in (胡桃木茶几, found by a search) and tapped with move on opens its details from the
     // designer: its data and its HTML intro laid out as text and image; share shows its QR code.
     [Fact]

@@ -54,6 +54,7 @@ namespace UnityStub
                 fixedTime += Time.fixedDeltaTime;
                 foreach (var mb in behaviours.ToArray())
                     if (mb && mb.isActiveAndEnabled && started.Contains(mb)) Send(mb, "FixedUpdate");
+                Physics.SendTriggers();
             }
             foreach (var mb in behaviours.ToArray())
                 if (mb && mb.isActiveAndEnabled && started.Contains(mb)) Send(mb, "Update");

@@ -27,6 +27,9 @@ namespace UnityEngine
             m_Center = min + m_Extents;
         }
 
+        public bool Intersects(Bounds bounds)
+            => min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 
         public void Encapsulate(Bounds bounds)
