@@ -46,6 +46,7 @@ public class UI_PersonalCenter : X_UIBase
                     userinfo.headpic = "";
                     userinfo.accountId = -1;
                     UserDataMgr.PlayerMemory = userinfo;
+                    X_SingletonMonoBehaviour<UserMgr>.Instance.isLogined = false;
 
                     Check();
                 }, () =>

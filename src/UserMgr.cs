@@ -12,7 +12,8 @@ public class UserMgr : X_SingletonMonoBehaviour<UserMgr>
         LoginCheck();
     }
 
-    private bool isLogined;
+    // Set by a successful login and cleared by a log-out (UI_PersonalCenter); a failed login shows its message only while it is clear.
+    public bool isLogined;
     void LoginCheck()
     {
        

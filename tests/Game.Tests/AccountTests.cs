@@ -87,13 +87,18 @@ public class AccountTests
         Assert.Equal("", Stored(run, "password"));
     }
 
-    // A wrong password shows the server's message; the right one logs in and stores the account.
+    // After a log-out in the same run, a wrong password shows the server's message; the right one logs in and
+    // stores the account.
     [Fact]
     public void PasswordLoginAfterAWrongPassword()
     {
         using var run = new Programs().StartServer();
-        string log = Play(run, new[] { "toggle pwdLoginT on", "type accountIfd 13800000001", "type pwdIfd 654321", "click loginBtn",
-            "wait 1", "tree mesP", "click onlySureB", "type pwdIfd 123456", "click loginBtn", "wait 1.5", "tree Canvas/panel/root_panel", "quit" });
+        string[] login = { "toggle pwdLoginT on", "type accountIfd 13800000001", "type pwdIfd 654321", "click loginBtn",
+            "wait 1", "tree mesP", "click onlySureB", "type pwdIfd 123456", "click loginBtn", "wait 1.5" };
+        string log = Play(run, login.Take(2).Concat(login.Skip(7)).Concat(new[] { "tree zhuxiaoBtn", "click zhuxiaoBtn", "wait 0.5",
+            "click sureCanObj/sureB", "wait 0.5", "click zhuxiaoBtn", "wait 1" }).Concat(login).Append("tree Canvas/panel/root_panel").Append("quit"));
+
+        Assert.Contains("label \"注销\"", log.Substring(log.IndexOf("> tree zhuxiaoBtn")));
 
         Assert.Contains("cont \"用户名或密码错误\"", log);
         Assert.Matches(PersonalCenter, log);
