@@ -29,14 +29,16 @@ public class ImageLoad
         // defaults to ".jpg".
         if (isHashCode)
         {
+            // A string's GetHashCode may differ from one run to the next; this hash of the path does not.
+            int pathHash = BitConverter.ToInt32(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(picpath)), 0);
             var houzui = UTool.GetImageExtensionName(picpath);
             if (houzui.IsValid())
             {
-                currentfilename = picpath.GetHashCode() + RectTool.RectExOther(picpath) + houzui;
+                currentfilename = pathHash + RectTool.RectExOther(picpath) + houzui;
             }
             else
             {
-                currentfilename = picpath.GetHashCode() + RectTool.RectExOther(picpath) + ".jpg";
+                currentfilename = pathHash + RectTool.RectExOther(picpath) + ".jpg";
             }
         }
         else

@@ -1,7 +1,8 @@
 // Stand-in for the app's back end (www.home-b.example/api, www.velvefen.example/api, the resource
 // hosts), written from the callers in src/. The app reaches it through http_proxy, so requests come
-// in proxy form and are dispatched on the URL's path alone. State lives in memory, seeded from data.json
-// (the catalogue) and users.json (the accounts).
+// in proxy form and are dispatched on the URL's path alone. The catalogue lives in memory, seeded from
+// data.json; the accounts and tokens are seeded from users.json and kept in the state file (--state), which is
+// written on each change and read at the start, so a restart keeps them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,15 +20,16 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 int port = 8765;
-string dataDir = AppContext.BaseDirectory;
+string dataDir = AppContext.BaseDirectory, stateFile = null;
 for (int i = 0; i + 1 < args.Length; i++)
 {
     if (args[i] == "--port") port = int.Parse(args[++i]);
     else if (args[i] == "--data") dataDir = args[++i];
+    else if (args[i] == "--state") stateFile = args[++i];
 }
 // The accounts come from users.json beside data.json, or the one the server ships with.
 string usersFile = Path.Combine(File.Exists(Path.Combine(dataDir, "users.json")) ? dataDir : AppContext.BaseDirectory, "users.json");
-var back = new Backend(JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json"))).AsObject(), JsonNode.Parse(File.ReadAllText(usersFile)).AsArray());
+var back = new Backend(JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json"))).AsObject(), JsonNode.Parse(File.ReadAllText(usersFile)).AsArray(), stateFile);
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.ClearProviders();
@@ -107,11 +109,23 @@ class Backend
     readonly Dictionary<string, (string code, DateTime until)> codes = new();
     readonly List<string> shares = new();
     public readonly JsonObject BundleUpdate;
+    readonly string stateFile;
+    static readonly JsonSerializerOptions StateJson = new() { IncludeFields = true };
+    record State(List<User> Users, Dictionary<string, string> Tokens);
 
-    public Backend(JsonObject data, JsonArray userRows)
+    public Backend(JsonObject data, JsonArray userRows, string stateFile)
     {
         foreach (var t in data["tables"].AsObject())
             tables[t.Key] = t.Value.AsArray().Select(n => n.AsObject()).ToList();
+        BundleUpdate = data["bundle_update"].AsObject();
+        this.stateFile = stateFile;
+        if (stateFile != null && File.Exists(stateFile))
+        {
+            var state = JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), StateJson);
+            foreach (var u in state.Users) users[u.Name] = u;
+            foreach (var t in state.Tokens) tokens[t.Key] = users[t.Value];
+            return;
+        }
         foreach (var u in userRows)
         {
             var user = new User
@@ -123,7 +137,15 @@ class Backend
             SetPassword(user, (string)u["password"]);
             users[user.Name] = user;
         }
-        BundleUpdate = data["bundle_update"].AsObject();
+    }
+
+    /// <summary>Writes the accounts and tokens to the state file, if there is one.</summary>
+    void Save()
+    {
+        if (stateFile == null) return;
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
+        var state = new State(users.Values.ToList(), tokens.ToDictionary(t => t.Key, t => t.Value.Name));
+        File.WriteAllText(stateFile, JsonSerializer.Serialize(state, StateJson));
     }
 
     static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -211,6 +233,7 @@ class Backend
         string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
         tokens[token] = u;
         u.LastLogin = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        Save();
         var member = new JsonObject
         {
             ["member_list_id"] = u.Id, ["member_list_username"] = u.Name, ["member_list_pwd"] = u.Hash,
@@ -265,6 +288,7 @@ class Backend
         if (password == "" || password != confirm) return Ack(400, "两次密码输入不同");
         if (!TakeCode(name, verify)) return Ack(400, "验证码错误");
         SetPassword(u, password);
+        Save();
         return Ok();
     }
 

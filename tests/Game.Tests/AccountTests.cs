@@ -133,7 +133,8 @@ public class AccountTests
         Assert.Contains("cont \"密码注册暂时停用！\\n 请使用手机号快捷登录！\"", log);
     }
 
-    // A fresh code changes the password; confirming logs in with the new one.
+    // A fresh code changes the password; confirming logs in with the new one. After a restart of the server on the
+    // same data folder the new password still logs in and the old one is refused.
     [Fact]
     public void ChangePasswordThenLogInWithTheNewOne()
     {
@@ -144,6 +145,15 @@ public class AccountTests
         Assert.Matches(PersonalCenter, log);
         lock (run.ServerLog) Assert.Contains("GET /api/user/login", run.ServerLog.SkipWhile(l => l != "GET /api/user/ChangePassword"));
         Assert.Equal("13800000002", Stored(run, "account"));
+
+        run.StartServer();
+        log = run.Play("wait 3", "toggle ui_rootbottom/panel/me on", "wait 1", "click zhuxiaoBtn", "wait 0.5", "click sureCanObj/sureB",
+            "wait 0.5", "click zhuxiaoBtn", "wait 1", "toggle pwdLoginT on", "type accountIfd 13800000002", "type pwdIfd abc123",
+            "click loginBtn", "wait 1", "tree mesP", "click onlySureB", "type pwdIfd newpass1", "click loginBtn", "wait 1.5",
+            "tree Canvas/panel/root_panel", "quit").Replace("\r", "");
+
+        Assert.Contains("cont \"用户名或密码错误\"", log);
+        Assert.Matches(PersonalCenter, log.Substring(log.LastIndexOf("> tree")));
     }
 
     static IEnumerable<string> ChangePassword(Programs run)

@@ -18,10 +18,12 @@ public sealed class Programs : IDisposable
 
     static string Dll(string project, string name) => Path.Combine(Root, "stubs", project, "bin", Config, "net10.0", name + ".dll");
 
-    // dataDir: a folder holding the server's data.json, in place of the one it ships with.
+    // dataDir: a folder holding the server's data.json, in place of the one it ships with. The server keeps its
+    // accounts in the player's data folder, as start.sh has it; a second call restarts it there.
     public Programs StartServer(string dataDir = null)
     {
-        string data = dataDir == null ? "" : " --data " + dataDir;
+        if (server != null && !server.HasExited) { server.Kill(true); server.WaitForExit(); }
+        string data = (dataDir == null ? "" : " --data " + dataDir) + " --state " + Path.Combine(Data, "server-state.json");
         server = Process.Start(new ProcessStartInfo("dotnet", Dll("Server", "Server") + " --port 0" + data)
         { RedirectStandardOutput = true, UseShellExecute = false });
         string line;

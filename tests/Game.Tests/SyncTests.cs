@@ -31,6 +31,11 @@ public class SyncTests
         lock (run.ServerLog) return run.ServerLog.Where(l => l.StartsWith("tables sent: ")).ToArray();
     }
 
+    static string[] Images(Programs run)
+    {
+        lock (run.ServerLog) return run.ServerLog.Where(l => l.StartsWith("GET /uploads/images/")).ToArray();
+    }
+
     [Fact]
     public void FirstStartSyncsEveryTableThenOpensTheHomePage()
     {
@@ -67,7 +72,12 @@ public class SyncTests
 
         run.Play(Script);
         long first = (long)Memory(run)["lastUpdateVersionTime"];
+        var images = Images(run);
         string log = run.Play(Script);
+
+        // The images that the first start saved are read from the cache, not asked for again.
+        Assert.NotEmpty(images);
+        Assert.Empty(Images(run).Skip(images.Length).Intersect(images));
 
         // No table creation (lastUpdateVersionTime kept), every table asked since the first sync, one row back.
         Assert.DoesNotContain("create sql table", log);
