@@ -1618,6 +1618,16 @@ public bool CreateObjectTexture()
         Refresh2DPosBy3dPos(temSelectGoods);
         Clear3DCursorTemp();
         ResetGoods2Contanier();
+        // A model that stands already is an undo step now; one still loading becomes one where it lands.
+        if (temSelectGoods != null && temSelectGoods.GoGoods != null)
+            AddCreateGoodsCommand(temSelectGoods);
+    }
+
+    /// <summary>Records a goods that a drop or a copy put into the room, with the pose it stands in.</summary>
+    void AddCreateGoodsCommand(Goods g)
+    {
+        g.DragRotator.SetTransState();
+        MyCommandStack.Instance.AddCommand_CreateGoods(g);
     }
     public void Refresh2DPosBy3dPos(Goods g)
     {
@@ -1780,6 +1790,7 @@ public bool CreateObjectTexture()
 						     good.GoGoods.transform.position = dragPositionDic[uuid];
 						     dragPositionDic.Remove(uuid);
 						 }
+						 AddCreateGoodsCommand(good);
 
                      }
                      listGoods.Add(good);
@@ -1970,6 +1981,7 @@ public bool CreateObjectTexture()
                 // snapping those calls applied.
                 goods.GoGoods.transform.localPosition = goods.pos3d;
                 goods.GoGoods.transform.localRotation = originGoods.GoGoods.transform.localRotation;
+                AddCreateGoodsCommand(goods);
             }
          );
     }

@@ -41,16 +41,22 @@ public class DesignerTests
     }
 
     // 家具 opens the picker on its category; a search narrows it (two sofas); a sofa cell dragged into the
-    // room loads its model where the pointer meets the ground: it stands on the floor.
+    // room loads its model where the pointer meets the ground: it stands on the floor. The drop is an undo step:
+    // undo takes the sofa out, redo puts it back where it stood.
     [Fact]
     public void APickedGoodsDraggedIntoTheRoomStandsOnTheFloor()
     {
         string log = Play("toggle pt_diy3d/jiajuTog on", "wait 1.5", "tree types", "type ui_diy_furniture/panel/searchInput 沙发", "wait 0.5",
-            "tree uI_PutGoodsScroll", "tree panel/back", "drag 150 650 960 400", "wait 1.5", Goods, "quit");
+            "tree uI_PutGoodsScroll", "tree panel/back", "drag 150 650 960 400", "wait 1.5", Goods, "tree pt_diy3d/undoBtn",
+            "click pt_diy3d/undoBtn", "wait 0.5", Goods, "click pt_diy3d/redoBtn", "wait 1.5", Goods, "quit");
+        const string Sofa = "box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]";
         Assert.Contains("nameL \"家具\"", Part(log, "tree types"));
         Assert.Equal(2, Regex.Matches(Part(log, "tree uI_PutGoodsScroll"), @"goods\d \[button\]").Count);
         Assert.Contains("label \"沙发\"", Part(log, "tree panel/back"));
-        Assert.Contains("box [mesh at 1.42,0.41,-1.19 turn 0 size 2.10,0.82,0.90]", Part(log, Goods));
+        Assert.Contains(Sofa, Part(log, Goods));
+        Assert.Contains("undoBtn [button]", Part(log, "tree pt_diy3d/undoBtn"));
+        Assert.DoesNotContain("at 1.42,", Part(log, Goods, 2));
+        Assert.Contains(Sofa, Part(log, Goods, 3));
     }
 
     // With move on, a tap selects the table (the operations show), a drag moves it, the handle turns it, mirror
@@ -82,12 +88,14 @@ public class DesignerTests
     }
 
     // With the rulers on, a tap shows the table's sizes and its distances to the sofa and the walls; copy puts a
-    // twin of it near it (at random, within 1.2 m); a tap on the empty floor puts both among the goods and hides the handle.
+    // twin of it near it (at random, within 1.2 m), which undo takes out and redo puts back; a tap on the empty floor puts
+    // both among the goods and hides the handle.
     [Fact]
     public void ASelectionShowsItsDistancesCopyAddsATwinAndAFloorTapDeselects()
     {
         string log = Play("toggle pt_diy3d/operateTog on", "toggle pt_diy3d/rectTog on", "tap 960 540", "wait 0.5",
             "tree camera_other(Clone)/ShowDistance", "tree camera_other(Clone)/TransfromMgr", "click operateGroupTrans/copyBtn", "wait 1",
+            Goods, "click pt_diy3d/undoBtn", "wait 0.5", Goods, "click pt_diy3d/redoBtn", "wait 1",
             "tap 764 600", "wait 0.5", "tree camera_other(Clone)", "quit");
         string distances = Part(log, "tree camera_other(Clone)/ShowDistance");
         foreach (var d in new[] { "0_xian \"0.75m\"", "1_xian \"2.2m\"", "2_xian \"2.4m\"", "3_xian \"2.4m\"" }) Assert.Contains(d, distances);
@@ -96,6 +104,11 @@ public class DesignerTests
         Assert.Equal(2, Regex.Matches(after, @"box \[mesh at -?\d\.\d\d,0\.23,-?\d\.\d\d turn 0 size 1\.20,0\.45,0\.60\]").Count);
         Assert.Matches(@"TransfromMgr\n  ShowDistance", after);
         Assert.DoesNotContain("SelectRt", after);
+        // The copy is an undo step: undo takes it out, redo puts it back where it stood.
+        string twin = Regex.Match(Part(log, Goods, 1), @"box \[mesh at -?\d\.\d\d,0\.23,-?\d\.\d\d turn 0 size 1\.20,0\.45,0\.60\]").Value;
+        Assert.NotEqual("", twin);
+        Assert.DoesNotContain("size 1.20", Part(log, Goods, 2));
+        Assert.Contains(twin, after);
     }
 
     // The mouse wheel zooms the camera in towards the room's centre; a drag across the floor turns it about it.
