@@ -414,6 +414,12 @@ public class TransfromMgr : X_SingletonMonoBehaviour<TransfromMgr>
             {
                 item.model_Goods = mat.model_Goods;
                 item.GetComponent<MeshRenderer>().material = mat.mat;
+                // What is saved follows what is shown: a surface back at its start has no paint to save.
+                var textureDic = Graphic3DHelper.Instance.textureDic;
+                if (mat.isStart)
+                    textureDic.Remove(item.name);
+                else if (mat.model_Goods != null)
+                    textureDic[item.name] = mat.model_Goods.goods_id;
                 break;
             }
         }

@@ -16,8 +16,8 @@ public class DesignerEditTests
     static string Play(Programs run, params string[] script) => run.Play(Open.Concat(script).Append("quit").ToArray());
 
     // 建材 lists the materials; the floor (橡木地板) dragged onto the floor and a wallpaper (条纹墙纸) onto the
-    // west wall paint them with their image, tiled; undo takes the wallpaper off, redo puts it back; with
-    // move on, a tap on the wall selects it (highlighted).
+    // west wall paint them with their image, tiled; undo takes the wallpaper off, redo puts it back (and a save
+    // then keeps it); with move on, a tap on the wall selects it (highlighted).
     [Fact]
     public void PaintingTheFloorAndAWallWithUndoAndRedo()
     {
@@ -25,7 +25,10 @@ public class DesignerEditTests
         var trees = Trees(Play(run, "toggle pt_diy3d/jiancaiTog on", "wait 1.5", "drag 150 650 800 500", "wait 0.5", "drag 150 370 800 750",
             "wait 0.5", "tree room_5006", "click pt_diy3d/undoBtn", "wait 0.3", "tree room_5006", "click pt_diy3d/redoBtn", "wait 0.3",
             "tree room_5006", "click ui_diy_furniture/panel/back", "wait 0.5", "toggle pt_diy3d/operateTog on", "tap 800 750", "wait 0.5",
-            "tree room_5006/wall_w"));
+            "tree room_5006/wall_w", "click pt_diy3d/saveBtn", "click ProjectNameBox/saveOtherBtn", "type ProjectNameBox/saveOtherObj/name 墙纸",
+            "click ProjectNameBox/saveOtherObj/sure", "wait 0.5"));
+        using (var db = new SQLite.SQLiteConnection(Path.Combine(run.Data, "db", "data.db")))
+            Assert.Contains("\"wall_w\":", db.ExecuteScalar<string>("select goods_config from model_sample_room where name = ?", "墙纸"));
         const string Floor = @"floor \[mesh [^\]]*\] \[painted #\w{6} tiled 125,125\]", Wall = @"wall_w \[mesh [^\]]*\] \[painted #\w{6} tiled 125,125\]";
         Assert.Matches(Floor, trees[0]);
         Assert.Matches(Wall, trees[0]);
@@ -37,12 +40,15 @@ public class DesignerEditTests
     }
 
     // Save as a new name: the capture is written as a JPG, the design is a row of mine in SQLite; on the
-    // next start my designs on pt_diy list it and it opens with its goods where they were.
+    // next start my designs on pt_diy list it and it opens with its goods where they were, and with the painted
+    // floor but not the wallpaper that was undone before the save.
     [Fact]
     public void SavingAsANewDesignKeepsItAmongMyDesigns()
     {
         using var run = new Programs().StartServer();
-        string log = Play(run, "click pt_diy3d/saveBtn", "click ProjectNameBox/saveOtherBtn", "type ProjectNameBox/saveOtherObj/name 新的设计",
+        string log = Play(run, "toggle pt_diy3d/jiancaiTog on", "wait 1.5", "drag 150 650 800 500", "wait 0.5", "drag 150 370 800 750",
+            "wait 0.5", "click pt_diy3d/undoBtn", "wait 0.3", "click ui_diy_furniture/panel/back", "wait 0.5",
+            "click pt_diy3d/saveBtn", "click ProjectNameBox/saveOtherBtn", "type ProjectNameBox/saveOtherObj/name 新的设计",
             "click ProjectNameBox/saveOtherObj/sure", "wait 0.5", "tree mesP");
         Assert.Contains("cont \"保存成功！\"", Trees(log)[0]);
         long id;
@@ -52,13 +58,15 @@ public class DesignerEditTests
 
         // My designs: the preset "我的客厅", then the new one (its tile 200 high below the first).
         log = run.Play("wait 3", "click ui_rootbottom/panel/diy", "wait 1", "tree pt_diy/my", "tap 540 1470", "wait 4",
-            "tree pt_diy3d/title", "tree camera_other(Clone)/GoodsContainer", "quit");
+            "tree pt_diy3d/title", "tree camera_other(Clone)/GoodsContainer", "tree room_5006", "quit");
         var trees = Trees(log);
         Assert.Matches("objName \"新的设计\"", trees[0]);
         Assert.Contains("img [image 1920x1080]", trees[0]);
         Assert.Contains("title \"新的设计  89㎡\"", trees[1]);
         Assert.Contains("box [mesh at 0.00,0.41,1.50 turn 180 size 2.10,0.82,0.90]", trees[2]);
         Assert.Contains("box [mesh at 0.00,0.23,0.00 turn 0 size 1.20,0.45,0.60]", trees[2]);
+        Assert.Matches(@"floor \[mesh [^\]]*\] \[painted", trees[3]);
+        Assert.DoesNotMatch(@"wall_w \[mesh [^\]]*\] \[painted", trees[3]);
     }
 
     // Save on a design of mine (我的客厅, is_mine 1, from my designs on pt_diy) overwrites it: a sofa dragged
