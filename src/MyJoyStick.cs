@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// On-screen joystick. Once dragged, until released, it reports every frame the pointer's offset from
-/// the centre of its rect divided by the rect's radius (half the shorter side), clamped to length 1.
-/// A press released without dragging is a click and no movement.
+/// the centre of its rect divided by the rect's radius (half the shorter side), clamped to length 1,
+/// times axisScale. A press released without dragging is a click and no movement.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
 public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler, IPointerClickHandler
@@ -15,6 +15,12 @@ public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
     public event Action<MyJoyStick> OnEndJoystickMovement;
     public event Action<PointerEventData> OnClickHandler;
 
+    /// <summary>
+    /// What a full deflection reports, set on each stick for what its listener expects: the move stick 1
+    /// (a direction, times the walker's speed), the look stick degrees a second.
+    /// </summary>
+    public float axisScale = 1;
+
     bool moving;
     Vector2 axis;
 
@@ -23,7 +29,7 @@ public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         // A held stick keeps reporting, so the listener keeps moving or turning.
         if (moving)
         {
-            OnJoystickMovement?.Invoke(this, axis);
+            OnJoystickMovement?.Invoke(this, axis * axisScale);
         }
     }
 
@@ -56,7 +62,7 @@ public class MyJoyStick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
         if (!moving)
         {
             moving = true;
-            OnStartJoystickMovement?.Invoke(this, axis);
+            OnStartJoystickMovement?.Invoke(this, axis * axisScale);
         }
     }
 

@@ -106,25 +106,29 @@ public class DesignerEditTests
         Assert.DoesNotContain("实木茶几", trees[2]);
     }
 
-    // The walk-through: the move stick walks back, a tap on the floor walks there, the panorama button
-    // saves the six faces around the walker and shares the front one, back returns to the 3D view.
+    // The walk-through: the move stick walks back, a tap on the floor walks there, the look stick held to the
+    // right turns the view (two drags of a fifth of a second, about ten degrees), the panorama button saves the six faces
+    // around the walker and shares the front one, back returns to the 3D view.
     [Fact]
     public void WalkingByTheStickAndByATapOnTheFloor()
     {
         using var run = new Programs().StartServer();
         var trees = Trees(Play(run, "click pt_diy3d/manYouBtn", "wait 1.5", "tree camera_other(Clone)/fps", "drag 300 300 300 100",
             "drag 300 300 300 100", "wait 0.2", "tree camera_other(Clone)/fps", "tap 1500 60", "wait 2.5", "tree camera_other(Clone)/fps",
+            "drag 1440 540 1900 540", "drag 1440 540 1900 540", "wait 0.2", "tree camera_other(Clone)/fps",
             "click ui_joystick/sharePanoramaBtn", "wait 1", "tree mesP", "click ui_joystick/returnSceneOpBtn", "wait 1", "tree camera_other(Clone)", "tree root_panel"));
         Assert.Matches(@"camera3D_FPS \[at -?0,1\.7,-?0 rot", trees[0]);
         var back = Regex.Match(trees[1], @"camera3D_FPS \[at -?0,1\.7,(-[\d.]+) rot");
         Assert.True(back.Success && float.Parse(back.Groups[1].Value) < -1, trees[1]);
-        Assert.Matches(@"camera3D_FPS \[at 1\.9\d*,1\.7,1\.9\d* rot", trees[2]);
-        Assert.Contains("cont \"已分享！\"", trees[3]);
+        Assert.Matches(@"camera3D_FPS \[at 1\.9\d*,1\.7,1\.9\d* rot 0,0,0\]", trees[2]);
+        var turn = Regex.Match(trees[3], @"camera3D_FPS \[at [^\]]* rot 0,([\d.]+),0\]");
+        Assert.True(turn.Success && float.Parse(turn.Groups[1].Value) is > 320 and < 355, trees[3]);
+        Assert.Contains("cont \"已分享！\"", trees[4]);
         Assert.Equal(6, Directory.GetFiles(Path.Combine(run.Data, "data", "panorama", "4001"), "*.jpg").Length);
-        Assert.Matches(@"camera3D \[at ", trees[4]);
-        Assert.DoesNotContain("fps", trees[4]);
-        Assert.Contains("pt_diy3d", trees[5]);
-        Assert.DoesNotContain("ui_joystick", trees[5]);
+        Assert.Matches(@"camera3D \[at ", trees[5]);
+        Assert.DoesNotContain("fps", trees[5]);
+        Assert.Contains("pt_diy3d", trees[6]);
+        Assert.DoesNotContain("ui_joystick", trees[6]);
     }
 
     // The room's door (in the north wall) opens when the walker, facing it, walks up to it with the stick, and
