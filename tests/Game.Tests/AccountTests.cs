@@ -24,6 +24,12 @@ public class AccountTests
 
     static string Play(Programs run, IEnumerable<string> commands) => run.PlayTyped(OpenLogin.Concat(commands)).Replace("\r", "");
 
+    static readonly string[] LogOut = { "click zhuxiaoBtn", "wait 0.5", "click sureCanObj/sureB", "wait 0.5", "click zhuxiaoBtn", "wait 1" };
+
+    // A password login whose first try is wrong: its message is closed, then the right password logs in.
+    static string[] PasswordLogin(string account, string wrong, string right) => new[] { "toggle pwdLoginT on", "type accountIfd " + account,
+        "type pwdIfd " + wrong, "click loginBtn", "wait 1", "tree mesP", "click onlySureB", "type pwdIfd " + right, "click loginBtn", "wait 1.5" };
+
     static string Stored(Programs run, string key) => (string)SyncTests.Memory(run)[key];
 
     static IEnumerable<string> QuickLogin(Programs run, string mobile, Func<string, string> typedCode)
@@ -93,10 +99,9 @@ public class AccountTests
     public void PasswordLoginAfterAWrongPassword()
     {
         using var run = new Programs().StartServer();
-        string[] login = { "toggle pwdLoginT on", "type accountIfd 13800000001", "type pwdIfd 654321", "click loginBtn",
-            "wait 1", "tree mesP", "click onlySureB", "type pwdIfd 123456", "click loginBtn", "wait 1.5" };
-        string log = Play(run, login.Take(2).Concat(login.Skip(7)).Concat(new[] { "tree zhuxiaoBtn", "click zhuxiaoBtn", "wait 0.5",
-            "click sureCanObj/sureB", "wait 0.5", "click zhuxiaoBtn", "wait 1" }).Concat(login).Append("tree Canvas/panel/root_panel").Append("quit"));
+        string[] login = PasswordLogin("13800000001", "654321", "123456");
+        string log = Play(run, login.Take(2).Concat(login.Skip(7)).Append("tree zhuxiaoBtn").Concat(LogOut).Concat(login)
+            .Append("tree Canvas/panel/root_panel").Append("quit"));
 
         Assert.Contains("label \"注销\"", log.Substring(log.IndexOf("> tree zhuxiaoBtn")));
 
@@ -147,10 +152,7 @@ public class AccountTests
         Assert.Equal("13800000002", Stored(run, "account"));
 
         run.StartServer();
-        log = run.Play("wait 3", "toggle ui_rootbottom/panel/me on", "wait 1", "click zhuxiaoBtn", "wait 0.5", "click sureCanObj/sureB",
-            "wait 0.5", "click zhuxiaoBtn", "wait 1", "toggle pwdLoginT on", "type accountIfd 13800000002", "type pwdIfd abc123",
-            "click loginBtn", "wait 1", "tree mesP", "click onlySureB", "type pwdIfd newpass1", "click loginBtn", "wait 1.5",
-            "tree Canvas/panel/root_panel", "quit").Replace("\r", "");
+        log = Play(run, LogOut.Concat(PasswordLogin("13800000002", "abc123", "newpass1")).Append("tree Canvas/panel/root_panel").Append("quit"));
 
         Assert.Contains("cont \"用户名或密码错误\"", log);
         Assert.Matches(PersonalCenter, log.Substring(log.LastIndexOf("> tree")));

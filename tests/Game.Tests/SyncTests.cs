@@ -26,15 +26,14 @@ public class SyncTests
     static string Sent(Func<string, string> rows, long since) =>
         "tables sent: " + string.Join(", ", Tables.Select(t => $"{t} since {since}: {rows(t)}"));
 
-    static string[] Sent(Programs run)
+    static string[] Logged(Programs run, string start)
     {
-        lock (run.ServerLog) return run.ServerLog.Where(l => l.StartsWith("tables sent: ")).ToArray();
+        lock (run.ServerLog) return run.ServerLog.Where(l => l.StartsWith(start)).ToArray();
     }
 
-    static string[] Images(Programs run)
-    {
-        lock (run.ServerLog) return run.ServerLog.Where(l => l.StartsWith("GET /uploads/images/")).ToArray();
-    }
+    static string[] Sent(Programs run) => Logged(run, "tables sent: ");
+
+    static string[] Images(Programs run) => Logged(run, "GET /uploads/images/");
 
     [Fact]
     public void FirstStartSyncsEveryTableThenOpensTheHomePage()
