@@ -219,7 +219,7 @@ public class ARMgr : X_SingletonMonoBehaviour<ARMgr>
         {
             act?.Invoke();
             yield return 0;
-            StopCoroutine(CheckRealArIE(isDel, act));
+            yield break;
         }        
        
         // The webcam is released first because the AR session needs the same camera. The AR object
@@ -429,12 +429,12 @@ public class ARMgr : X_SingletonMonoBehaviour<ARMgr>
         }
     }
     /// <summary>
-    /// Each call adds f × 0.2 per axis (f = 1: 1 → 1.2). The 0.1–5 bound is checked before the
-    /// step, so 4.9 can become 5.1, and further calls are then ignored.
+    /// Each call adds f × 0.2 per axis (f = 1: 1 → 1.2). The result must stay above 0.1, and the
+    /// bound of 5 is checked before the step, so 4.9 can become 5.1, and further calls are then ignored.
     /// </summary>
     public static void SetScl(float f)
     {
-        if (currGoodsObj!=null&& currGoodsObj.transform.localScale.x>0.1&& currGoodsObj.transform.localScale.x < 5f)
+        if (currGoodsObj!=null&& currGoodsObj.transform.localScale.x + f*0.2f>0.1f&& currGoodsObj.transform.localScale.x < 5f)
         {
             currGoodsObj.transform.localScale+=Vector3.one * f*0.2f;
         }
@@ -499,7 +499,8 @@ public class ARMgr : X_SingletonMonoBehaviour<ARMgr>
     }
     public static void NoneSelectObj()
     {
-       currGoodsObj.GetComponent<ARGoods>().SetSelectShow(false);
+       if (currGoodsObj != null)
+           currGoodsObj.GetComponent<ARGoods>().SetSelectShow(false);
        if(currGoods != null)
        {
            currGoods = null;
