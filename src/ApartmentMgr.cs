@@ -489,14 +489,14 @@ public class ApartmentMgr : X_SingletonMonoBehaviour<ApartmentMgr>
                     // Restarts the scan whenever the chain grows, so walls listed before the
                     // current index are reconsidered against the new chain end. The loop stops
                     // once a full pass adds nothing.
-                    i = 0;
+                    i = -1;
                 }
                 else if (listWall[i].C2.EqualsXY(lastCorner))
                 {
                     openRoomCornerList.Add(listWall[i].C1);
                     lastCorner = listWall[i].C1;
                     listWall[i].hasInRooms = true;
-                    i = 0;
+                    i = -1;
                 }
             }
         }
