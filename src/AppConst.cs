@@ -185,8 +185,8 @@ public class AppConst
     public static string Version = "0"; //版本号;apk下载到独立目录下，覆盖安装可以保持内存;
 
     /// <summary>
-    /// Only the Windows player creates the folder. Editors and Android return a path next to the
-    /// data folder without creating it, and other platforms use persistentDataPath.
+    /// Only the Windows player creates the folder. Editors return a path next to the
+    /// data folder without creating it, and Android and other platforms use persistentDataPath.
     /// </summary>
     public static string outerWritePath
     {
@@ -207,7 +207,7 @@ public class AppConst
                         Directory.CreateDirectory(dataPath);
                     return dataPath;
                 case RuntimePlatform.Android:
-                    return Application.dataPath.ToString().Replace("/Assets", "") + "/Data/";
+                    return Application.persistentDataPath + "/";
                 default:
                     return Application.persistentDataPath + "/";
             }
