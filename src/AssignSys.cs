@@ -175,9 +175,9 @@ public partial class AssignSys : X_Singleton<AssignSys>
     {
         if (assDic.ContainsKey(id))
         {
-            // Drops every handler of the id. The key itself stays, holding null, unless removeUe
-            // is true.
-            assDic[id] = null;
+            // Drops every handler of the id. The key itself stays, holding an empty entry of the
+            // same kind, unless removeUe is true.
+            assDic[id] = (_AC)Activator.CreateInstance(assDic[id].GetType());
             if (removeUe)
             {
                 assDic.Remove(id);
