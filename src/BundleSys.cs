@@ -173,9 +173,9 @@ public class BundleSys
 				{
 					return true;
 				}
-				if (num < num2)
+				if (num != num2)
 				{
-					return false;
+					return num > num2;
 				}
 			}
 			else if (num != num2)
