@@ -145,8 +145,8 @@ public class CGTools
     {
         int layerMask = 0;
         int layer = LayerMask.NameToLayer(layerName);
-        // An unknown name (-1) and layer 0 both yield an empty mask.
-        if (layer > 0)
+        // An unknown name (-1) yields an empty mask.
+        if (layer >= 0)
             layerMask |= 1 << layer;
         return layerMask;
     }

@@ -112,9 +112,8 @@ public class PublicManager : X_SingletonMonoBehaviour<PublicManager>
         int value = 0;
         int layerValue = LayerMask.NameToLayer(layerName);
 
-        // A missing layer (-1) gives the mask 1 << -1, while the Default layer (0) gives an empty
-        // mask.
-        if (layerValue != 0)
+        // A missing layer (-1) gives an empty mask.
+        if (layerValue >= 0)
         {
             value |= (1 << layerValue);
         }
