@@ -73,7 +73,12 @@ public class CameraMgr : X_SingletonMonoBehaviour<CameraMgr>
 
 	private void GetCamOther()
 	{
-		if (!(_cam_other == null) || GetComponentInChildren<Camera_Other>() != null)
+		if (!(_cam_other == null))
+		{
+			return;
+		}
+		_cam_other = GetComponentInChildren<Camera_Other>();
+		if (_cam_other != null)
 		{
 			return;
 		}
