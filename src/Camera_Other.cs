@@ -36,7 +36,7 @@ public class Camera_Other : MonoBehaviour
 	public void ChangeTo3d_FirstPerson()
 	{
 		X_SingletonMonoBehaviour<ApartmentMgr>.Instance.CenterCameraToBuilding();
-		SetCam(c2d: true, cR: true);
+		SetCam(c3d_Fps: true);
 		X_SingletonMonoBehaviour<TransfromMgr>.Instance.cam = camera3D_FPS.GetComponentInChildren<Camera>();
 	}
 
