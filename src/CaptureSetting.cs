@@ -92,6 +92,7 @@ public class CaptureSetting : X_SingletonMonoBehaviour<CaptureSetting>
 			texture2D.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, recalculateMipMaps: true);
 			texture2D.Apply();
 			byte[] bytes = texture2D.EncodeToJPG();
+			Destroy(texture2D);
 			File.WriteAllBytes(_url, bytes);
 			action?.Invoke(_url);
 		}
