@@ -126,8 +126,8 @@ public class CreatRoom : MonoBehaviour
         {
             walls.AddRange(j_Walls);
         }
-        // A null or empty list falls back to all walls of the house.
-        if (walls.Count == 0)
+        // A null list falls back to all walls of the house.
+        if (j_Walls == null)
         {
             walls = house.walls;
         }
