@@ -228,6 +228,7 @@ public class CursorManager : X_SingletonMonoBehaviour<CursorManager>
     public void SetCursorGoodsTexture(Texture texture)
     {
         this.SetTranFaraway(cursorDragForDrawing.rectTransform);
+        this.cursorDragForThumb.gameObject.SetActive(true);
         cursorDragForThumb.texture = texture;
         this.cursorDragForThumb.SetNativeSize();
         //
