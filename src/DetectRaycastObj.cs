@@ -84,6 +84,7 @@ public class DetectRaycastObj : MonoBehaviour
 
     private void Update()
     {
+        bool hovered = false;
         if (Goods.IsResourceFloorTexture)
         {
             if (DrawerMgr.viewMode == ViewMode._3D)
@@ -91,6 +92,7 @@ public class DetectRaycastObj : MonoBehaviour
                 clickRay = DrawerMgr.Instance.threeDCamera.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(clickRay, out hitInfo, 1500, PublicManager.Instance.layerMaskFloor3d))
                 {
+                    hovered = true;
                     SetHitObj(hitInfo);
                 }
             }
@@ -99,6 +101,7 @@ public class DetectRaycastObj : MonoBehaviour
                 clickRay = DrawerMgr.Instance.twoDCamera.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(clickRay, out hitInfo, 1500, PublicManager.Instance.layerMaskFloor2d))
                 {
+                    hovered = true;
                     SetHitObj(hitInfo);
                 }
             }
@@ -113,9 +116,27 @@ public class DetectRaycastObj : MonoBehaviour
                 clickRay = DrawerMgr.Instance.threeDCamera.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(clickRay, out hitInfo, 1500, PublicManager.Instance.layerMaskWall3d))
                 {
+                    hovered = true;
                     SetHitObj(hitInfo);
                 }
             }
         }
+
+        if (!hovered && lastObj != null)
+        {
+            ClearHit();
+        }
+    }
+
+    private void ClearHit()
+    {
+        if (fallRoutine != null)
+        {
+            StopCoroutine(fallRoutine);
+            fallRoutine = null;
+        }
+        SetSelectMaterial(0f);
+        target = null;
+        lastObj = null;
     }
 }
