@@ -70,7 +70,7 @@ public class DownLoadMgr : X_SingletonMonoBehaviour<DownLoadMgr>
         }
         if (downloadGoods)
         {
-            if (!downloadGing)
+            if (!downloadGing && currGIds == ids)
             {
                 downloadGing = true;
             }
@@ -173,7 +173,7 @@ public class DownLoadMgr : X_SingletonMonoBehaviour<DownLoadMgr>
         }
         if (downloadSample_room)
         {
-            if (!downloadSing)
+            if (!downloadSing && currSIds == ids)
             {
                 downloadSing = true;
             }
