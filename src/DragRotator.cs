@@ -394,7 +394,7 @@ public class DragRotator : DoubleClickMonoBehaviour, IPointerDownHandler, IPoint
             // A degenerate segment can yield NaN, in which case the position is left unchanged.
             if (!float.IsNaN(v2.x))
             {
-                transform.position = v2;
+                transform.position = v2 - new Vector2(1024f, 768f);
             }
         }
         else
