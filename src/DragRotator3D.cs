@@ -93,8 +93,7 @@ public class DragRotator3D : MonoBehaviour, IPointerClickHandler, IBeginDragHand
     }
 
     /// <summary>
-    /// goods and uuid are only set when g is not null, yet g.attachmentType is read
-    /// unconditionally.
+    /// goods, uuid and AttachType are only set when g is not null.
     /// </summary>
     public void Init(Goods g)
     {
@@ -106,7 +105,7 @@ public class DragRotator3D : MonoBehaviour, IPointerClickHandler, IBeginDragHand
         }
 
         isOpen = false;
-        AttachType = g.attachmentType;
+        if (g != null) AttachType = g.attachmentType;
         theCollider = GetComponent<BoxCollider>();
     }
 
