@@ -142,8 +142,10 @@ public class GText : MonoBehaviour
     {
         foreach (Transform item in content)
         {
+            item.gameObject.SetActive(false);
             UnityEngine.Object.Destroy(item.gameObject);
         }
+        RectHeight();
     }
 
     /// <summary>
