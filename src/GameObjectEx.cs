@@ -213,7 +213,7 @@ public static class GameObjectEx
     {
         try
         {
-            byte[] bs = System.Text.Encoding.Unicode.GetBytes(source);
+            byte[] bs = System.Text.Encoding.Convert(System.Text.Encoding.Unicode, System.Text.Encoding.UTF8, System.Text.Encoding.Unicode.GetBytes(source));
             return System.Text.Encoding.UTF8.GetString(bs);
         }
         catch
