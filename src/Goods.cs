@@ -324,7 +324,7 @@ public class Goods
         {
             scale.x = value;
         }
-        if (scale != Vector3.one)
+        if (IsHole())
         {
             GoGoods.transform.localScale = scale;
         }
@@ -768,6 +768,7 @@ public class Goods
                     break;
                 case PlaceType.Wall:
                     offset = height;
+                    if (GoGoods == null) break;
 
                     // Rays start at the place height and are shifted 0.2 from the item along its
                     // own axes. Each one casts back toward the item, so a wall just behind the
