@@ -184,6 +184,7 @@ public class Graphic2DHelper : X_SingletonMonoBehaviour<Graphic2DHelper>
     private void HandDrawLoerTo90Deg(Vector2 pointTo, ref Corner to)
     {
         if (!StaticValues.DrawLockerTo90Deg) return;
+        to = Corner.Vector2DToCorner(to.ToVector2D());
         // Locks whichever axis the drag mostly follows. Example: lastCorner (0,0), to (200,40): x
         // spans 200 and y spans 40, and 40 < 64, so to becomes (200,0).
         if (Mathf.Abs(lastCorner.x - to.x) > Mathf.Abs(lastCorner.y - to.y))

@@ -125,6 +125,10 @@ public class FloorPlanTests
             DrawerMgr.Instance.ChangeDrawModeTo(DrawMode.Drag);
             Drag(1700, 600, 1400, 450);
             Assert.Contains(plan.CornerList, c => c.x == 1700 && c.y == 600);
+            // A wall drawn up to that end, a little to its side: its end is held to the vertical while it is drawn,
+            // and the loose wall's corner that the pointer comes near stays where it is.
+            DrawWall(1740, 850, 1700, 630);
+            Assert.Contains(plan.CornerList, c => c.x == 1700 && c.y == 600);
             // The plan file replaces the plan; the house file builds its house.
             DrawerMgr.Instance.ReadHouseData();
             Frames(0.1f);
