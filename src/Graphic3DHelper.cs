@@ -416,9 +416,8 @@ public class Graphic3DHelper : X_SingletonMonoBehaviour<Graphic3DHelper>
                 if (name.Contains("floor") || name.Contains("Floor"))
                 {
                     model_goods temData = X_SingletonMonoBehaviour<X_SqlMgr>.Instance.GetGoodsById_S(sanpleTexDic[name]);
-                    // currSelectedGoodsData is set before SetTextureAsync because SaveTextureToDic
-                    // reads it when the image callback runs; a later selection change before that
-                    // callback would record the wrong goods.
+                    // The floor's goods is left as the selected goods data; SetTextureAsync records
+                    // temData for the surface whatever is selected when its image arrives.
                     currSelectedGoodsData = temData;
 
                     if (mSelectArea != null && temData != null)
@@ -1046,7 +1045,10 @@ public class Graphic3DHelper : X_SingletonMonoBehaviour<Graphic3DHelper>
                 }
             }
             //保存贴图数据
+            model_goods prevSelected = currSelectedGoodsData;
+            currSelectedGoodsData = mg;
             SaveTextureToDic(go.name);
+            currSelectedGoodsData = prevSelected;
             callback?.Invoke(mat);
 
         }, true), ETaskCategory.ImageLoad, true);
