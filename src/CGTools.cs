@@ -345,7 +345,7 @@ public class CGTools
     public static bool IsPointerOnUI()
     {
         // True only when the pointer is over UI and the event system also has a selected object.
-        return EventSystem.current.IsPointerOverGameObject() && EventSystem.current.currentSelectedGameObject != null;
+        return (Input.touchCount > 0 ? EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : EventSystem.current.IsPointerOverGameObject()) && EventSystem.current.currentSelectedGameObject != null;
     }
 
 }

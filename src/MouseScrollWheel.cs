@@ -86,7 +86,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
         var angles = transform.eulerAngles;
 
         x = angles.y;
-        y = angles.x;
+        y = Mathf.DeltaAngle(0f, angles.x);
         // Make the rigid body not change rotation   
         if (gameObject.GetComponent<Rigidbody>())
             gameObject.GetComponent<Rigidbody>().freezeRotation = true;
@@ -100,7 +100,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
     { 
         var angles = transform.eulerAngles;
         x = angles.y;
-        y = angles.x;
+        y = Mathf.DeltaAngle(0f, angles.x);
         // The distance is recomputed from the current camera and target, so later orbiting
         // continues from where the camera is now and does not jump.
         distance= Vector3.Distance(transform.position, target.position);
@@ -377,7 +377,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
         // orientation.
         x = rotation.eulerAngles.y;
 
-        y = rotation.eulerAngles.x;
+        y = Mathf.DeltaAngle(0f, rotation.eulerAngles.x);
     }
 
     void SlerpTrans(Vector3 pos, Quaternion rot)
@@ -387,7 +387,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
 
         var angles = transform.eulerAngles;
         x = angles.y;
-        y = angles.x;
+        y = Mathf.DeltaAngle(0f, angles.x);
     }
 
     // 镜头旋转 返回值为是否可以操作
@@ -400,7 +400,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
         }
         // This check applies only while the left button is held over UI; clicks over UI stay
         // blocked while a panel is open or a UI element is selected.
-        if (Input.GetMouseButton(0) && EventSystem.current != null && EventSystem.current.IsPointerOverGameObject()) //表示鼠标在UI上
+        if (Input.GetMouseButton(0) && EventSystem.current != null && (Input.touchCount > 0 ? EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : EventSystem.current.IsPointerOverGameObject())) //表示鼠标在UI上
         {
 
             if (mPanelIsOpen)
@@ -532,7 +532,7 @@ public class MouseScrollWheel : X_SingletonMonoBehaviour<MouseScrollWheel>
 
         // A zero last position marks the first frame of a pan; the offset is applied only from the
         // second frame, which makes the ground point under the pointer follow it.
-        if (lastScreenPos != Vector3.zero)
+        if (lastScreenPos != Vector3.zero && mouseHitPos != Vector3.zero && lastHitPos != Vector3.zero)
             target.position -= mouseHitPos - lastHitPos;
 
 

@@ -90,7 +90,7 @@ public class SimpleMouseScrollWheel : MonoBehaviour
         }
         Vector3 angles = transform.eulerAngles;
         orignX = x = angles.y;
-        orignY = y = angles.x;
+        orignY = y = Mathf.DeltaAngle(0f, angles.x);
 
 
         if (GetComponent<Rigidbody>())
@@ -109,7 +109,7 @@ public class SimpleMouseScrollWheel : MonoBehaviour
     {
         Vector3 angles = transform.eulerAngles;
         orignX = x = angles.y;
-        orignY = y = angles.x;
+        orignY = y = Mathf.DeltaAngle(0f, angles.x);
         // Needs target; this also sets orignDistance, which ResetToOrign() restores. It stays 0
         // until this is called.
         orignDistance = distance = Vector3.Distance(transform.position, target.position);
@@ -392,12 +392,12 @@ public class SimpleMouseScrollWheel : MonoBehaviour
             transform.rotation = Quaternion.Slerp(transform.rotation, defaultRotation, Time.deltaTime * 3f);
             Vector3 angles = transform.eulerAngles;
             x = angles.y;
-            y = angles.x;
+            y = Mathf.DeltaAngle(0f, angles.x);
             CanInteraction = false;
             return false;
         }
         //屏幕交互检查
-        if (Input.GetMouseButton(0) && UnityEngine.EventSystems.EventSystem.current != null && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+        if (Input.GetMouseButton(0) && UnityEngine.EventSystems.EventSystem.current != null && (Input.touchCount > 0 ? UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()))
         {
             if (mPanelIsOpen)
             {
