@@ -100,8 +100,10 @@ public class MyPage : MonoBehaviour
                         }
                     }
                 }
-                else if (toggGCount < count)
+                else
                 {
+                    for (int i = 0; i < toggGCount; i++)
+                        togPG.GetChild(i).gameObject.SetActive(true);
                     for (int i = 0; i < count - toggGCount; i++)
                     {
                         var obj = Instantiate(togobjG, togPG);
