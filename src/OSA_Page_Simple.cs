@@ -124,6 +124,7 @@ public class OSA_Page_Simple : OSA<MyPageParam, PageItem>, IInitializePotentialD
 
     void OnCurrIndex(int index)
     {
+        currindex = index;
         _Params.myPage.SelectTog(index);
     }
 
