@@ -103,10 +103,14 @@ public class OSA_Scroll_Simple : OSA<MyParams, MyItems>, IInitializePotentialDra
         {
             await new WaitForSeconds(0.01f);
         }
-        // A null list leaves countL at its previous value.
+        // A null list resets countL to zero.
         if (list != null)
         {
             countL = GetCount(list.Count, row);
+        }
+        else
+        {
+            countL = 0;
         }
         while (LazyData == null)
         {
@@ -286,7 +290,7 @@ public class OSA_Scroll_Simple : OSA<MyParams, MyItems>, IInitializePotentialDra
 
         const float duration = 1f;
         SmoothScrollTo(
-            index,
+            index + mypCount - 1,
             duration,
             Mathf.Clamp01(0.5f),
             Mathf.Clamp01(0.5f),
