@@ -142,14 +142,18 @@ public class PT_Diy : X_UIBase
     }
 
     /// <summary>
-    /// Assumes preDic has an entry for tab i; a tab with no rooms would throw KeyNotFoundException
-    /// here.
+    /// Shows the rooms of tab i; a tab with no rooms shows an empty list.
     /// </summary>
     public void OnType(int i, bool b)
     {
         if (b)
         {
-            osa.Init(preDic[i], 2);
+            List<model_sample_room> rooms;
+            if (!preDic.TryGetValue(i, out rooms))
+            {
+                rooms = new List<model_sample_room>();
+            }
+            osa.Init(rooms, 2);
         }
     }
 
