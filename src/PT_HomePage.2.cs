@@ -106,6 +106,7 @@ public class PT_HomePage : X_UIBase
     public void OnOverrideGoods(List<model_goods> _goodsList)
     {
         goodsList = _goodsList;
+        _goodsMode = default(GoodsMode);
         OnOverrideGoods(true);
     }
     public void OnOverrideGoods(GoodsMode m_goodsMode)
