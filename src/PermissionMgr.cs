@@ -59,7 +59,7 @@ public class PermissionMgr : X_SingletonMonoBehaviour<PermissionMgr>
         }
         else
         {
-            SetPermissionWrite(time, action);
+            SetPermissionWrite(time, () => Check_B(time, action));
         }
     }
 
@@ -71,7 +71,7 @@ public class PermissionMgr : X_SingletonMonoBehaviour<PermissionMgr>
         }
         else
         {
-            SetPermissionCamera(time, action);
+            SetPermissionCamera(time, () => Check_C(time, action));
         }
     }
 
