@@ -8,7 +8,7 @@ public class ReplaceCommand : IMyCommand
     ReplaceMes replaceMes;
     public void Execute()
     {
-        // Redo skips hole-placed goods, but undo below has no such check.
+        // Redo skips hole-placed goods, so undo below skips one that is no longer there.
         if (!ResUtil.IsHole(newGoods.data.place))
         {
             DrawerMgr.Instance.ReplaceGoods(newGoods.data , oldGoods, null, newGoods, replaceMes);
@@ -43,7 +43,10 @@ public class ReplaceCommand : IMyCommand
     {
        // Undo swaps the arguments: the new goods are replaced by the old goods' data, at the same
        // ReplaceMes pose.
-       DrawerMgr.Instance.ReplaceGoods(oldGoods.data , newGoods , null, oldGoods, replaceMes);
+       if (!ResUtil.IsHole(newGoods.data.place) || !newGoods.isDeleted)
+       {
+           DrawerMgr.Instance.ReplaceGoods(oldGoods.data , newGoods , null, oldGoods, replaceMes);
+       }
     }
 
     public void Clear()
