@@ -22,6 +22,7 @@ public class ResourceMgr
                     dicTexs.Remove(item.Key);
                     break;
                 }
+                dicTexs = new Dictionary<string, Texture2D>(dicTexs, dicTexs.Comparer);
             }
             return dicTexs;
         }
