@@ -618,9 +618,9 @@ public class Room : IToDictionary
                             break;
                         }
                     }
-                    // Only the first corner found inside decides, and it overrides the result of
-                    // the edge test.
-                    b = !bm;
+                    // Only the first corner found inside decides, and it can only add to the
+                    // result of the edge test.
+                    b = b || !bm;
                     break;
                 }
             }
