@@ -113,15 +113,22 @@ public class Scroll_ARGoods : MonoBehaviour
     }
 
     /// <summary>
-    /// isListShowed changes only when the slide finishes, so a call made during a running slide is
-    /// not caught by the early return below and starts a competing tween.
+    /// isListShowed changes only when the slide finishes, so a call made during a running slide
+    /// skips the early return below and replaces the running tweens.
     /// </summary>
     public void Display(bool b)
     {
-        if (b == isListShowed)
+        if (b == isListShowed && (listPanelTW == null || !listPanelTW.IsActive()))
         {
             return;
         }
+
+        if (listPanelTW != null)
+        {
+            listPanelTW.Kill();
+        }
+
+        DOTween.Kill(panel);
 
         if (b)
         {
@@ -129,7 +136,7 @@ public class Scroll_ARGoods : MonoBehaviour
             DOTween.To(() => panel.GetComponent<CanvasGroup>().alpha, delegate (float x)
             {
                 panel.GetComponent<CanvasGroup>().alpha = x;
-            }, 1f, 0.2f);
+            }, 1f, 0.2f).SetTarget(panel);
             listPanelTW = panel.parent.GetComponent<RectTransform>().DOAnchorPosY(0f, 0.26f).OnComplete(delegate
             {
                 isListShowed = b;
@@ -141,7 +148,7 @@ public class Scroll_ARGoods : MonoBehaviour
         DOTween.To(() => panel.GetComponent<CanvasGroup>().alpha, delegate (float x)
         {
             panel.GetComponent<CanvasGroup>().alpha = x;
-        }, 0f, 0.26f);
+        }, 0f, 0.26f).SetTarget(panel);
         // The panel is deactivated only after it has slid back to scrollStartPosY, so the fade-out
         // stays visible.
         listPanelTW = panel.parent.GetComponent<RectTransform>().DOAnchorPosY(scrollStartPosY, 0.3f).OnComplete(delegate

@@ -66,6 +66,22 @@ namespace DG.Tweening
             t.ease = ease;
             return t;
         }
+
+        // The object that DOTween.Kill(target) finds the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        // False once the tween has completed or been killed.
+        public static bool IsActive(this Tween t) => t.active;
+
+        // Stops the tween where it is, without completing it.
+        public static void Kill(this Tween t) => t.active = false;
     }
 }
 
