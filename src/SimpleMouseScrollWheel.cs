@@ -277,7 +277,7 @@ public class SimpleMouseScrollWheel : MonoBehaviour
             {
                 // The first successful frame's pose becomes the target pose used when
                 // CanInteraction is off.
-                defaultPosition = position;
+                defaultPosition = transform.position;
                 defaultRotation = rotation;
                 psCatched = true;
             }
@@ -371,7 +371,7 @@ public class SimpleMouseScrollWheel : MonoBehaviour
         distance = Mathf.Clamp(distance, minDistance, maxDistance);
         // The camera sits distance behind the target along its forward axis and is raised by
         // targetHeight.
-        position = target.position - (rotation * Vector3.forward * distance + new Vector3(0, -targetHeight, 0));
+        position = target.position - (transform.rotation * Vector3.forward * distance + new Vector3(0, -targetHeight, 0));
         transform.position = position;
 
         OnDistance.Invoke(distance);
