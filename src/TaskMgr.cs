@@ -34,6 +34,10 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
     /// taken.
     /// </summary>
     private Dictionary<int, List<long>> ieXDic_b = new Dictionary<int, List<long>>();
+    /// <summary>
+    /// Running batch runner for each series.
+    /// </summary>
+    private Dictionary<int, Coroutine> ieXRun = new Dictionary<int, Coroutine>();
     private void Start()
     {
     }
@@ -67,7 +71,9 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
     {
         if (ieXDicS.ContainsKey(series) && ieXDicS[series].Oc)
         {
-            StopCoroutine(AutoIEXs(series));
+            if (ieXRun.ContainsKey(series) && ieXRun[series] != null)
+                StopCoroutine(ieXRun[series]);
+            ieXDicS[series].Oc = false;
         }
     }
 
@@ -336,12 +342,12 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
             if (ieXDicS.ContainsKey(series))
             {
                 if (!ieXDicS[series].Oc)
-                    StartCoroutine(AutoIEXs(series));
+                    ieXRun[series] = StartCoroutine(AutoIEXs(series));
             }
             else
             {
                 ieXDicS.Add(series, new IEXState(true));
-                StartCoroutine(AutoIEXs(series));
+                ieXRun[series] = StartCoroutine(AutoIEXs(series));
             }
         }
         Debug.Log(id + " 加入多次任务管理器：" + add + "   总任务数：" + iesDic.Count);
