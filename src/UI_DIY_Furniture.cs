@@ -174,6 +174,7 @@ public class UI_DIY_Furniture : X_UIBase
                 modeCategorieList.Add(model);
             }
         }
+        goodsType.Clear();
         for (int i = 0; i < modeCategorieList.Count; i++)
         {
             goodsType.Add(modeCategorieList[i].category_id);
@@ -366,7 +367,7 @@ public class UI_DIY_Furniture : X_UIBase
     void GetOtherGoods()
     {
         goodsMode.goodsMode.Clear();
-        // The key holds the same list instance as goodsType, which SetType adds to each time it
+        // The key holds the same list instance as goodsType, which SetType refills each time it
         // runs. Clearing the dictionary later does not empty goodsType.
         goodsMode.goodsMode[FurnitureMode.GoodsType.GoodsType] = goodsType;
         List<model_goods> searchList = X_SqlMgr.Instance.GetGoodsListByType(goodsMode);
