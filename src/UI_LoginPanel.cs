@@ -75,6 +75,9 @@ public class UI_LoginPanel : X_UIBase
             returnBtn.onClick.AddListener(ReturnBtnOnClick);
 
         ChangeBtn("");
+
+        if (currCount > 0)
+            StartCoroutine(StartCountDown());
     }
 
     protected override void OnDisable()
@@ -210,10 +213,11 @@ public class UI_LoginPanel : X_UIBase
         SendSmscodeBtn.enabled = false;
         SendSmscodeBtn.GetComponent<Text>().color = new Color(0.75f, 0.75f, 0.75f);
 
-        currCount = MaxCount;
+        if (currCount <= 0)
+            currCount = MaxCount;
 
         SendSmscodeMT.gameObject.SetActive(true);
-        SendSmscodeMT.text = MaxCount.ToString();
+        SendSmscodeMT.text = currCount.ToString();
 
         while (currCount >= 0)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -124,6 +125,19 @@ public class AccountTests
         Assert.NotEqual("", Stored(run, "Token"));
         Assert.Equal(200, (int)SyncTests.Memory(run)["accountType"]);
         Assert.Equal("", Stored(run, "account"));
+    }
+
+    // The code's countdown goes on when the login screen comes back from the register screen, so a new code can be
+    // asked for once it ends.
+    [Fact]
+    public void CodeCountdownGoesOnAfterTheRegisterScreen()
+    {
+        using var run = new Programs().StartServer();
+        string log = Play(run, new[] { "type accountIfd 13912345678", "click SendSmscodeBtn", "wait 1.5", "click sureObj/onlySureB",
+            "tree quickLoginObj", "click registerBtn", "wait 1", "key LeftArrow", "wait 2", "tree quickLoginObj", "quit" });
+
+        var counts = Regex.Matches(log, @"SendSmscodeMT ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        Assert.True(counts[1] < counts[0], string.Join(" then ", counts));
     }
 
     // The register screen opens with its buttons disabled and says that registration is paused.
