@@ -111,6 +111,7 @@ public class WaitForSec_ : MonoBehaviour
         // Slightly under the interval, so float error in elapsed time does not skip a due tick.
         fb = _fb - 0.00001f;
         id = _id;
+        f = Time.time;
     }
     void FixedUpdate()
     {
