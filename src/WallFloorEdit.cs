@@ -84,7 +84,10 @@ public class WallFloorEdit : MonoBehaviour, IPointerClickHandler
     }
     public void SetColliderIsTrigger (bool value)
     {
-        this.theBCollider.isTrigger = value;
+        if (this.theBCollider != null)
+            this.theBCollider.isTrigger = value;
+        if (this.theMCollider != null)
+            this.theMCollider.isTrigger = value;
     }
     private void SetGizmo(bool b ,string _uuid)
     {
