@@ -13,7 +13,7 @@ public class X_SingletonMonoBehaviour<T> : MonoBehaviour
     {
         get
         {
-            if (instance == null)
+            if ((instance as UnityEngine.Object) == null)
             {
                 // Reuses an object named after the type. If there is none, a new one is created
                 // under OtherMgr's object. If the found object lacks the component, it is added.
