@@ -21,11 +21,11 @@ public class X_UIManager : X_Singleton<X_UIManager>
 
     public void OpenUI(string szName,X_UIAnchorType anchor,X_UIHierarchyType hierarchy, X_UIMoveType uIMoveType,Action<X_UIBase> action = null)
     {
-        // An empty name reports null but still falls through to _OpenUI, so the callback may be
-        // called twice.
+        // An empty name reports null to the callback and opens nothing.
         if(szName == "" && action != null)
         {
             action(null);
+            return;
         }
         _OpenUI(szName,anchor,hierarchy, uIMoveType,action);
     }
