@@ -167,9 +167,9 @@ public class X_WindowManager : X_SingletonMonoBehaviour<X_WindowManager>
         {
             X_UIBase uIForm = uIRoot.GetChild(i).GetComponent<X_UIBase>();
             var extraNb = false;
-            // Names in extraN are compared after "(clone)" is removed; this match is
-            // case-sensitive, so "(Clone)" stays in the name.
-            var childName = uIForm.name.Replace("(clone)", "");
+            // Names in extraN are compared after the "(Clone)" suffix that Instantiate adds is
+            // removed.
+            var childName = uIForm.name.Replace("(Clone)", "");
             if (extraN != null && extraN.Contains(childName))
                 extraNb = true;
 
