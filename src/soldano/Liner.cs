@@ -25,8 +25,10 @@ public class Liner : MonoBehaviour
         Line3 inLine = CreatParallelSegment(new Vector2(start.x, start.z), new Vector2(end.x, end.z), thickness * 0.5f);
         Line3 outLine = CreatParallelSegment(new Vector2(start.x, start.z), new Vector2(end.x, end.z), -thickness * 0.5f);
         
-        // The inner line is pulled in by the miter length and the outer line is pushed out by the
-        // same amount.
+        // The face on the neighbour's side is pulled in by the miter length and the other face is
+        // pushed out by the same amount.
+        if (Vector3.Dot(startBefore.Vector, inLine.StartPoint - new Vector3(start.x, 0, start.z)) < 0) { a = -a; }
+        if (Vector3.Dot(endLater.Vector, inLine.EndPoint - new Vector3(end.x, 0, end.z)) < 0) { b = -b; }
         Line3 in_line = ChangeLineLength(inLine, -a, -b);
         Line3 out_line = ChangeLineLength(outLine, a, b);
         return new  Line3[] { in_line, out_line };
