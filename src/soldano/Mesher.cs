@@ -416,9 +416,8 @@ namespace soldano
         private static void UpdateCollider(WallPlane plane)
         {
             //销毁原碰撞体
-            UnityEngine.Object.Destroy(plane.GetComponent<MeshCollider>());
-            // Object.Destroy is deferred to the end of the frame, so for the rest of this frame
-            // the plane holds both the old and the new collider.
+            UnityEngine.Object.DestroyImmediate(plane.GetComponent<MeshCollider>());
+            // The old collider is removed at once, so the plane only ever holds the new one.
             plane.gameObject.AddComponent<MeshCollider>();
         }
 
@@ -437,7 +436,7 @@ namespace soldano
             oldScale = oldScale - Vector3.one * 0.01f;
 
             var go = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            go.transform.position = _center + _boxCollider.center;
+            go.transform.position = obj.transform.TransformPoint(_boxCollider.center);
             go.transform.rotation = _quaternion;
              go.transform.localScale  = oldScale;
 
