@@ -52,8 +52,10 @@ namespace soldano
             UVMapper.BoxUV(m, gameObject.transform);
             gameObject.GetComponent<MeshFilter>().sharedMesh = m;
 
-            if(!gameObject.GetComponent<MeshCollider>())
-                gameObject.AddComponent<MeshCollider>();
+            var mc = gameObject.GetComponent<MeshCollider>();
+            if(!mc)
+                mc = gameObject.AddComponent<MeshCollider>();
+            mc.sharedMesh = m;
         }
     }
 }
