@@ -130,8 +130,8 @@ namespace soldano
         }
         /// <summary>
         /// Shallow copy: the plane lists and the mats array are shared with the source wall, not
-        /// duplicated. KickingLineHeight and the KickingLineIn and KickingLineOut lines are not
-        /// copied.
+        /// duplicated. KickingLineHeight and the KickingLineIn and KickingLineOut lines are
+        /// copied too.
         /// </summary>
         private void DoWall(Wall data)
         {
@@ -146,6 +146,7 @@ namespace soldano
             this.Length = data.Length;
             this.Height = data.Height;
             this.KickingLineWidth = data.KickingLineWidth;
+            this.KickingLineHeight = data.KickingLineHeight;
             this.mats = data.mats;
             this.TopPlane = data.TopPlane;
             this.BottomPlane = data.BottomPlane;
@@ -158,6 +159,8 @@ namespace soldano
             this.EndAngle = data.EndAngle;
             this.WallLineIn = data.WallLineIn;
             this.WallLineOut = data.WallLineOut;
+            this.KickingLineIn = data.KickingLineIn;
+            this.KickingLineOut = data.KickingLineOut;
             this.KickingLinePlane = data.KickingLinePlane;
         }
         /// <summary>
