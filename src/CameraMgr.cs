@@ -42,7 +42,7 @@ public class CameraMgr : X_SingletonMonoBehaviour<CameraMgr>
 		if (cameraUi == null)
 		{
 			GameObject gameObject = GameObject.Find(cameraUiS);
-			if ((bool)gameObject && (bool)gameObject.GetComponent<Camera>())
+			if (gameObject && gameObject.GetComponent<Camera>())
 			{
 				cameraUi = gameObject.GetComponent<Camera>();
 				cameraUi.gameObject.SetActive(b);
@@ -83,7 +83,7 @@ public class CameraMgr : X_SingletonMonoBehaviour<CameraMgr>
 			return;
 		}
 		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load(X_UIManager.UI_Dir + "/" + cam_otherS) as GameObject);
-		if ((bool)gameObject && (bool)gameObject.GetComponent<Camera_Other>())
+		if (gameObject && gameObject.GetComponent<Camera_Other>())
 		{
 			_cam_other = gameObject.GetComponent<Camera_Other>();
 		}
@@ -126,7 +126,7 @@ public class CameraMgr : X_SingletonMonoBehaviour<CameraMgr>
 			AsyncOperation asy = SceneManager.LoadSceneAsync(sceneName, loadSceneMode);
 			yield return asy;
 			yield return new WaitForSeconds(0.1f);
-			if (closeView && (bool)X_SingletonMonoBehaviour<ResourceViewerMgr>.Instance)
+			if (closeView && X_SingletonMonoBehaviour<ResourceViewerMgr>.Instance)
 			{
 				X_SingletonMonoBehaviour<ResourceViewerMgr>.Instance.SetResourceViewerOC(b: false);
 			}

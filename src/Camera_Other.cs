@@ -42,23 +42,23 @@ public class Camera_Other : MonoBehaviour
 
 	public void SetCam(bool c2d = false, bool c3d = false, bool c3d_Fps = false, bool cR = false, bool cpSky = false, bool isPost = false)
 	{
-		if ((bool)camera2D)
+		if (camera2D)
 		{
-			if ((bool)gridbg)
+			if (gridbg)
 			{
 				gridbg.SetActive(c2d);
 			}
 			camera2D.gameObject.SetActive(c2d);
 		}
-		if ((bool)camera3D)
+		if (camera3D)
 		{
 			camera3D.gameObject.SetActive(c3d);
-			if ((bool)sunlight)
+			if (sunlight)
 			{
 				sunlight.enabled = c3d;
 			}
 		}
-		if ((bool)camera3D_FPS)
+		if (camera3D_FPS)
 		{
 			camera3D_FPS.transform.parent.gameObject.SetActive(c3d_Fps);
 			RenderSettings.skybox = skyM;
@@ -67,19 +67,19 @@ public class Camera_Other : MonoBehaviour
 		{
 			RenderSettings.skybox = null;
 		}
-		if ((bool)renderCamera)
+		if (renderCamera)
 		{
 			renderCamera.gameObject.SetActive(cR);
-			if ((bool)sunlight && cR)
+			if (sunlight && cR)
 			{
 				sunlight.enabled = false;
 			}
 		}
-		if ((bool)panoramaSkyboxCam)
+		if (panoramaSkyboxCam)
 		{
 			panoramaSkyboxCam.gameObject.SetActive(cpSky);
 		}
-		if ((bool)postObj)
+		if (postObj)
 		{
 			postObj.SetActive(isPost);
 		}
@@ -87,7 +87,7 @@ public class Camera_Other : MonoBehaviour
 
 	public void InitFpsPos(Vector3 p)
 	{
-		if ((bool)camera3D_FPS)
+		if (camera3D_FPS)
 		{
 			camera3D_FPS.transform.parent.localPosition = new Vector3(p.x, camera3D_FPS.transform.parent.localPosition.y, p.z);
 		}

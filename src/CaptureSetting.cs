@@ -36,11 +36,11 @@ public class CaptureSetting : X_SingletonMonoBehaviour<CaptureSetting>
 		{
 			Directory.CreateDirectory(url);
 		}
-		if ((bool)captureAndSave)
+		if (captureAndSave)
 		{
 			url = url + "/ARJT_" + RectTool.GetTimeStamp(true) + ".jpg";
 		}
-		if ((bool)captureAndSave)
+		if (captureAndSave)
 		{
 			captureAndSave.CaptureAndSaveAtPath(url);
 		}

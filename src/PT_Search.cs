@@ -41,7 +41,7 @@ public class PT_Search : X_UIBase
         sure.onClick.AddListener(() =>
         {
             // A destroyed input field converts to false here.
-            if ((bool)input)
+            if (input)
             {
                 OnSearching(input.text);
             }
