@@ -144,7 +144,7 @@ public static class GameObjectEx
     {
         try
         {
-            return (float)float.Parse(source);
+            return float.Parse(source);
         }
         catch
         {
@@ -158,7 +158,7 @@ public static class GameObjectEx
         string str = ToStringUTF8ToASCII(source);
         try
         {
-            return (float)float.Parse(str);
+            return float.Parse(str);
         }
         catch
         {
