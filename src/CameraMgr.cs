@@ -73,7 +73,7 @@ public class CameraMgr : X_SingletonMonoBehaviour<CameraMgr>
 
 	private void GetCamOther()
 	{
-		if (!(_cam_other == null))
+		if (_cam_other != null)
 		{
 			return;
 		}

@@ -106,7 +106,7 @@ public class PT_HomePage : X_UIBase
     public void OnOverrideGoods(List<model_goods> _goodsList)
     {
         goodsList = _goodsList;
-        _goodsMode = default(GoodsMode);
+        _goodsMode = null;
         OnOverrideGoods(true);
     }
     public void OnOverrideGoods(GoodsMode m_goodsMode)
