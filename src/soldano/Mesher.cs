@@ -426,7 +426,6 @@ namespace soldano
             //复制修改Obj
             var _boxCollider = obj.GetComponent<BoxCollider>();
             var _quaternion = obj.transform.rotation;//四元数
-            var _center = obj.transform.position ;//中点
             // Only scale.x is used, so the cutter assumes the part is scaled evenly on all axes.
             var oldScale = obj.transform.localScale.x * _boxCollider.size;//盒子大小
             // Depth grows by 1 so the cutter is deeper than the part, then every side shrinks by
