@@ -14,8 +14,6 @@ public class Liner : MonoBehaviour
     /// </summary>
     public static Line3[] RectCenterLineSide(Vector3 start, Vector3 end,Line3 startBefore,  Line3 endLater, float thickness)
     {
-        float vector0 = Angle360_ACW(end - start,startBefore.Vector);
-        float vector1 = Angle360_ACW(start - end, endLater.Vector);
         float halfAngle0 = Vector3.Angle(end - start, startBefore.Vector) * 0.5f;
         float halfAngle1 = Vector3.Angle(start - end, endLater.Vector) * 0.5f;
         // At an angle of 0 or 180 the tangent is 0 or close to it, so the offset becomes infinite
