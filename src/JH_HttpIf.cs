@@ -189,7 +189,7 @@ public class JH_HttpIf : UnityEngine.MonoBehaviour
 
 		public void Do(Action<object> action)
 		{
-			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/register?user_name=" + user_name + "&password=" + password + "&user_type=" + type + "&verify=" + verify, null, action);
+			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/register?user_name=" + Uri.EscapeDataString(user_name) + "&password=" + Uri.EscapeDataString(password) + "&user_type=" + type + "&verify=" + Uri.EscapeDataString(verify), null, action);
 		}
 	}
 
@@ -207,7 +207,7 @@ public class JH_HttpIf : UnityEngine.MonoBehaviour
 
 		public void Do(Action<object> action)
 		{
-			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/LoginFast?user_name=" + name + "&verify=" + verify, null, action);
+			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/LoginFast?user_name=" + Uri.EscapeDataString(name) + "&verify=" + Uri.EscapeDataString(verify), null, action);
 		}
 	}
 
@@ -225,7 +225,7 @@ public class JH_HttpIf : UnityEngine.MonoBehaviour
 
 		public void Do(Action<object> action)
 		{
-			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/login?user_name=" + name + "&password=" + pwd, null, action);
+			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/login?user_name=" + Uri.EscapeDataString(name) + "&password=" + Uri.EscapeDataString(pwd), null, action);
 		}
 	}
 
@@ -279,7 +279,7 @@ public class JH_HttpIf : UnityEngine.MonoBehaviour
 
 		public void Do(Action<object> action)
 		{
-			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/ChangePassword?user_name=" + user_name + "&new_password=" + new_password + "&confirm_password=" + confirm_password + "&verify=" + verify, null, action);
+			X_SingletonMonoBehaviour<NetMgr>.Instance.LoadGet("http://www.velvefen.example/api/user/ChangePassword?user_name=" + Uri.EscapeDataString(user_name) + "&new_password=" + Uri.EscapeDataString(new_password) + "&confirm_password=" + Uri.EscapeDataString(confirm_password) + "&verify=" + Uri.EscapeDataString(verify), null, action);
 		}
 	}
 
