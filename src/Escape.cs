@@ -13,10 +13,10 @@ public class Escape
         switch (furnitureMode)
         {
             case FurnitureMode.GoodsType.Style:
-                t = "space";
+                t = "style";
                 break;
             case FurnitureMode.GoodsType.Space:
-                t = "style";
+                t = "space";
                 break;
             case FurnitureMode.GoodsType.Brand:
                 t = "brand";
