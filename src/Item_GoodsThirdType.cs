@@ -39,7 +39,7 @@ public class Item_GoodsThirdType : MonoBehaviour
 
     public void SetOn(bool isTo = false)
     {
-        ctog.isOn = true;
         this.isTo = isTo;
+        ctog.isOn = true;
     }
 }
