@@ -52,10 +52,10 @@ public class RectTool : MonoBehaviour
         for (int i = 0; i < strLen; i++) // 依次为每个数字前添加04位分隔符(',')  
         {
             ++dxwLen;
-            if (dxwLen > 3 && i < strLen - 1) // 大于4位且不是最后一个时添加分隔符  
+            if (dxwLen > 3) // 每满3位后再添加数字时先添加分隔符  
             {
                 str = "," + str;
-                dxwLen = 0;
+                dxwLen = 1;
             }
             str = srcNumStr.Substring(srcNumStr.Length - 1 - i, 1) + str;
         }
