@@ -197,10 +197,10 @@ public class Room : IToDictionary
         int key = 0;
         if (meshType == MeshFaceType.baseboard)
         {
-            //踢脚里墙体 index增加1万
+            //踢脚里墙体 index增加2万
             if (texType == TextureType.texture)
             {
-                key = 10000;
+                key = 20000;
             }
             else if (texType == TextureType.bumpTex)
             {
