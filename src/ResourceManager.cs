@@ -176,7 +176,7 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
 
     /// <summary>
     /// Rows are upserted one by one into an existing transaction; the caller owns BeginTransaction,
-    /// Commit and Close.
+    /// Commit and Close. A row that fails even after CreatTable rolls the transaction back and throws.
     /// </summary>
     public void WriteTb<T>(SqliteOPBase sqlite,List<T> list)
     {
@@ -205,7 +205,9 @@ public class ResourceManager : X_SingletonMonoBehaviour<ResourceManager>
             }
             catch
             {
-                
+                // A row that still fails undoes the caller's transaction and fails its write.
+                sqlite._connection.Rollback();
+                throw;
             }
            
         }
