@@ -167,7 +167,9 @@ public class DragRotator3D : MonoBehaviour, IPointerClickHandler, IBeginDragHand
             selected = b;
 
             // Ruler labels are built once on the first selection change and reused; they read
-            // theCollider and goods, so Init must have run first.
+            // theCollider and goods, so Init must have run first. Without a box there are no labels.
+            if (theCollider == null)
+                return;
             if (lenTxtMesh == null)
                 lenTxtMesh = GenRuleMesh(transform.position + new Vector3(theCollider.size.x / 2, 0, 0), goods.data.length);
 
@@ -185,6 +187,8 @@ public class DragRotator3D : MonoBehaviour, IPointerClickHandler, IBeginDragHand
         // Labels stay hidden while the manager's scale display is off, even when selected.
         if (!TransfromMgr.Instance.IsShowScale)
             t = false;
+        if (lenTxtMesh == null)
+            return;
         lenTxtMesh.gameObject.SetActive(t);
         heightTxtMesh.gameObject.SetActive(t);
         widthTxtMesh.gameObject.SetActive(t);
