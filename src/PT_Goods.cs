@@ -52,7 +52,8 @@ public class PT_Goods : X_UIBase
         });
 
         matDropdown.onValueChanged.AddListener((a) => OnTypeChange(a, FurnitureMode.GoodsType.Mat));
-        styleTDropdown.onValueChanged.AddListener((a) => OnTypeChange(a, FurnitureMode.GoodsType.Style));
+        // Opened by style, this dropdown lists goods types (AddDropIE), so its pick filters by goods type.
+        styleTDropdown.onValueChanged.AddListener((a) => OnTypeChange(a, currGoodsType == FurnitureMode.GoodsType.Style ? FurnitureMode.GoodsType.GoodsType : FurnitureMode.GoodsType.Style));
         paixuDropdown.onValueChanged.AddListener(OnSort);
 
         firstOpen = false;
@@ -137,7 +138,8 @@ public class PT_Goods : X_UIBase
             startTypeId = goodsMode.goodsMode[FurnitureMode.GoodsType.Space][0];
             currGoodsType = FurnitureMode.GoodsType.Space;
         }
-        // When the page opened by style, the second dropdown lists spaces instead of styles.
+        // When the page opened by style, the second dropdown lists the shop's goods types
+        // (goodsJJCategoryShop, the 品类 tab's list) under the heading 空间 instead of styles.
         StartCoroutine(AddDropIE(isStyle));
 
         yield return null;
@@ -265,6 +267,7 @@ public class PT_Goods : X_UIBase
                 case FurnitureMode.GoodsType.Brand:
                     break;
                 case FurnitureMode.GoodsType.Style:
+                case FurnitureMode.GoodsType.GoodsType:
                     goodsMode.goodsMode[goodsType].Add(styleTs[index]);
                     break;
                 case FurnitureMode.GoodsType.Mat:
