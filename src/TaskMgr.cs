@@ -38,6 +38,10 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
     /// Running batch runner for each series.
     /// </summary>
     private Dictionary<int, Coroutine> ieXRun = new Dictionary<int, Coroutine>();
+    /// <summary>
+    /// Running sequential runner for each series.
+    /// </summary>
+    private Dictionary<int, Coroutine> ieRun = new Dictionary<int, Coroutine>();
     private void Start()
     {
     }
@@ -64,7 +68,9 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
     {
         if (ieDicOc.ContainsKey(series) && ieDicOc[series])
         {
-            StopCoroutine(AutoIEs(series));
+            if (ieRun.ContainsKey(series) && ieRun[series] != null)
+                StopCoroutine(ieRun[series]);
+            ieDicOc[series] = false;
         }
     }
     public void StopIEX(int series)
@@ -221,7 +227,7 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
     /// Queues into a sequential series (default 0). A failed add queues nothing; a runner starts
     /// only if the series has none marked active.
     /// </summary>
-    public async void AddIE(long id, IEnumerator ie, int series = 0, bool isForce = true)
+    public void AddIE(long id, IEnumerator ie, int series = 0, bool isForce = true)
     {
         if (AddIE(id, ie, isForce))
         {
@@ -237,7 +243,7 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
             {
                 if (!ieDicOc[series])
                 {
-                    await AutoIEs(series);
+                    ieRun[series] = StartCoroutine(AutoIEs(series));
                 }
             }
             else
@@ -245,7 +251,7 @@ public class TaskMgr : X_SingletonMonoBehaviour<TaskMgr>
                 // Marked active before starting, so later adds in the same frame do not start a
                 // second runner.
                 ieDicOc.Add(series, true);
-                await AutoIEs(series);
+                ieRun[series] = StartCoroutine(AutoIEs(series));
             }
         }
     }
