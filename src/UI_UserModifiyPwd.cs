@@ -39,6 +39,10 @@ public class UI_UserModifiyPwd : X_UIBase
         SendValidate_XG.onClick.AddListener(OnSendValidateXiugai);
         Login_XG.onClick.AddListener(OnLoginXiugai);
         showDisablePwdTog.onValueChanged.AddListener(OnshowDisablePwdBtn);
+
+        // A countdown that a disable stopped goes on from where it was.
+        if (currCount > 0)
+            StartCoroutine(StartCountDown());
     }
     protected override void OnDisable()
     {
@@ -104,9 +108,10 @@ public class UI_UserModifiyPwd : X_UIBase
         // Disabling the Button component stops clicks, and the grey tint shows that state.
         SendValidate_XG.enabled = false;
         SendValidate_XG.GetComponent<Image>().color = new Color(0.75f, 0.75f, 0.75f);
-        currCount = MaxCount;
+        if (currCount <= 0)
+            currCount = MaxCount;
         countDownTxt.gameObject.SetActive(true);
-        countDownTxt.text = MaxCount.ToString();
+        countDownTxt.text = currCount.ToString();
         // With MaxCount 10 the loop waits eleven one-second steps and currCount goes from 10 to
         // -1. The guard in OnSendValidateXiugai releases at 0, one second before the button is
         // re-enabled.
