@@ -219,12 +219,12 @@ public class AndroidConnect
                 if (SDK_INT >= 19)
                 {
                     AndroidJavaObject window = currentAct.Call<AndroidJavaObject>("getWindow");
-                    // A mask of -1 replaces every window flag, so FULLSCREEN ends up as the only
-                    // flag set.
+                    // The mask holds FULLSCREEN and FORCE_NOT_FULLSCREEN only: FULLSCREEN is set, the
+                    // FORCE_NOT_FULLSCREEN that showing the bar adds is cleared, other flags stay.
                     if (!fontSH) //不显示状态栏
                     {
                         //新版本的android系统在获取焦点的时候调用
-                        window.Call("setFlags", WINDOW_FLAG_FULLSCREEN, -1);
+                        window.Call("setFlags", WINDOW_FLAG_FULLSCREEN, WINDOW_FLAG_FULLSCREEN | WINDOW_FLAG_FORCE_NOT_FULLSCREEN);
                     }
                     else //显示状态栏
                     {
