@@ -654,7 +654,7 @@ public bool CreateObjectTexture()
                    goods.Update2DTransformLayer();
                    var pt = goods.Update3DGoodsByWorldPosition(goods.pos3d);
                    goods.UpdateThumbRotationFrom3DGoods(pt);
-                   Destroy(temLoadingPrefab);
+                   Destroy(thisLoading.gameObject);
                }
             );
     }
@@ -930,9 +930,8 @@ public bool CreateObjectTexture()
     {
         if (originObj == null)
             return null;
-        // The copy is cloned from the most recent loading object, not from originObj, and only
-        // placed under originObj's parent.
-        GameObject go = GameObject.Instantiate<GameObject>(this.temLoadingPrefab);
+        // The copy is placed under originObj's parent.
+        GameObject go = GameObject.Instantiate<GameObject>(originObj);
         go.transform.SetParent(originObj.transform.parent);
         go.transform.localScale = Vector3.one;
         return go;
@@ -1095,8 +1094,8 @@ public bool CreateObjectTexture()
             {
                 Debug.Log("111111111111 draw  end  point ....111111111111111111111111111111");
                 g2d.DrawWall2DTo(pos);
-                // A free stroke ends after its second point, so each drag lays exactly one wall
-                // and returns to Drag mode.
+                // A free stroke ends after its second point, so each drag lays exactly one wall;
+                // the lines below put the editor back in free drawing for the next one.
                 StopCurrentDraw();
             }
 
@@ -1433,9 +1432,15 @@ public bool CreateObjectTexture()
         {
             var go=  TransfromMgr.Instance.GetSelectObj;
             WallFloorEdit wall = null;
-            if (go.GetComponent<WallFloorEdit>())
+            if (go != null && go.GetComponent<WallFloorEdit>())
             {
                 wall = go.GetComponent<WallFloorEdit>();
+            }
+            // A material needs a selected wall or floor, whose uuid the paint command keeps.
+            if (wall == null)
+            {
+                MesMgr.Instance.CreateBt(new MesSet("提示", "请先选中物品，再操作"));
+                return;
             }
     
             if(wall!=null && wall.model_Goods != null)
@@ -1938,7 +1943,7 @@ public bool CreateObjectTexture()
 
     public void DuplicationGoods()
     {
-        if(TransfromMgr.Instance.select3d.goods == null)
+        if(TransfromMgr.Instance.select3d == null || TransfromMgr.Instance.select3d.goods == null)
         {
             return;
         }
