@@ -52,7 +52,9 @@ public class HttPItemX
             yield return www.SendWebRequest();
             // A body containing "<!DOCTYPE" is an HTML page rather than the expected file, so it
             // counts as failure even with a success status.
-            if (www.isNetworkError || www.isHttpError || www.downloadHandler == null || (www.downloadHandler.text!=null && www.downloadHandler.text.Contains("<!DOCTYPE")))
+            // A file handler keeps the body in the file, so its text and data can't be read.
+            bool saved = www.downloadHandler is DownloadHandlerFile;
+            if (www.isNetworkError || www.isHttpError || www.downloadHandler == null || (!saved && www.downloadHandler.text!=null && www.downloadHandler.text.Contains("<!DOCTYPE")))
             {
                 callback?.Invoke(null);
                 callback1?.Invoke(false);
@@ -60,7 +62,7 @@ public class HttPItemX
             }
             else
             {
-                callback?.Invoke(www.downloadHandler.data);
+                callback?.Invoke(saved ? File.ReadAllBytes(savePath) : www.downloadHandler.data);
                 callback1?.Invoke(true);
             }
             www.Dispose();
@@ -231,6 +233,8 @@ public class HttPItemX
         byte[] postBytes = Encoding.UTF8.GetBytes(data);
         using (UnityWebRequest www = UnityWebRequest.Put(url, postBytes))
         {
+            // Put carries the raw body; the request itself is a POST.
+            www.method = UnityWebRequest.kHttpVerbPOST;
             if (header != null)
             {
                 foreach (KeyValuePair<string, string> item in header)

@@ -46,7 +46,6 @@ app.Use(async (ctx, next) =>
     }
 });
 
-string[] putPost = { "PUT", "POST" };
 string Q(HttpRequest r, string key) => r.Query[key].ToString();
 IResult Json(Func<JsonObject> f)
 {
@@ -56,7 +55,7 @@ IResult Json(Func<JsonObject> f)
 }
 async System.Threading.Tasks.Task<string> Body(HttpRequest r) => await new StreamReader(r.Body).ReadToEndAsync();
 
-app.MapMethods("/api/tables/list", putPost, async (HttpRequest r) => { var b = await Body(r); return Json(() => back.Tables(b)); });
+app.MapPost("/api/tables/list", async (HttpRequest r) => { var b = await Body(r); return Json(() => back.Tables(b)); });
 app.MapGet("/api/sms/sendcode", (HttpRequest r) => Json(() => back.SendCode(Q(r, "mobile"))));
 app.MapGet("/api/user/register", (HttpRequest r) => Json(() => back.Register(Q(r, "user_name"), Q(r, "password"), Q(r, "user_type"), Q(r, "verify"))));
 app.MapGet("/api/user/LoginFast", (HttpRequest r) => Json(() => back.LoginFast(Q(r, "user_name"), Q(r, "verify"))));
@@ -64,7 +63,7 @@ app.MapGet("/api/user/login", (HttpRequest r) => Json(() => back.Login(Q(r, "use
 app.MapGet("/api/user/GuestLogin", (HttpRequest r) => Json(() => back.GuestLogin(Q(r, "user_name"))));
 app.MapGet("/api/user/ChangePassword", (HttpRequest r) => Json(() => back.ChangePassword(Q(r, "user_name"), Q(r, "new_password"), Q(r, "confirm_password"), Q(r, "verify"))));
 app.MapGet("/api/share/Add", (HttpRequest r) => Json(() => back.ShareAdd(r.Headers["jh_token"].ToString(), Q(r, "object_id"), Q(r, "type"), Q(r, "mobile"))));
-app.MapMethods("/api/sample/add", putPost, async (HttpRequest r) => { var b = await Body(r); return Json(() => back.SampleAdd(b)); });
+app.MapPost("/api/sample/add", async (HttpRequest r) => { var b = await Body(r); return Json(() => back.SampleAdd(b)); });
 app.MapGet("/api/sample/delete", (HttpRequest r) => Json(() => back.SampleDelete(r.Headers["jh_token"].ToString(), Q(r, "ids"))));
 app.MapGet("/api/goods/qr/id/{id:int}", (HttpRequest r, int id) =>
 {

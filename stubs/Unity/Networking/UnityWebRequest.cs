@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
     {
         static readonly HttpClient client = new HttpClient();
 
-        readonly string url, method;
+        readonly string url;
         readonly byte[] body;
         string contentType;
         readonly System.Collections.Generic.List<(string, string)> headers = new System.Collections.Generic.List<(string, string)>();
@@ -42,6 +42,8 @@ namespace UnityEngine.Networking
             return r;
         }
 
+        public const string kHttpVerbPOST = "POST";
+        public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public bool isDone => operation != null && operation.isDone;
         public bool isNetworkError { get; private set; }
