@@ -116,6 +116,8 @@ public class PT_GoodsCase : X_UIBase
         X_SingletonMonoBehaviour<ResourceViewerMgr>.Instance.ObjClear();
         updateCicle.SetActive(true);
         curr_mg = mg;
+        // The last goods' model is not this one's.
+        currObj = null;
 
         await new WaitForSeconds(0.1f);
 
