@@ -630,11 +630,12 @@ public class X_SqlMgr : X_SingletonMonoBehaviour<X_SqlMgr>
         {
             //风格匹配
             sqlC_feature.CommandText = "select * from model_goods where style like '%" + temptypes[i].category_id.ToString() + "%' and status > 0";
-            var list1 = sqlC_feature.ExecuteQuery<model_goods>();
+            // like also matches the id inside a longer one (1 in 12), so only whole list entries are kept.
+            var list1 = sqlC_feature.ExecuteQuery<model_goods>().FindAll(g => g.style.Split(',').Contains(temptypes[i].category_id.ToString()));
             ResultGoods = AddGoods(ResultGoods, list1);
             //空间匹配
             sqlC_feature.CommandText = "select * from model_goods where space like '%" + temptypes[i].category_id.ToString() + "%' and status > 0";
-            var list2 = sqlC_feature.ExecuteQuery<model_goods>();
+            var list2 = sqlC_feature.ExecuteQuery<model_goods>().FindAll(g => g.space.Split(',').Contains(temptypes[i].category_id.ToString()));
             ResultGoods = AddGoods(ResultGoods, list2);
             //分类匹配
             sqlC_feature.CommandText = "select * from model_goods where goods_type = " + temptypes[i].category_id.ToString() + " and status > 0";
