@@ -127,17 +127,21 @@ public class AccountTests
         Assert.Equal("", Stored(run, "account"));
     }
 
-    // The code's countdown goes on when the login screen comes back from the register screen, so a new code can be
-    // asked for once it ends.
+    // The code's countdown goes on when the login screen comes back from the register screen, and when the password
+    // reset screen is opened again, so a new code can be asked for once it ends.
     [Fact]
-    public void CodeCountdownGoesOnAfterTheRegisterScreen()
+    public void CodeCountdownsGoOnWhenTheirScreensComeBack()
     {
         using var run = new Programs().StartServer();
         string log = Play(run, new[] { "type accountIfd 13912345678", "click SendSmscodeBtn", "wait 1.5", "click sureObj/onlySureB",
-            "tree quickLoginObj", "click registerBtn", "wait 1", "key LeftArrow", "wait 2", "tree quickLoginObj", "quit" });
+            "tree quickLoginObj", "click registerBtn", "wait 1", "key LeftArrow", "wait 2", "tree quickLoginObj",
+            "click forgetPwdBtn", "wait 1", "type Account_XG 13800000002", "click SendValidate_XG", "wait 1.5", "click sureObj/onlySureB",
+            "tree pt_modifypwd", "key LeftArrow", "wait 1", "click forgetPwdBtn", "wait 2", "tree pt_modifypwd", "quit" });
 
         var counts = Regex.Matches(log, @"SendSmscodeMT ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         Assert.True(counts[1] < counts[0], string.Join(" then ", counts));
+        var reset = Regex.Matches(log, @"countDownTxt ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        Assert.True(reset[1] < reset[0], string.Join(" then ", reset));
     }
 
     // The register screen opens with its buttons disabled and says that registration is paused.
@@ -152,8 +156,8 @@ public class AccountTests
         Assert.Contains("cont \"密码注册暂时停用！\\n 请使用手机号快捷登录！\"", log);
     }
 
-    // A fresh code changes the password; confirming logs in with the new one. After a restart of the server on the
-    // same data folder the new password still logs in and the old one is refused.
+    // A fresh code changes the password (a '#' in it reaches the server); confirming logs in with the new one. After a
+    // restart of the server on the same data folder the new password still logs in and the old one is refused.
     [Fact]
     public void ChangePasswordThenLogInWithTheNewOne()
     {
@@ -166,7 +170,7 @@ public class AccountTests
         Assert.Equal("13800000002", Stored(run, "account"));
 
         run.StartServer();
-        log = Play(run, LogOut.Concat(PasswordLogin("13800000002", "abc123", "newpass1")).Append("tree Canvas/panel/root_panel").Append("quit"));
+        log = Play(run, LogOut.Concat(PasswordLogin("13800000002", "abc123", "new#pass1")).Append("tree Canvas/panel/root_panel").Append("quit"));
 
         Assert.Contains("cont \"用户名或密码错误\"", log);
         Assert.Matches(PersonalCenter, log.Substring(log.LastIndexOf("> tree")));
@@ -181,8 +185,8 @@ public class AccountTests
         yield return "wait 1";
         yield return "click sureObj/onlySureB";
         yield return "type Validate_XG " + Code(run, "13800000002");
-        yield return "type Pwd_XG newpass1";
-        yield return "type Pwd_XG1 newpass1";
+        yield return "type Pwd_XG new#pass1";
+        yield return "type Pwd_XG1 new#pass1";
         yield return "click Login_XG";
         yield return "wait 1";
         yield return "tree mesP";

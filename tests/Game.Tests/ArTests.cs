@@ -192,4 +192,13 @@ public class ArTests
         foreach (var hidden in new[] { "scroll", "goodsB", "delB", "resetB" }) Assert.DoesNotContain(hidden, page);
         Assert.Contains("prefab_2001", After(log, Placed));
     }
+
+    // After the sofa's case, the table's arBtn pressed before its model loads places the table, not the sofa.
+    [Fact]
+    public void TheGoodsCaseArButtonPlacesThatGoodsAfterAnother()
+    {
+        string log = Play("click pt_homepage/osa/Viewport/Content/row(Clone)/goods0", "wait 1.5", "click pt_goodscase/backBtn", "wait 1",
+            "click pt_homepage/osa/Viewport/Content/row(Clone)/goods1", "wait 0.05", "click pt_goodscase/arBtn", "wait 2", Placed);
+        Assert.Matches(@"prefab_2002 .*\n\s+box \[mesh at [^\]]* size 1\.20,0\.45,0\.60\]", After(log, Placed));
+    }
 }

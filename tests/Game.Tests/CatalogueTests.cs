@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -60,6 +62,18 @@ public class CatalogueTests
         Assert.Matches("goodsName \"胡桃木茶几\"[^>]*goodsName \"实木圆凳\"", sorted);
     }
 
+    // Tab 风格 -> 北欧风格: its second dropdown lists the shop's goods types; 家具 keeps the style and drops the floor.
+    [Fact]
+    public void AStylePagesSecondDropdownFiltersByGoodsTypeWithinTheStyle()
+    {
+        string log = Play("wait 3", "click ui_rootbottom/panel/type", "wait 1", "click pt_goodstype/tabs/type(Clone)", "wait 0.5",
+            "click pt_goodstype/osa/Viewport/Content/item(Clone)", "wait 1.2", "select pt_goods/styleTDropdown 1", "wait 0.4", "tree pt_goods", "quit");
+        string list = Part(log, "tree pt_goods");
+        Assert.Contains("styleTDropdown [dropdown 1 \"家具\"]", list);
+        Assert.Matches("goodsName \"布艺三人沙发\"[^>]*goodsName \"北欧单椅\"", list);
+        Assert.DoesNotContain("橡木地板", list);
+    }
+
     // A search by part of a name lists the goods and is kept as a recent word; one that matches nothing
     // shows the empty list.
     [Fact]
@@ -76,6 +90,30 @@ public class CatalogueTests
         string none = Part(log, "tree pt_goods");
         Assert.Contains("title \"衣柜\"", none);
         Assert.DoesNotContain("row(Clone)", none);
+    }
+
+    // A search for a category whose id (12) lies inside another's (1012, a space) lists no goods of that other one.
+    [Fact]
+    public void SearchByACategoryMatchesItsWholeId()
+    {
+        using var run = new Programs();
+        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json")));
+        var category = data["tables"]["category"][0].DeepClone();
+        category["category_id"] = 12;
+        category["category_name"] = "新品";
+        category["uuid"] = "cat-12";
+        category["category_path"] = "12,";
+        data["tables"]["category"].AsArray().Add(category);
+        string dir = Path.Combine(run.Data, "server");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
+        run.StartServer(dir);
+
+        string log = run.Play("wait 3", "click pt_homepage/searchB", "wait 0.8", "type pt_search/input 新品", "click pt_search/sure",
+            "wait 1.2", "tree pt_goods", "quit").Replace("\r", "");
+        string list = Part(log, "tree pt_goods");
+        Assert.Contains("title \"新品\"", list);
+        Assert.DoesNotContain("米色墙纸", list);
     }
 
     // A goods tile opens its case: its data, and its model (the server's box) in the viewer.

@@ -27,11 +27,13 @@ public class DesignerTests
         return run.Play(Open.Concat(script).ToArray()).Replace("\r", "");
     }
 
-    // The room bundle's scene loads with its walls, floor and top; its goods stand where goods_config puts them.
+    // The room bundle's scene loads with its walls, floor and top; its goods stand where goods_config puts them, and
+    // their loading markers are gone.
     [Fact]
     public void OpeningASampleLoadsTheRoomAndItsGoods()
     {
-        string log = Play("tree room_5006", Goods, "tree pt_diy3d/title", "quit");
+        string log = Play("tree room_5006", Goods, "tree pt_diy3d/title", "tree loading_goods(Clone)", "quit");
+        Assert.Contains("not found", Part(log, "tree loading_goods(Clone)"));
         Assert.Contains("Loading scene room_5006", log);
         Assert.Contains("floor [mesh at 0.00,-0.05,0.00", Part(log, "tree room_5006"));
         string goods = Part(log, Goods);
@@ -89,14 +91,14 @@ public class DesignerTests
 
     // With the rulers on, a tap shows the table's sizes and its distances to the sofa and the walls; copy puts a
     // twin of it near it (at random, within 1.2 m), which undo takes out and redo puts back; a tap on the empty floor puts
-    // both among the goods and hides the handle.
+    // both among the goods and hides the handle, and copy then adds nothing.
     [Fact]
     public void ASelectionShowsItsDistancesCopyAddsATwinAndAFloorTapDeselects()
     {
         string log = Play("toggle pt_diy3d/operateTog on", "toggle pt_diy3d/rectTog on", "tap 960 540", "wait 0.5",
             "tree camera_other(Clone)/ShowDistance", "tree camera_other(Clone)/TransfromMgr", "click operateGroupTrans/copyBtn", "wait 1",
             Goods, "click pt_diy3d/undoBtn", "wait 0.5", Goods, "click pt_diy3d/redoBtn", "wait 1",
-            "tap 764 600", "wait 0.5", "tree camera_other(Clone)", "quit");
+            "tap 764 600", "wait 0.5", "tree camera_other(Clone)", "click operateGroupTrans/copyBtn", "wait 1", Goods, "quit");
         string distances = Part(log, "tree camera_other(Clone)/ShowDistance");
         foreach (var d in new[] { "0_xian \"0.75m\"", "1_xian \"2.2m\"", "2_xian \"2.4m\"", "3_xian \"2.4m\"" }) Assert.Contains(d, distances);
         Assert.Contains("0 \"1200mm\"", Part(log, "tree camera_other(Clone)/TransfromMgr"));
@@ -109,6 +111,9 @@ public class DesignerTests
         Assert.NotEqual("", twin);
         Assert.DoesNotContain("size 1.20", Part(log, Goods, 2));
         Assert.Contains(twin, after);
+        // With the floor picked there is no goods to copy.
+        Assert.Equal(2, Regex.Matches(Part(log, Goods, 3), "size 1\\.20,0\\.45,0\\.60").Count);
+        Assert.DoesNotContain("NullReferenceException", log);
     }
 
     // The mouse wheel zooms the camera in towards the room's centre; a drag across the floor turns it about it.

@@ -90,6 +90,24 @@ public class SyncTests
         Assert.True((long)Memory(run)["lastUpdateVersionTime"] > first);
     }
 
+    // A goods table left by an older version holds a required column that rows no longer fill: no row is kept and
+    // the sync time stays 0, so the next start asks for every table again.
+    [Fact]
+    public void ARowTheDatabaseRefusesKeepsNothingOfTheSync()
+    {
+        using var run = new Programs().StartServer();
+        Directory.CreateDirectory(Path.Combine(run.Data, "db"));
+        using (var db = new SQLite.SQLiteConnection(Path.Combine(run.Data, "db", "data.db")))
+            db.Execute("create table model_goods (goods_id integer primary key, old_code varchar not null)");
+        string log = run.Play(Script);
+
+        Assert.Contains("write start", log);
+        Assert.DoesNotContain("write end", log);
+        Assert.Equal(0, Rows(run, "category"));
+        Assert.Equal(0L, (long)Memory(run)["lastUpdateVersionTime"]);
+        Assert.Contains("pt_homepage", log.Substring(log.IndexOf("> tree")));
+    }
+
     [Fact]
     public void UnreachableServerStillOpensTheHomePage()
     {
