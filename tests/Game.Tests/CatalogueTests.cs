@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -90,30 +88,6 @@ public class CatalogueTests
         string none = Part(log, "tree pt_goods");
         Assert.Contains("title \"衣柜\"", none);
         Assert.DoesNotContain("row(Clone)", none);
-    }
-
-    // A search for a category whose id (12) lies inside another's (1012, a space) lists no goods of that other one.
-    [Fact]
-    public void SearchByACategoryMatchesItsWholeId()
-    {
-        using var run = new Programs();
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json")));
-        var category = data["tables"]["category"][0].DeepClone();
-        category["category_id"] = 12;
-        category["category_name"] = "新品";
-        category["uuid"] = "cat-12";
-        category["category_path"] = "12,";
-        data["tables"]["category"].AsArray().Add(category);
-        string dir = Path.Combine(run.Data, "server");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
-        run.StartServer(dir);
-
-        string log = run.Play("wait 3", "click pt_homepage/searchB", "wait 0.8", "type pt_search/input 新品", "click pt_search/sure",
-            "wait 1.2", "tree pt_goods", "quit").Replace("\r", "");
-        string list = Part(log, "tree pt_goods");
-        Assert.Contains("title \"新品\"", list);
-        Assert.DoesNotContain("米色墙纸", list);
     }
 
     // A goods tile opens its case: its data, and its model (the server's box) in the viewer.

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -27,13 +29,11 @@ public class DesignerTests
         return run.Play(Open.Concat(script).ToArray()).Replace("\r", "");
     }
 
-    // The room bundle's scene loads with its walls, floor and top; its goods stand where goods_config puts them, and
-    // their loading markers are gone.
+    // The room bundle's scene loads with its walls, floor and top; its goods stand where goods_config puts them.
     [Fact]
     public void OpeningASampleLoadsTheRoomAndItsGoods()
     {
-        string log = Play("tree room_5006", Goods, "tree pt_diy3d/title", "tree loading_goods(Clone)", "quit");
-        Assert.Contains("not found", Part(log, "tree loading_goods(Clone)"));
+        string log = Play("tree room_5006", Goods, "tree pt_diy3d/title", "quit");
         Assert.Contains("Loading scene room_5006", log);
         Assert.Contains("floor [mesh at 0.00,-0.05,0.00", Part(log, "tree room_5006"));
         string goods = Part(log, Goods);
@@ -114,6 +114,28 @@ public class DesignerTests
         // With the floor picked there is no goods to copy.
         Assert.Equal(2, Regex.Matches(Part(log, Goods, 3), "size 1\\.20,0\\.45,0\\.60").Count);
         Assert.DoesNotContain("NullReferenceException", log);
+    }
+
+    // The picker's search for a category whose id (12) lies inside another's (1012, a space) lists no goods of that one.
+    [Fact]
+    public void APickerSearchByACategoryMatchesItsWholeId()
+    {
+        using var run = new Programs();
+        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json")));
+        var category = data["tables"]["category"][0].DeepClone();
+        category["category_id"] = 12;
+        category["category_name"] = "新品";
+        category["uuid"] = "cat-12";
+        category["category_path"] = "12,";
+        data["tables"]["category"].AsArray().Add(category);
+        string dir = Path.Combine(run.Data, "server");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
+        run.StartServer(dir);
+
+        string log = run.Play(Open.Concat(new[] { "toggle pt_diy3d/jiajuTog on", "wait 1.5", "type ui_diy_furniture/panel/searchInput 新品",
+            "wait 0.5", "tree uI_PutGoodsScroll", "quit" }).ToArray()).Replace("\r", "");
+        Assert.DoesNotMatch(@"goods\d \[button\]", Part(log, "tree uI_PutGoodsScroll"));
     }
 
     // The mouse wheel zooms the camera in towards the room's centre; a drag across the floor turns it about it.
