@@ -1443,7 +1443,7 @@ public bool CreateObjectTexture()
                 return;
             }
     
-            if(wall!=null && wall.model_Goods != null)
+            if(wall.model_Goods != null)
             {
                 // Choosing the goods already on this surface does nothing.
                 if (wall.model_Goods.goods_id == _goodsData.goods_id) 
