@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -117,12 +116,9 @@ public class ArTests
     public void AFailedModelDownloadPlacesNothing()
     {
         using var run = new Programs();
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json")));
+        var data = SyncTests.ServerData();
         data["tables"]["goods"][0]["source_url_android"] = "http://res.home-b.example/missing/goods_2001.unity3d";
-        string dir = Path.Combine(run.Data, "server");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
-        run.StartServer(dir);
+        run.StartServerOn(data);
 
         string log = Play(run, Open, "wait 1.5", "click ts_CloseB", "click goodsB", "wait 1", "click row(Clone)/goods0", "wait 1.5",
             Placed, "click row(Clone)/goods1", "wait 1.5", Placed);

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -121,17 +119,14 @@ public class DesignerTests
     public void APickerSearchByACategoryMatchesItsWholeId()
     {
         using var run = new Programs();
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json")));
+        var data = SyncTests.ServerData();
         var category = data["tables"]["category"][0].DeepClone();
         category["category_id"] = 12;
         category["category_name"] = "新品";
         category["uuid"] = "cat-12";
         category["category_path"] = "12,";
         data["tables"]["category"].AsArray().Add(category);
-        string dir = Path.Combine(run.Data, "server");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
-        run.StartServer(dir);
+        run.StartServerOn(data);
 
         string log = run.Play(Open.Concat(new[] { "toggle pt_diy3d/jiajuTog on", "wait 1.5", "type ui_diy_furniture/panel/searchInput 新品",
             "wait 0.5", "tree uI_PutGoodsScroll", "quit" }).ToArray()).Replace("\r", "");

@@ -39,6 +39,15 @@ public sealed class Programs : IDisposable
         return this;
     }
 
+    // Starts the server on a changed copy of its data.json (SyncTests.ServerData), kept in the player's data folder.
+    public Programs StartServerOn(System.Text.Json.Nodes.JsonNode data)
+    {
+        string dir = Path.Combine(Data, "server");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
+        return StartServer(dir);
+    }
+
     // A port on which nothing listens, for the unreachable-server path.
     public Programs NoServer()
     {

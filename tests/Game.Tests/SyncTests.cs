@@ -12,7 +12,7 @@ public class SyncTests
     static readonly string[] Tables = { "category", "goods", "client_conf", "sample", "sample_room", "sample_room_config", "house", "house_room", "favorites" };
     static readonly string[] Script = { "wait 5", "tree", "quit" };
 
-    static JsonObject ServerData() => JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json"))).AsObject();
+    internal static JsonObject ServerData() => JsonNode.Parse(File.ReadAllText(Path.Combine(Programs.Root, "stubs", "Server", "data.json"))).AsObject();
 
     static int Rows(Programs run, string table)
     {
@@ -64,10 +64,7 @@ public class SyncTests
         // One goods row changed on the back end after the first sync (dated a day ahead).
         var data = ServerData();
         data["tables"]["goods"][0]["update_time"] = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds();
-        string dir = Path.Combine(run.Data, "server");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "data.json"), data.ToJsonString());
-        run.StartServer(dir);
+        run.StartServerOn(data);
 
         run.Play(Script);
         long first = (long)Memory(run)["lastUpdateVersionTime"];
